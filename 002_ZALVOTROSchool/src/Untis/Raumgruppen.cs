@@ -1,0 +1,17 @@
+using ZALVOTRO.School.Untis.Abstraction;
+
+namespace ZALVOTRO.School.Untis;
+
+/// <summary>
+///     Repräsentiert eine Raumgruppe.
+/// </summary>
+public class Raumgruppen : NamedGlobalUntisElement
+{
+	/// <summary>
+	/// A named element with no data of its own.
+	/// </summary>
+	public Raumgruppen(Stundenplan plan, string name)
+		: base(plan: plan, name: name)
+	{
+	}
+}

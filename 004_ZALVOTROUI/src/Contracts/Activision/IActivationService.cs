@@ -1,0 +1,7 @@
+namespace ZALVOTRO.UI.Contracts.Activision;
+/// <summary>
+/// Entry point that handles the arguments given at application activation.
+/// </summary>
+public interface IActivationService {
+    Task ActivateAsync(object activationArgs);
+}

@@ -1,0 +1,6 @@
+namespace ZALVOTRO.Crypt;
+
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class CryptAttribute : Attribute
+{
+}

@@ -1,0 +1,9 @@
+namespace ZALVOTRO.Extensions.Settings;
+
+/// <summary>
+/// Persists the current setting values.
+/// </summary>
+public interface ISettings
+{
+    void Save();
+}

@@ -1,0 +1,26 @@
+using System.Globalization;
+using System.Windows.Data;
+
+namespace ZALVOTRO.UntisTool.WPF.Modul.Untis.Converter;
+
+/// <inheritdoc />
+[ValueConversion(typeof(DayOfWeek), typeof(string))]
+internal class DayOfWeekConverter : IValueConverter
+{
+    /// <inheritdoc />
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        // Anything that is not a DayOfWeek, including null, gives null.
+        if (value is not DayOfWeek)
+            return null;
+
+        // Every DayOfWeek gives the same fixed text, whatever the day or culture.
+        return "DayOfWeek";
+    }
+
+    /// <inheritdoc />
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        throw new NotImplementedException();
+    }
+}

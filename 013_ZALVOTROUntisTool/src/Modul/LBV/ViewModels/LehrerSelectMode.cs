@@ -1,0 +1,12 @@
+namespace ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
+
+/// <summary>
+/// Choices for which teachers get selected.
+/// </summary>
+public enum LehrerSelectMode
+{
+    None,
+    All,
+    Abrechnungsfähig,
+    MitInhalt
+}

@@ -1,0 +1,18 @@
+namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models
+{
+    public class ReportRecipientSettings
+    {
+        public string? StudentEmail { get; set; }
+        public List<string> LegalGuardianEmails { get; set; } = new();
+        public List<string> TeacherEmails { get; set; } = new();
+        public List<string> CompanyEmails { get; set; } = new();
+
+        /// <summary>
+        /// Every recipient starts at None, so no one is notified unless a level is set.
+        /// </summary>
+        public NotificationLevel StudentNotification { get; set; } = NotificationLevel.None;
+        public NotificationLevel LegalGuardianNotification { get; set; } = NotificationLevel.None;
+        public NotificationLevel TeacherNotification { get; set; } = NotificationLevel.None;
+        public NotificationLevel CompanyNotification { get; set; } = NotificationLevel.None;
+    }
+}

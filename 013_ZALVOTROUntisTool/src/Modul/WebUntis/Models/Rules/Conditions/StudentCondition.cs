@@ -1,0 +1,34 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using ZALVOTRO.Collections;
+using ZALVOTRO.UntisTool.Modul.WebUntis.Contracts.Models;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules.Conditions
+{
+    public partial class StudentCondition : ObservableObject, IRuleCondition
+    {
+        [ObservableProperty]
+        private ObservableList<Student>? _students = new ObservableList<Student>();
+        public StudentCondition() { }
+        /// <summary>
+        /// Matches by ExternKey of the absence's student. Entries with a null key never match, and
+        /// a null list matches nothing.
+        /// </summary>
+        public bool IsMet(RuleContext context)
+        {
+            if (Students is null)
+                return false;
+            return Students.Any(s => s?.ExternKey is not null &&
+                   s.ExternKey == context?.Absence?.Student?.ExternKey);
+        }
+        public string GetDescription()
+        {
+            if(Students is null || Students.Count == 0)
+                return "Kein Schüler ausgewählt";
+            return string.Join(", ", Students.Select(s => $"{s.FirstName} {s.LastName} {s.ClassName}"));
+        }
+        [JsonIgnore]
+        public string Description => GetDescription() ?? string.Empty;
+    }
+}

@@ -1,0 +1,5 @@
+namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services;
+
+public class ReportService
+{
+}
