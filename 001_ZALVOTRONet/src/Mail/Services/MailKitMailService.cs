@@ -1,5 +1,4 @@
 using System.Net.Mail;
-using MailKit;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;

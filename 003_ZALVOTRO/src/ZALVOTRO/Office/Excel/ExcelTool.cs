@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 
 using Microsoft.Office.Interop.Excel;
+using Range = Microsoft.Office.Interop.Excel.Range;
 
 namespace ZALVOTRO.Office.Excel;
 /// <summary>Liest Excel-Tabellen als Liste generischer Objekte</summary>
@@ -255,12 +256,12 @@ public static class ExcelTool
             workbook.Close(false);
             excel.Quit();
 
-            // Releasing the COM objects lets the Excel process end; the null checks never trigger
-            // because each one was assigned before the try.
-            if (worksheet != null) Marshal.ReleaseComObject(worksheet);
-            if (workbook != null) Marshal.ReleaseComObject(workbook);
-            if (workbooks != null) Marshal.ReleaseComObject(workbooks);
-            if (excel != null) Marshal.ReleaseComObject(excel);
+            // Releasing the COM objects lets the Excel process end; the stand-in's objects are no
+            // COM objects and need no release.
+            if (Marshal.IsComObject(worksheet)) Marshal.ReleaseComObject(worksheet);
+            if (Marshal.IsComObject(workbook)) Marshal.ReleaseComObject(workbook);
+            if (Marshal.IsComObject(workbooks)) Marshal.ReleaseComObject(workbooks);
+            if (Marshal.IsComObject(excel)) Marshal.ReleaseComObject(excel);
         }
     }
     /// <summary>
@@ -290,12 +291,12 @@ public static class ExcelTool
             workbook.Close(false);
             excel.Quit();
 
-            if (range != null) Marshal.ReleaseComObject(range);
-            if (worksheet != null) Marshal.ReleaseComObject(worksheet);
-            if (sheets != null) Marshal.ReleaseComObject(sheets);
-            if (workbook != null) Marshal.ReleaseComObject(workbook);
-            if (workbooks != null) Marshal.ReleaseComObject(workbooks);
-            if (excel != null) Marshal.ReleaseComObject(excel);
+            if (Marshal.IsComObject(range)) Marshal.ReleaseComObject(range);
+            if (Marshal.IsComObject(worksheet)) Marshal.ReleaseComObject(worksheet);
+            if (Marshal.IsComObject(sheets)) Marshal.ReleaseComObject(sheets);
+            if (Marshal.IsComObject(workbook)) Marshal.ReleaseComObject(workbook);
+            if (Marshal.IsComObject(workbooks)) Marshal.ReleaseComObject(workbooks);
+            if (Marshal.IsComObject(excel)) Marshal.ReleaseComObject(excel);
         }
     }
     private sealed record ColumnNameInfo(string Name, Func<object, object?> GetValue, string? Format = null);
