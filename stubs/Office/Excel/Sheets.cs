@@ -6,8 +6,6 @@ namespace Microsoft.Office.Interop.Excel;
 /// <summary>Die Blätter einer Mappe.</summary>
 public class Sheets(XLWorkbook xlWorkbook)
 {
-    /// <summary>Ein Blatt nach Position (1-basiert) oder Name, als object wie bei Excel.</summary>
-    public object this[object Index] => new Worksheet(Index is string name
-        ? xlWorkbook.Worksheet(name)
-        : xlWorkbook.Worksheet(Convert.ToInt32(Index, System.Globalization.CultureInfo.InvariantCulture)));
+    /// <summary>Ein Blatt nach Position (1-basiert), als object wie bei Excel.</summary>
+    public object this[object Index] => new Worksheet(xlWorkbook.Worksheet(Convert.ToInt32(Index, System.Globalization.CultureInfo.InvariantCulture)));
 }
