@@ -11,3 +11,11 @@ public interface ISetting : INamedClass
 
     bool Loaded { get; }
 }
+
+/// <summary>
+/// A typed view of a setting. Value may be null.
+/// </summary>
+public interface ISetting<out TSetting> : ISetting, INamedClass
+{
+    new TSetting? Value { get; }
+}

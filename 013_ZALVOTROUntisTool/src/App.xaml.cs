@@ -328,9 +328,9 @@ public partial class App : IRecipient<LicenceChangedMessage>
       ?? @"%AppData%\ZALVOTRO\ZALVOTRO_Untis_Tool\usersettings.json";
 
     builder
-        .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "usersettings.default.json"), optional: false, shared: true)
-        .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "usersettings.json"), optional: true, shared: true)
-        .AddJsonFile(Environment.ExpandEnvironmentVariables(settingsFolder), optional: true, shared: false)
+        .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "usersettings.default.json"), optional: false, readOnly: true)
+        .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "usersettings.json"), optional: true, readOnly: true)
+        .AddJsonFile(Environment.ExpandEnvironmentVariables(settingsFolder), optional: true, readOnly: false)
       .AddCommandLine(GetConfigurationArgs(Environment.GetCommandLineArgs().Skip(1)));
   }
 
