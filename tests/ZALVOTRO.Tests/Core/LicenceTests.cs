@@ -1,3 +1,4 @@
+using System.Globalization;
 using ZALVOTRO.Crypt;
 
 namespace ZALVOTRO.Tests.Core;
@@ -12,11 +13,13 @@ public class LicenceTests
     [InlineData("", "0000-0000-0000-0000-0000-0000", "2099-07-31")]
     public void InvalidOrExpiredKey_IsRefused(string customer, string key, string? expiry)
     {
+        // The key check formats the expiry date with the current culture; the host runs de-DE.
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         var licence = new Licence
         {
             Customer = customer,
             Key = key,
-            ExpiryDate = expiry is null ? null : DateOnly.Parse(expiry, System.Globalization.CultureInfo.InvariantCulture),
+            ExpiryDate = expiry is null ? null : DateOnly.Parse(expiry, CultureInfo.InvariantCulture),
         };
 
         Assert.False(licence.IsValid("ZALVOTRO Untis Tool", "365"));
