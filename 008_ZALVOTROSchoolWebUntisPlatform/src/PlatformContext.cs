@@ -5,7 +5,6 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Security.Authentication;
 using System.Text.Json;
-using ZALVOTRO.Common.Configuration;
 using ZALVOTRO.Net.Http;
 using ZALVOTRO.School.WebUntis.Platform.Components.Schemas;
 

@@ -16,7 +16,7 @@ namespace ZALVOTRO.School.WebUntis.Platform
         }
 
         /// <summary>
-        /// APIURL keeps its default value. Only the school-specific values come from the arguments.
+        /// The API address is the school's WebUntis URL; the school-specific values come from the arguments.
         /// </summary>
         public PlatformConnection CreateConnection(
             Uri webUntisURL,
@@ -26,6 +26,7 @@ namespace ZALVOTRO.School.WebUntis.Platform
         {
             var connection = new PlatformConnection()
             {
+                APIURL = webUntisURL,
                 InterfacePassword = interfacePassword,
                 ClientID = clientID,
                 WebUntisURL = webUntisURL,

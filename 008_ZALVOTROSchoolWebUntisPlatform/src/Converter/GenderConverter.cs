@@ -25,8 +25,8 @@ namespace ZALVOTRO.School.WebUntis.Platform.Converter
             return myStr switch
             {
                 "female" => Gender.Female,
-                "Male" => Gender.Male,
-                "inter" => Gender.Inter,
+                "male" => Gender.Male,
+                "inter" => Gender.Diverse,
                 _ => throw new NotImplementedException()
             };
         }
@@ -46,9 +46,9 @@ namespace ZALVOTRO.School.WebUntis.Platform.Converter
                     break;
 
                 case Gender.Male:
-                    writer.WriteStringValue("Male");
+                    writer.WriteStringValue("male");
                     break;
-                case Gender.Inter:
+                case Gender.Diverse:
                     writer.WriteStringValue("inter");
                     break;
                 default:

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using ZALVOTRO.School.WebUntis.Platform.components.schemas;
 using ZALVOTRO.School.WebUntis.Platform.Converter;
 
 namespace ZALVOTRO.School.WebUntis.Platform.Components.Schemas

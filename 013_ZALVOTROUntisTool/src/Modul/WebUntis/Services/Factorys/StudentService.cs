@@ -3,9 +3,10 @@ using ZALVOTRO.Extensions;
 using ZALVOTRO.School;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.Untis.Abstraction;
-using ZALVOTRO.School.WebUntis.Platform.components.schemas;
+using ZALVOTRO.School.WebUntis.Platform.Components.Schemas;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
 using System.Runtime.CompilerServices;
+using ClassAssignment = ZALVOTRO.UntisTool.Modul.WebUntis.Models.ClassAssignment;
 
 namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys;
 

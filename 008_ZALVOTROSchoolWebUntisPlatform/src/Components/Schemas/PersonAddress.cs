@@ -1,0 +1,9 @@
+namespace ZALVOTRO.School.WebUntis.Platform.Components.Schemas
+{
+    /// <summary>
+    /// Anschrift einer Person.
+    /// </summary>
+    public class PersonAddress
+    {
+    }
+}
