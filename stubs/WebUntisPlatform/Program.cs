@@ -18,5 +18,4 @@ using var stopped = new ManualResetEventSlim();
 Console.CancelKeyPress += (_, e) => { e.Cancel = true; stopped.Set(); };
 AppDomain.CurrentDomain.ProcessExit += (_, _) => stopped.Set();
 stopped.Wait();
-server.Stop();
 return 0;
