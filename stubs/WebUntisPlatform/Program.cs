@@ -14,7 +14,7 @@ using var server = new PlatformServer();
 var url = server.Start(args[0], port);
 Console.WriteLine(url);
 
-using var stopped = new ManualResetEventSlim();
+var stopped = new ManualResetEventSlim();
 Console.CancelKeyPress += (_, e) => { e.Cancel = true; stopped.Set(); };
 AppDomain.CurrentDomain.ProcessExit += (_, _) => stopped.Set();
 stopped.Wait();
