@@ -18,12 +18,15 @@ using ZALVOTRO.UI.Windows.Services.Navigation;
 using ZALVOTRO.UntisTool.Contracts.Services;
 using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
 using ZALVOTRO.UntisTool.Modul.SchILD.ViewModels;
+using ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
 using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
+using ZALVOTRO.UntisTool.Services.Update;
 using ZALVOTRO.UntisTool.ViewModels;
 using ZALVOTRO.UntisTool.WPF.Modul.ASD.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.LBV.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.SchILD.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.Support.Views;
+using ZALVOTRO.UntisTool.WPF.Modul.Untis.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.UntStat.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.WebUntis.Views;
 using ZALVOTRO.UntisTool.WPF.Views;
@@ -125,10 +128,38 @@ internal sealed partial class App : Application
         // Support
         services.AddTransient<SupportPage>();
 
+        // Untis: Seite und die Fenster, die UntisViewModel über ShowWindow öffnet
+        services
+            .AddSingleton<UntisViewModel>()
+            .AddSingleton<UntisPage>()
+            .AddWindow<UntisDataViewModel, UntisDataWindow>()
+            .AddWindow<UntisUnterrichteViewModel, UntisUnterrichteWindow>()
+            .AddWindow<ZeitrasterFensterViewModel, UntisZeitrasterWindow>()
+            .AddTransient(typeof(UntisCustomViewModel<>))
+            .AddTransient<UntisCustomWindow>();
+        // UntisCustomViewModel<T> is generic; the window service looks up each closed type.
+        foreach (Type element in new[]
+        {
+            typeof(AbsenzViewModel), typeof(AbsenzgrundViewModel), typeof(AnrechnungViewModel),
+            typeof(AnrechnungsgrundViewModel), typeof(BeschreibungViewModel), typeof(FerienViewModel),
+            typeof(KlasseViewModel), typeof(KlausurViewModel), typeof(KurseinheitViewModel),
+            typeof(PeriodeViewModel), typeof(SchülergruppeViewModel), typeof(StundeFreiViewModel),
+            typeof(UnterrichtsfolgeViewModel), typeof(UnterrichtsgruppeViewModel),
+            typeof(VeranstaltungViewModel), typeof(VertretungViewModel),
+        })
+        {
+            services.AddSingleton(new WindowMapping(typeof(UntisCustomViewModel<>).MakeGenericType(element), typeof(UntisCustomWindow)));
+        }
+
         // Einstellungen und Updates
         services
             .AddSingleton<ISettingsService, Services.SettingsService>()
-            .AddSingleton<IUpdateService, Services.AutoUpdateService>();
+            .AddTransient<IView<UpdateViewModel>, UpdateView>()
+            .AddMsiUpdateService(new UpdateOptions
+            {
+                UpdateUrl = new Uri(context.Configuration["UpdateUrl"] ?? "https://updates.example/wp-content/uploads/app_update.xml"),
+                RegistryKeyPath = @"SOFTWARE\Policies\ZALVOTRO\ZALVOTRO_Untis_Tool",
+            });
     }
 
     /// <summary>
@@ -172,7 +203,8 @@ internal sealed partial class App : Application
             .Add("SchILD-NRW\\Kurs 42", "/Modul/SchiLD/Views/SchildKurs42SettingsView.xaml");
         OptionWindow.Pages
             .Add("Untis", "/Views/Settings/UntisSettingsView.xaml")
-            .Add("Untis\\Multiuser", "/Views/Settings/UntisMultiUserSettingsView.xaml");
+            .Add("Untis\\Multiuser", "/Views/Settings/UntisMultiUserSettingsView.xaml")
+            .Add("Untis\\Export", "/Views/Settings/UntisExportSettingsView.xaml");
 
         // Exit is hooked only after OnLaunched, so OnExit runs only for a host that has been
         // launched.

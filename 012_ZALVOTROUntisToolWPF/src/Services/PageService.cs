@@ -3,6 +3,7 @@ using ZALVOTRO.UntisTool.Modul.ASD.ViewModels;
 using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
 using ZALVOTRO.UntisTool.Modul.SchILD.ViewModels;
 using ZALVOTRO.UntisTool.Modul.Support.ViewModels;
+using ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
 using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
 using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels;
 using ZALVOTRO.UntisTool.ViewModels;
@@ -10,6 +11,7 @@ using ZALVOTRO.UntisTool.WPF.Modul.ASD.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.LBV.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.SchILD.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.Support.Views;
+using ZALVOTRO.UntisTool.WPF.Modul.Untis.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.UntStat.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.WebUntis.Views;
 using ZALVOTRO.UntisTool.WPF.Views;
@@ -45,6 +47,8 @@ internal class PageService : PageService<Page>
         Configure<ASDKlassenMappingListViewModel, DataGridPage>();
         Configure<ASDFächerMappingListViewModel, DataGridPage>();
         Configure<ASDLehrkräfteMappingListViewModel, DataGridPage>();
+        Configure<ASDUVDListViewModel, DataGridPage>();
+        Configure<ASDLehrerTxtListViewModel, DataGridPage>();
         //Modul LBV
         Configure<LBVViewModel, LBVPage>();
         Configure<LBVFächerMappingListViewModel, DataGridPage>();
@@ -66,5 +70,7 @@ internal class PageService : PageService<Page>
         Configure<WebUntisStudentViewModel, WebUntisStudentPage>();
         //Modul Support
         Configure<SupportViewModel, SupportPage>();
+        //Modul Untis
+        Configure<UntisViewModel, UntisPage>();
     }
 }

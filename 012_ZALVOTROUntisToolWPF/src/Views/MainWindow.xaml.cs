@@ -2,6 +2,13 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using ZALVOTRO.UntisTool.Modul.ASD.ViewModels;
+using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
+using ZALVOTRO.UntisTool.Modul.SchILD.ViewModels;
+using ZALVOTRO.UntisTool.Modul.Support.ViewModels;
+using ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
+using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
+using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels;
 using ZALVOTRO.UntisTool.ViewModels;
 
 namespace ZALVOTRO.UntisTool.WPF.Views;
@@ -11,6 +18,26 @@ internal partial class MainWindow : Window, INotifyPropertyChanged
     public event PropertyChangedEventHandler? PropertyChanged;
 
     public MainViewModel ViewModel { get; }
+
+    /// <summary>
+    /// The module view models (singletons), so the ribbon tabs bind their IsEnabled/IsVisible and
+    /// the mapping file commands.
+    /// </summary>
+    public MappingViewModel Mapping { get; } = App.GetService<MappingViewModel>();
+
+    public ASDViewModel ASD { get; } = App.GetService<ASDViewModel>();
+
+    public LBVViewModel LBV { get; } = App.GetService<LBVViewModel>();
+
+    public UntStatViewModel UntStat { get; } = App.GetService<UntStatViewModel>();
+
+    public SchILDViewModel SchILD { get; } = App.GetService<SchILDViewModel>();
+
+    public WebUntisViewModel WebUntis { get; } = App.GetService<WebUntisViewModel>();
+
+    public SupportViewModel Support { get; } = App.GetService<SupportViewModel>();
+
+    public UntisViewModel Untis { get; } = App.GetService<UntisViewModel>();
 
     /// <summary>
     /// DataContext is set before InitializeComponent so bindings resolve against the view model on
@@ -65,13 +92,17 @@ internal partial class MainWindow : Window, INotifyPropertyChanged
         ViewModel.NavigateToStartseite();
     }
 
-    private void StackPanel_Drop(object sender, DragEventArgs e)
+    /// <summary>
+    /// async void like every event handler: the import is awaited, so its errors reach the
+    /// application's unhandled-exception handler instead of vanishing with the task.
+    /// </summary>
+    private async void StackPanel_Drop(object sender, DragEventArgs e)
     {
         if (e.Data.GetDataPresent(DataFormats.FileDrop))
         {
             var files = (string[])e.Data.GetData(DataFormats.FileDrop);
             // Only the first dropped file is opened; the rest are ignored.
-            ViewModel.StartViewModel?.OpenFileAsync(files[0]);
+            await ViewModel.StartViewModel.OpenFileAsync(files[0]).ConfigureAwait(true);
         }
     }
 }
