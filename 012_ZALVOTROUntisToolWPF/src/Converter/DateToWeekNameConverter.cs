@@ -28,9 +28,9 @@ internal sealed class DateToWeekNameConverter : IValueConverter
 			// Checked before the single DateOnly so that lists, such as a ComboBox source, are
 			// converted item by item; the result is evaluated lazily.
 			case IEnumerable<DateOnly> enumerable:
-				return enumerable.Select(d => d.CalendarWeek(culture));
+				return enumerable.Select(d => DisplayFormatter.CalendarWeek(d, culture));
 			case DateOnly date:
-				return date.CalendarWeek(culture);
+				return DisplayFormatter.CalendarWeek(date, culture);
 		}
 
 		// Null or any other type leaves the target without a value.
@@ -49,7 +49,7 @@ internal sealed class DateToWeekNameConverter : IValueConverter
 	{
 		// A non-string value reaches the parser as null; what it returns then is decided by
 		// ParseCalendarWeek.
-		return (value as string).ParseCalendarWeek(culture);
+		return DisplayFormatter.ParseCalendarWeek(value as string, culture);
 	}
 
 	#endregion Methoden

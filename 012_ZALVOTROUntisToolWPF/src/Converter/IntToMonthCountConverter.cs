@@ -33,13 +33,13 @@ internal sealed class IntToMonthCountConverter : IValueConverter
 
 		if (value is int i)
 		{
-			return i.MonthCount(culture);
+			return DisplayFormatter.MonthCount(i, culture);
 		}
 
 		if (value is IEnumerable<int> enumerable)
 		{
 			// Lists are converted lazily item by item, for example as ComboBox entries.
-			return enumerable.Select(x => x.MonthCount(culture));
+			return enumerable.Select(x => DisplayFormatter.MonthCount(x, culture));
 		}
 
 		return DependencyProperty.UnsetValue;
@@ -57,7 +57,7 @@ internal sealed class IntToMonthCountConverter : IValueConverter
 	{
 		// A non-string value reaches the parser as null; its result then depends on
 		// ParseMonthCount.
-		return (value as string).ParseMonthCount(culture);
+		return DisplayFormatter.ParseMonthCount(value as string, culture);
 	}
 
 	#endregion Methoden

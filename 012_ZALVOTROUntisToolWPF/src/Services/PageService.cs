@@ -37,7 +37,6 @@ internal class PageService : PageService<Page>
         Configure<AbsenzgründeMappingListViewModel, DataGridPage>();
         Configure<AnrechnungsgründeMapplingListViewModel, DataGridPage>();
         Configure<FächerMappingListViewModel, DataGridPage>();
-        Configure<KlasseMappingViewModel, DataGridPage>();
         Configure<KlausurenMappingListViewModel, DataGridPage>();
         Configure<LehrkräfteMappingListViewModel, DataGridPage>();
         Configure<RäumeMappingListViewModel, DataGridPage>();

@@ -11,11 +11,11 @@ internal class DayOfWeekConverter : IValueConverter
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
         // Anything that is not a DayOfWeek, including null, gives null.
-        if (value is not DayOfWeek)
+        if (value is not DayOfWeek dayOfWeek)
             return null;
 
-        // Every DayOfWeek gives the same fixed text, whatever the day or culture.
-        return "DayOfWeek";
+        // The day's name in the binding's culture, e.g. "Montag" under de-DE.
+        return culture.DateTimeFormat.GetDayName(dayOfWeek);
     }
 
     /// <inheritdoc />
