@@ -32,6 +32,11 @@ public class FrameNode(string name) : NamedNode<Uri>(name), INotifyPropertyChang
     }
 
     /// <summary>
+    /// Ruft den im Baum angezeigten Titel, den Namen des Knotens, ab.
+    /// </summary>
+    public string Header => Name;
+
+    /// <summary>
     /// Ruft die dem Element zugeordnete Uri ab oder legt sie fest.
     /// </summary>
     public Uri Uri
@@ -58,10 +63,11 @@ public class FrameNode(string name) : NamedNode<Uri>(name), INotifyPropertyChang
         if (string.IsNullOrWhiteSpace(framePath))
             throw new ArgumentException("URI darf nicht leer sein.", nameof(framePath));
 
-        // Only paths starting with "pack:", in any case, become absolute URIs; everything else is
-        // relative and throws if it is not a valid relative URI.
+        // Application.LoadComponent accepts relative URIs only, so a "pack:" path (in any case) is
+        // reduced to its path part, e.g. "pack://application:,,,/A;component/P.xaml" to
+        // "/A;component/P.xaml"; everything else throws if it is not a valid relative URI.
         var uri = framePath.StartsWith("pack:", StringComparison.OrdinalIgnoreCase)
-            ? new Uri(framePath, UriKind.Absolute)
+            ? new Uri(new Uri(framePath, UriKind.Absolute).AbsolutePath, UriKind.Relative)
             : new Uri(framePath, UriKind.Relative);
 
         // The indexer of the base node places the URI under titlePath, creating child nodes

@@ -35,9 +35,9 @@ public partial class OptionWindow
 		// matches no node.
 		var nodePath = optionPath.Split(['\\'], StringSplitOptions.RemoveEmptyEntries);
 		FrameNode? node = null;
-		// Every top-level page with a Uri is checked against every segment. The last page whose
-		// header matches any segment wins.
-		foreach (var page in Pages.Where(n => n.Uri != null))
+		// Every page with a Uri (the root enumerates itself and all nodes below it) is checked
+		// against every segment. The last page whose header matches any segment wins.
+		foreach (var page in Pages.OfType<FrameNode>().Where(n => n.Uri != null))
 		{
 			foreach (var q in nodePath)
 			{
@@ -48,14 +48,18 @@ public partial class OptionWindow
 				}
 			}
 		}
-		// Scrolls the matched page into view once the tree has loaded. The selection is left
-		// unchanged.
+		// Selects the matched page (the tree binds IsSelected, which loads the page) and scrolls
+		// it into view once the tree has loaded.
 		if (node != null)
+		{
+			foreach (var page in Pages.OfType<FrameNode>())
+				page.IsSelected = page == node;
 			optionControl.tvPages.Loaded += (sender, e) =>
 			{
 				if (optionControl.tvPages.ItemContainerGenerator.ContainerFromItem(node) is TreeViewItem treeViewItem)
 					treeViewItem.BringIntoView();
 			};
+		}
 
 		// Resuming on the UI thread is required because saving touches the pages' controls.
 		var result = await FallbackHostExecutor.ExecuteAsync("Configuration", optionControl).ConfigureAwait(true);
