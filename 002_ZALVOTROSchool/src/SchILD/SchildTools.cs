@@ -27,16 +27,14 @@ public static class SchildTools
         };
 
     /// <summary>
-    /// Reads the file without a header line, even though the default settings declare one.
+    /// Reads the file by its header line, whose column names match the SchuelerID columns.
     /// </summary>
     public static IEnumerable<SchuelerID> LoadSchuelerIDs(string path)
     {
-        // Both the stream and the reader are disposed when this method returns, so the returned
-        // sequence must already be materialized by ReadRecords or it will fail when enumerated.
+        // The records are materialized before the stream and the reader are disposed.
         using var stream = new FileStream(path, FileMode.Open);
-        using var reader = new CSVReader<SchuelerID>(stream,
-            DefaultCSVSettings, hasHeader: false);
+        using var reader = new CSVReader<SchuelerID>(stream, DefaultCSVSettings);
 
-        return reader.ReadRecords();
+        return reader.ReadRecords().ToList();
     }
 }

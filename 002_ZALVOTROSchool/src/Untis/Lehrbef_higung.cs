@@ -1,19 +1,18 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using ZALVOTRO.Collections.ObjectModel;
 using ZALVOTRO.Core;
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis.Abstraction;
 
 namespace ZALVOTRO.School.Untis;
 
 /// <summary>
-///     Repräsentiert eine Lehrbefähigungen aus der GPU017 Datei.
+///     Repräsentiert eine Lehrbefähigungen aus der GPU008 Datei.
 /// </summary>
 [Table("GPU008.TXT")]
 public class Lehrbefähigung(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 {
 	/// <summary>Der Name der Datei.</summary>
-	public const string FileName = "GPU017.TXT";
+	public const string FileName = "GPU008.TXT";
 
 	/// <summary>Der Name des Fachs</summary>
 	public string FachName { get; private set; } = string.Empty;
@@ -32,14 +31,14 @@ public class Lehrbefähigung(Stundenplan plan) : CustomPeriodicUntisElement(plan
 	internal override void Import(ReadOnlySpan<string> cells)
 	{
 		// 1: Lehrkraft, 2: Fach, 3: MinKlasse, 4: MaxKlasse
-		this.TestCellCount(cells: cells, cellCount: 4);
+		this.TestCellCount(cells: cells, expectedCount: 4);
 
 		// The first cell names the teacher; the teacher is created on first mention, so
 		// qualifications may be read before the teacher file.
 		string lehrerName = cells[index: 0];
 
 		// Lehrer holen oder anlegen
-		Lehrer lehrer = this.Plan.Lehrer.GetOrAdd(key: lehrerName, newItem: new(plan: this.Plan, name: lehrerName));
+		Lehrer lehrer = this.Plan.Lehrer.GetOrAdd(key: lehrerName, value: new(plan: this.Plan, name: lehrerName));
 
 		// Fach setzen
 		this.FachName = cells[index: 1];

@@ -4,7 +4,6 @@ using System.Globalization;
 using ZALVOTRO.Collections.ObjectModel;
 using ZALVOTRO.Contact;
 using ZALVOTRO.Core;
-using ZALVOTRO.Extensions;
 using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.School.Untis.Collections;
 using ZALVOTRO.School.Untis.Contracts;
@@ -207,13 +206,13 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 	///     Gibt an ob der Lehrer Zeitwünsche hat.
 	/// </summary>
 	public PeriodicHandler<bool> HasZeitwünsche =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'Z'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'Z'));
 
 	/// <summary>
 	///     Gibt an ob der Zeitwunsch gesperrt ist.
 	/// </summary>
 	public PeriodicHandler<bool> IsFixed =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'X'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'X'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -228,7 +227,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsIgnored =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'i'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'i'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -243,7 +242,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsMarked =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'm'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'm'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -258,7 +257,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsNotPrintable =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'N'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'N'));
 	
 	/// <summary>
 	///     Gibt das Kürzel des Lehrers.
@@ -307,7 +306,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 
 		// The file row must have 41 cells; the base import runs first so the name is set before
 		// the per-period values.
-		this.TestCellCount(cells: cells, cellCount: 41);
+		this.TestCellCount(cells: cells, expectedCount: 41);
 		base.Import(cells: cells);
 		Periode periode = this.CurrentPeriod;
 		this.Nachname[periode] = cells[index: 1];
@@ -321,7 +320,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 		{
 			// Only a non-empty cell replaces the home room, so an empty cell keeps the room from
 			// an earlier row.
-			this.Raum = this.Plan.Räume.FindOrCreate(label: cells[index: 4]);
+			this.Raum = this.Plan.Räume.FindOrCreate(key: cells[index: 4]);
 		}
 
 		this.Kennzeichen[periode] = cells[index: 5];
@@ -356,7 +355,7 @@ public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeache
 		// period.
 		this.Geschlecht[periode] = cells[index: 30] switch
 		{
-			"0" => Gender.Other,
+			"0" => Gender.notSpecified,
 			"1" => Gender.Male,
 			"2" => Gender.Female,
 			_ => null

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using ZALVOTRO.Collections.ObjectModel;
 using ZALVOTRO.Core;
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis.Abstraction;
 
 namespace ZALVOTRO.School.Untis;
@@ -41,7 +40,7 @@ public class Pausenaufsicht(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 	internal override void Import(ReadOnlySpan<string> cells)
 	{
 		// 0: Gangname, 1: Lehrername, 2: Tag, 3: Stunde, 4: Punkte
-		this.TestCellCount(cells: cells, cellCount: 5);
+		this.TestCellCount(cells: cells, expectedCount: 5);
 
 		// The period is read before the base import runs.
 		Periode period = this.CurrentPeriod;
@@ -52,13 +51,13 @@ public class Pausenaufsicht(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 		if (string.IsNullOrEmpty(value: cells[index: 0]) == false)
 		{
 			this.Gang[period] =
-				this.Plan.Gänge.GetOrAdd(key: cells[index: 0], newItem: new(plan: this.Plan, name: cells[index: 0]));
+				this.Plan.Gänge.GetOrAdd(key: cells[index: 0], value: new(plan: this.Plan, name: cells[index: 0]));
 		}
 
 		if (string.IsNullOrEmpty(value: cells[index: 1]) == false)
 		{
 			this.Lehrer[period] =
-				this.Plan.Lehrer.GetOrAdd(key: cells[index: 1], newItem: new(plan: this.Plan, name: cells[index: 1]));
+				this.Plan.Lehrer.GetOrAdd(key: cells[index: 1], value: new(plan: this.Plan, name: cells[index: 1]));
 		}
 
 		int day = cells[index: 2]
@@ -73,7 +72,7 @@ public class Pausenaufsicht(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 
 		DayOfWeek dayOfWeek = (DayOfWeek)dayAsBit;
 
-		this.Position[period] = new(day: dayOfWeek, hour: hourIndex);
+		this.Position[period] = new(Day: dayOfWeek, Hour: hourIndex);
 
 		this.Punkte[period] = cells[index: 4]
 			.ParseOrDefault<int>();

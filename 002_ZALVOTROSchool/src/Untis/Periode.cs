@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using ZALVOTRO.Core;
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.School.Untis.Collections;
 

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using ZALVOTRO.Requires;
 
 namespace ZALVOTRO.School.Untis;
 

@@ -1,4 +1,3 @@
-using ZALVOTRO.Requires;
 
 namespace ZALVOTRO.School.Untis;
 

@@ -1,4 +1,3 @@
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis;
 
 namespace ZALVOTRO.School.Untis;

@@ -2,8 +2,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using ZALVOTRO.Collections;
 using ZALVOTRO.Collections.ObjectModel;
 using ZALVOTRO.Core;
-using ZALVOTRO.Extensions;
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.School.Untis.Collections;
 using ZALVOTRO.School.Untis.Contracts;
@@ -19,6 +17,24 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 {
 	/// <summary>Der Name der Datei.</summary>
 	public const string FileName = "GPU005.TXT";
+
+	/// <summary>Erzeugt eine neue Instanz.</summary>
+	public Raum(Stundenplan plan, string name)
+		: base(plan: plan, name: name)
+	{
+		this.Absenzen = [];
+		this.Langname = new(defaultValue: string.Empty);
+		this.Text = new(defaultValue: string.Empty);
+		this.Kennzeichen = new(defaultValue: string.Empty);
+		this.Ausweichraum = new();
+		this.Beschreibung = new();
+		// Each period gets its own list, because the import clears and fills it per period.
+		this.Gänge = new(valueFactory: () => []);
+		this.Raumgewicht = new();
+		this.Kapazität = new();
+		this.StatistikKennzeichen = new();
+		this.Abteilungen = new(plan: plan);
+	}
 
 	/// <inheritdoc/>
 	public ICollection<Absenz> Absenzen { get; }
@@ -66,7 +82,7 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 	///     Gibt an ob der Raum Zeitwünsche hat.
 	/// </summary>
 	public PeriodicHandler<bool> HasZeitwünsche =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'Z'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'Z'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -81,7 +97,7 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsMarked =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'm'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'm'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -96,7 +112,7 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsFixed =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'X'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'X'));
 
 	/// <summary>
 	///     Die Erklärung der Kennzeichen.
@@ -111,7 +127,7 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 	/// </list>
 	/// </remarks>
 	public PeriodicHandler<bool> IsNotPrintable =>
-		new(func: p => CustomPlanElement.HasFlag(value: this.Kennzeichen[p], flag: 'N'));
+		new(p => CustomPlanElement.HasFlag(flags: this.Kennzeichen[p], flag: 'N'));
 
 	public string? Alias { get; private set; }
 	
@@ -167,14 +183,14 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 	internal override void Import(ReadOnlySpan<string> cells)
 	{
 		// Room rows need 17 cells; the period is taken before the base import.
-		this.TestCellCount(cells: cells, cellCount: 17);
+		this.TestCellCount(cells: cells, expectedCount: 17);
 		Periode periode = this.CurrentPeriod;
 		base.Import(cells: cells);
 		this.Langname[periode] = cells[index: 1];
 		if (string.IsNullOrEmpty(value: cells[index: 2]) == false)
 		{
 			// An unknown alternative room is created from its label, so forward references work.
-			this.Ausweichraum[periode] = this.Plan.Räume.FindOrCreate(label: cells[index: 2]);
+			this.Ausweichraum[periode] = this.Plan.Räume.FindOrCreate(key: cells[index: 2]);
 		}
 
 		this.Kennzeichen[periode] = cells[index: 3];
@@ -196,7 +212,7 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 			// Requires GPUImportSettings to be set, since it is accessed with the null-forgiving
 			// operator.
 			this.Abteilungen.AddRange(
-				collection: this.Plan.Abteilungen.FindOrCreate(names: cells[index: 8]
+				items: this.Plan.Abteilungen.FindOrCreate(keys: cells[index: 8]
 					.Split(separator: this.Plan.GPUImportSettings!.LineSettings.Delimiter,
 						options: StringSplitOptions.None)));
 		}

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Diagnostics;
 using ZALVOTRO.Collections.ObjectModel;
-using ZALVOTRO.Requires;
 using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.School.Untis.Collections;
 
@@ -30,6 +29,12 @@ public class Schülergruppe(Stundenplan plan, string name) : NamedGlobalUntisEle
 	/// </summary>
 	public KlassenCollection Klassen { get; } = new(plan: plan);
 
+	/// <summary>
+	///     Ergibt die Schüler der zugeordneten Schulklassen.
+	/// </summary>
+	public IEnumerable<IStudent> GetStudents()
+		=> this.Plan.Studenten.Where(student => student.Klasse is not null && this.Klassen.Contains(item: student.Klasse));
+
 	/// <inheritdoc />
 	public override string? ToString()
 	{
@@ -40,7 +45,7 @@ public class Schülergruppe(Stundenplan plan, string name) : NamedGlobalUntisEle
 	internal override void Import(ReadOnlySpan<string> cells)
 	{
 		// 1: Kuerzel, 2: Langname, 3: Lernfach, 4: Schulklasse(n)
-		this.TestCellCount(cells: cells, cellCount: 4);
+		this.TestCellCount(cells: cells, expectedCount: 4);
 
 		// The name is overwritten from the row, so the constructor name only counts until import.
 		this.Name = cells[index: 0];
@@ -51,7 +56,7 @@ public class Schülergruppe(Stundenplan plan, string name) : NamedGlobalUntisEle
 		}
 		else
 		{
-			this.Fach = this.Plan.Fächer.GetOrAdd(key: cells[index: 2], newItem: new(plan: this.Plan, name: cells[index: 2]));
+			this.Fach = this.Plan.Fächer.GetOrAdd(key: cells[index: 2], value: new(plan: this.Plan, name: cells[index: 2]));
 		}
 
 		// The class list is rebuilt; cell 3 holds class names separated by tildes and is resolved
@@ -59,7 +64,7 @@ public class Schülergruppe(Stundenplan plan, string name) : NamedGlobalUntisEle
 		this.Klassen.Clear();
 		if (string.IsNullOrEmpty(value: cells[index: 3]) == false)
 		{
-			this.Klassen.ParseTildeSeperated(span: cells[index: 3].AsSpan(), source: this.Plan.Klassen);
+			this.Klassen.ParseTildeSeperated(value: cells[index: 3].AsSpan(), dictionary: this.Plan.Klassen);
 		}
 	}
 }

@@ -112,13 +112,13 @@ public class Student : NamedGlobalUntisElement , IStudent, IContact
 			// class object or creates it once.
 			Klasse = Plan.Klassen.GetOrAdd(cells[9], new Klasse(Plan, cells[9]));
 		}
-		// Codes 0 and 3 both map to Unknown; any other value, including empty, leaves the gender
+		// Codes 0 and 3 both map to notSpecified; any other value, including empty, leaves the gender
 		// null.
 		Gender = cells[10] switch
 		{
 			"1" => ZALVOTRO.Contact.Gender.Male,
 			"2" => ZALVOTRO.Contact.Gender.Female,
-			"3" or "0" => ZALVOTRO.Contact.Gender.Unknown,
+			"3" or "0" => ZALVOTRO.Contact.Gender.notSpecified,
 			_ => null,
 		};
 		if (cells[11].Length > 0)
@@ -157,7 +157,7 @@ public class Student : NamedGlobalUntisElement , IStudent, IContact
 					{
 						ZALVOTRO.Contact.Gender.Male => "1",
 						ZALVOTRO.Contact.Gender.Female => "2",
-						ZALVOTRO.Contact.Gender.Unknown => "3",
+						ZALVOTRO.Contact.Gender.notSpecified => "3",
 						_ => null
 					})
 					.Append(Optimierungskennzeichen)

@@ -2,7 +2,7 @@ using ZALVOTRO.Collections;
 using ZALVOTRO.Core;
 using ZALVOTRO.School.Untis.Collections;
 using ZALVOTRO.School.Untis.Events;
-using ZALVOTRO.School.Untis.Imports;
+using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.Text.CSV;
 
 using System;

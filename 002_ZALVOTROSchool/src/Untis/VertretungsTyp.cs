@@ -7,7 +7,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 /// Art der Vertretung.
 /// </summary>
-[TypeConverter(typeof(VertretungsTyp))]
+[TypeConverter(typeof(VertretungsTypeConverter))]
 public enum VertretungsTyp
 {
     /// <summary>RP Bereitschaft + Entfall</summary>

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Globalization;
 
-using ZALVOTRO.Core.Collections;
 
 namespace ZALVOTRO.School.Untis;
 

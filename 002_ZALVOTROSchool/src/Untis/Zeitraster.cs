@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 
 using ZALVOTRO.Core;
-using ZALVOTRO.Core.Collections;
 using ZALVOTRO.School.Untis.Abstraction;
 
 namespace ZALVOTRO.School.Untis;

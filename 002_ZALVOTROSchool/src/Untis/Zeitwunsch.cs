@@ -1,4 +1,3 @@
-using ZALVOTRO.Core.Collections;
 
 namespace ZALVOTRO.School.Untis;
 

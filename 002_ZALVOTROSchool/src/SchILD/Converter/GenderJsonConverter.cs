@@ -24,7 +24,7 @@ public class GenderJsonConverter : JsonConverter<Gender>
             "3" or "M" or "m" => Gender.Male,
             "4" or "W" or "w" => Gender.Female,
             "5" or "D" or "d" => Gender.Diverse,
-            "6" or "X" or "x" => Gender.NotDeclared,
+            "6" or "X" or "x" => Gender.notSpecified,
             _ => throw new NotImplementedException()
         };
     }
@@ -39,7 +39,7 @@ public class GenderJsonConverter : JsonConverter<Gender>
             case Gender.Male: writer.WriteStringValue("3"); break;
             case Gender.Female: writer.WriteStringValue("4"); break;
             case Gender.Diverse: writer.WriteStringValue("5"); break;
-            case Gender.NotDeclared: writer.WriteStringValue("6"); break;
+            case Gender.notSpecified: writer.WriteStringValue("6"); break;
             default: throw new NotImplementedException();
         }
     }

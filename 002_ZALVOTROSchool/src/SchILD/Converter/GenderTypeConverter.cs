@@ -22,10 +22,10 @@ public class GenderTypeConverter : TypeConverter
             // other text, including an empty string, throws.
             return s.Trim().ToUpperInvariant() switch
             {
-                "3" or "M" => Gender.male,
-                "4" or "W" => Gender.female,
-                "5" or "D" => Gender.divers,
-                "6" or "X" => Gender.other,
+                "3" or "M" => Gender.Male,
+                "4" or "W" => Gender.Female,
+                "5" or "D" => Gender.Diverse,
+                "6" or "X" => Gender.notSpecified,
                 _ => throw new NotImplementedException($"Das Geschlecht '{s}' ist in der SchILD-Logik nicht definiert."),
             };
         }
@@ -47,10 +47,10 @@ public class GenderTypeConverter : TypeConverter
             // Round trip: "W" reads as female, and female writes back as "4", not "W".
             return gender switch
             {
-                Gender.male => "3",
-                Gender.female => "4",
-                Gender.divers => "5",
-                Gender.other => "6",
+                Gender.Male => "3",
+                Gender.Female => "4",
+                Gender.Diverse => "5",
+                Gender.notSpecified => "6",
                 _ => throw new NotImplementedException(),
             };
         }

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using ZALVOTRO.Contact;
+using ZALVOTRO.School.SchILD.Converter;
 
 #pragma warning disable CS0169
 #pragma warning disable CA1002
@@ -17,9 +18,11 @@ public class SchuelerID : Schueler
     #region Generic Columns
 
     /// <summary>
-    /// Gender comes through GenderConverter. A null means no value was given.
+    /// Gender comes through GenderTypeConverter, which reads the SchILD codes. A null means no
+    /// value was given.
     /// </summary>
-    [TypeConverter(typeof(GenderConverter))]
+    [Column("Geschlecht")]
+    [TypeConverter(typeof(GenderTypeConverter))]
     public Gender? Geschlecht { get; set; }
 
     /// <summary>

@@ -31,6 +31,21 @@ public abstract class CustomPeriodicUntisElement<TKey>(Stundenplan plan)
     : CustomPeriodicUntisElement(plan), IKeyed<TKey>, IFormattable
     where TKey : IComparable
 {
+    #region Konstruktoren
+
+    /// <summary>
+    /// Erzeugt ein Element mit dem angegebenen Schlüssel.
+    /// </summary>
+    /// <param name="plan">Der <see cref="Stundenplan"/>, welchem dieses Element angehört.</param>
+    /// <param name="key">Der Schlüssel dieses Elements.</param>
+    protected CustomPeriodicUntisElement(Stundenplan plan, TKey key)
+        : this(plan)
+    {
+        Key = key;
+    }
+
+    #endregion
+
     #region Methoden
 
     /// <summary>

@@ -1,0 +1,48 @@
+namespace ZALVOTRO.School.Untis.XML;
+
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+[GeneratedCode("xsd", "4.8.3928.0")]
+[Serializable()]
+[DebuggerStepThrough()]
+[DesignerCategory("code")]
+[XmlType(Namespace = "https://untis.at/untis/XmlInterface")]
+public class XmlRoom : XmlBaseElement {
+    private string longnameField;
+
+    private int capacityField;
+
+    private bool capacityFieldSpecified;
+
+    public string longname {
+        get {
+            return this.longnameField;
+        }
+        set {
+            this.longnameField = value;
+        }
+    }
+
+    public int capacity {
+        get {
+            return this.capacityField;
+        }
+        set {
+            this.capacityField = value;
+        }
+    }
+
+    [XmlIgnore()]
+    public bool capacitySpecified {
+        get {
+            return this.capacityFieldSpecified;
+        }
+        set {
+            this.capacityFieldSpecified = value;
+        }
+    }
+}
