@@ -106,7 +106,7 @@ namespace ZALVOTRO.School.Untis
 				= new CSVLine(exportSettings)
 					.Append(Unterricht.Number).Append(Unterricht.Wochenstunden).Append(WochenstundenKlasse).Append(ersteKlasseImUnterricht ? WochenstundenLehrer : 0).Append(klasse?.Name)
 					.Append(Lehrer?.Name).Append(Fach?.Name).Append(String.Join("~", Fachräume))
-					.Append(Statistikkennzeichen.ElementAtOrNull(0)?.ToString()).Append(StudentsCount).Append(Wochenwert, "F5", NumberFormatInfo.InvariantInfo).Append(Unterricht.UnterrichtsGruppe?.Name).Append(_zeilentext[0])
+					.Append(Statistikkennzeichen?.ElementAtOrNull(0)?.ToString()).Append(StudentsCount).Append(Wochenwert, "F5", NumberFormatInfo.InvariantInfo).Append(Unterricht.UnterrichtsGruppe?.Name).Append(_zeilentext[0])
 					.Append(Zeilenwert?.Export).Append(Unterricht.DateRange.Start?.ToUntisString()).Append(Unterricht.DateRange.End?.ToUntisString()).Append(Jahreswert, "F5", NumberFormatInfo.InvariantInfo).Append(Unterricht.Text).Append()
 					.Append(String.Join("~", Stammräume)).Append(Unterricht.Beschreibung?.Name).Append().Append().Append(Unterricht.Kennzeichen).Append().Append()
 					.Append().Append(Unterricht.Doppelstunden.Start).Append(Unterricht.Doppelstunden.End).Append(Unterricht.Blockgröße[0]).Append().Append().Append(Statistikkennzeichen)
