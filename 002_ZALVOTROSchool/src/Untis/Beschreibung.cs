@@ -8,7 +8,16 @@ namespace ZALVOTRO.School.Untis;
 public class Beschreibung(Stundenplan plan, string name) : NamedGlobalUntisElement(plan, name)
 {
     /// <summary>
-    /// Not set by any code shown here.
+    /// Der Langname; gesetzt beim Import aus der master.txt.
     /// </summary>
     public string Langname { get; set; }
+
+    /// <summary>
+    /// Satz der master.txt: 0 Name, 1 Langname.
+    /// </summary>
+    internal override void Import(ReadOnlySpan<string> cells)
+    {
+        TestCellCount(cells, 2);
+        Langname = cells[1];
+    }
 }

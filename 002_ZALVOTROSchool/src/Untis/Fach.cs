@@ -113,4 +113,11 @@ public class Fach
 /// </summary>
 public class FachGruppe(Stundenplan plan, string name) : NamedGlobalUntisElement(plan, name)
 {
+    /// <summary>
+    /// Satz der master.txt: nur der Name (Zelle 0), der schon der Schlüssel ist.
+    /// </summary>
+    internal override void Import(ReadOnlySpan<string> cells)
+    {
+        TestCellCount(cells, 1);
+    }
 }

@@ -50,7 +50,7 @@ public class Periode : NamedGlobalUntisElement
 	public bool IsFixed { get; private set; }
 
 	/// <summary>Zeitraum.</summary>
-	public Range<DateOnly> Date { get; init; }
+	public Range<DateOnly> Date { get; set; }
 
 	/// <summary>Unterrichte.</summary>
 	public UnterrichtsCollection Unterrichte { get; }
@@ -62,6 +62,22 @@ public class Periode : NamedGlobalUntisElement
 	///     Gibt die Liste der Unterrichtsfolgen an, die für die gelöschten Stunden im Stundenplan verwendet werden.
 	/// </summary>
 	public NamedPeriodicUntisElementCollection<Unterrichtsfolge> Unterrichtsfolgen { get; }
+
+	/// <summary>
+	/// Liest den Periodensatz der master.txt: 0 Name, 1 Langname, 2 Von, 3 Bis (JJJJMMTT),
+	/// 4 Mutterperiode (Name einer zuvor gelesenen Periode), 5 Fixiert ("1").
+	/// </summary>
+	internal override void Import(ReadOnlySpan<string> cells)
+	{
+		TestCellCount(cells: cells, expectedCount: 4);
+		this.Langname = cells[index: 1];
+		this.Date = new(start: cells[index: 2].ParseUntisDate(), end: cells[index: 3].ParseUntisDate());
+		string mutter = cells.Length > 4 ? cells[index: 4] : string.Empty;
+		this.MutterPeriode = string.IsNullOrEmpty(value: mutter) == false
+			? this.Plan.Perioden.Find(match: periode => periode.Name == mutter)
+			: null;
+		this.IsFixed = cells.Length > 5 && cells[index: 5] == "1";
+	}
 
 	/// <summary>
 	/// Whether the date lies within this period's range.

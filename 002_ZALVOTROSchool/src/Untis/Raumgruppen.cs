@@ -14,4 +14,12 @@ public class Raumgruppen : NamedGlobalUntisElement
 		: base(plan: plan, name: name)
 	{
 	}
+
+	/// <summary>
+	/// Der Satz trägt nur den Namen (Zelle 0), der schon der Schlüssel ist.
+	/// </summary>
+	internal override void Import(ReadOnlySpan<string> cells)
+	{
+		this.TestCellCount(cells: cells, expectedCount: 1);
+	}
 }
