@@ -71,7 +71,7 @@ public class Periode : NamedGlobalUntisElement
 	{
 		TestCellCount(cells: cells, expectedCount: 4);
 		this.Langname = cells[index: 1];
-		this.Date = new(start: cells[index: 2].ParseUntisDate(), end: cells[index: 3].ParseUntisDate());
+		this.Date = new(cells[index: 2].ParseUntisDate(), cells[index: 3].ParseUntisDate());
 		string mutter = cells.Length > 4 ? cells[index: 4] : string.Empty;
 		this.MutterPeriode = string.IsNullOrEmpty(value: mutter) == false
 			? this.Plan.Perioden.Find(match: periode => periode.Name == mutter)
