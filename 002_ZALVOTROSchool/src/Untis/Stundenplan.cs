@@ -171,7 +171,7 @@ public class Stundenplan
     public NamedGlobalUntisElementCollection<Schülergruppe> Schülergruppen { get; private set; } = null!;
     public NamedGlobalUntisElementCollection<Beschreibung> Beschreibungen { get; private set; } = null!;
     public NamedGlobalUntisElementCollection<Gang> Gänge { get; private set; } = null!;
-    public NumberedGlobalUntisElementCollection<Veranstaltung> Veranstaltungen { get; private set; } = null!;
+    public VeranstaltungsCollection Veranstaltungen { get; private set; } = null!;
     public ZeitrasterCollection Zeitraster { get; private set; } = null!;
     public StundenFreiCollection StundenFrei { get; private set; } = null!;
 
@@ -224,8 +224,8 @@ public class Stundenplan
     #region Import
 
     /// <summary>
-    /// Liest einen Exportordner ein: master.xml (Kopfdaten, Zeitraster der Klassen, Lage der
-    /// Stunden), master.txt (Perioden, eigene Satzarten und die GPU-Dateien in ihrer
+    /// Liest einen Exportordner ein: master.xml (Kopfdaten, Zeitraster, Zeitraster der Klassen,
+    /// Lage der Stunden), master.txt (Perioden, eigene Satzarten und die GPU-Dateien in ihrer
     /// Reihenfolge), baut die Nachschlagelisten und löst <see cref="Loaded"/> aus. Ohne Fehler
     /// ist der Plan danach aktiv; mit gesammelten Fehlern wartet er auf
     /// <see cref="Activate"/> oder <see cref="Discard"/>.
@@ -247,6 +247,8 @@ public class Stundenplan
         UntisXmlDocument? xml = File.Exists(xmlPath) ? ReadXml(xmlPath) : null;
         if (xml?.general is { } general)
             ApplyGeneralSettings(general);
+        if (xml?.timeperiods is { } timeperiods)
+            ImportZeitraster(timeperiods, xmlPath);
 
         ImportMaster(directory, masterPath);
 
@@ -468,9 +470,6 @@ public class Stundenplan
                 periode.ID = Perioden.Count + 1;
                 Perioden.Add(periode);
                 break;
-            case "Zeitraster":
-                Zeitraster.FindOrCreate(cells[0]).Import(cells);
-                break;
             case "Beschreibung":
                 Beschreibungen.FindOrCreate(cells[0]).Import(cells);
                 break;
@@ -478,7 +477,8 @@ public class Stundenplan
                 Fachgruppen.FindOrCreate(cells[0]).Import(cells);
                 break;
             case "Veranstaltung":
-                Veranstaltungen.FindOrCreate(int.Parse(cells[0], NumberStyles.Integer, CultureInfo.InvariantCulture)).Import(cells);
+                // Wie in der VeranstaltungsCollection ist die Nummer in Zelle 1 der Schlüssel.
+                Veranstaltungen.FindOrCreate(int.Parse(cells[1], NumberStyles.Integer, CultureInfo.InvariantCulture)).Import(cells);
                 break;
             case "StundeFrei":
                 var stundeFrei = new StundeFrei(this);
@@ -540,6 +540,31 @@ public class Stundenplan
 
     private Periode RequirePeriode()
         => _periode ?? throw new FormatException("Periodische Datei ohne Periode.");
+
+    /// <summary>
+    /// Baut aus den Zeitrasterstunden (timeperiods) der master.xml die Zeitraster, je Raster und
+    /// Tag ein Satz "Name;Tag;hh:mm-hh:mm;…" in Stundenfolge, wie ihn Zeitraster.Import liest.
+    /// </summary>
+    private void ImportZeitraster(XmlTimegridSlot[] slots, string xmlPath)
+    {
+        string[] tage = ["SO", "MO", "DI", "MI", "DO", "FR", "SA"];
+        foreach (var tag in slots.GroupBy(slot => (Raster: slot.timegrid ?? "", slot.day)))
+        {
+            try
+            {
+                string[] cells = [tag.Key.Raster, tage[tag.Key.day % 7],
+                    .. tag.OrderBy(slot => slot.period).Select(slot => $"{ToTime(slot.starttime)}-{ToTime(slot.endtime)}")];
+                Zeitraster.FindOrCreate(tag.Key.Raster).Import(cells);
+            }
+            catch (Exception ex) when (ex is not UntisImportException and not OutOfMemoryException)
+            {
+                ReportImportError(ex, xmlPath, "timeperiod", null, null, tag.Key.Raster, rethrow: false);
+            }
+        }
+
+        // 745 → "07:45"
+        static string ToTime(int hhmm) => $"{hhmm / 100:00}:{hhmm % 100:00}";
+    }
 
     /// <summary>
     /// Übernimmt aus der master.xml die Zeitraster der Klassen und die Lage der Stunden
