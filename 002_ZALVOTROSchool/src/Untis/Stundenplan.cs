@@ -59,7 +59,8 @@ public class Stundenplan
     /// <summary>
     /// Wird ausgelöst, wenn alle Dateien eines Imports gelesen sind und die abgeleiteten
     /// Nachschlagelisten (<see cref="GehalteneStunden"/>, <see cref="VerplanteStunden"/>) stehen.
-    /// Die Elemente melden sich beim Einlesen an; danach werden die Anmeldungen verworfen.
+    /// Die Elemente melden sich beim Einlesen an; nach dem Auslösen werden alle Anmeldungen
+    /// verworfen, sodass jede nur einmal gerufen wird.
     /// </summary>
     public event EventHandler<PlanEventArgs>? Loaded;
 
@@ -334,7 +335,6 @@ public class Stundenplan
     {
         _importIssues.Clear();
         _unterrichtszähler = -1;
-        Loaded = null;
 
         FileName = "";
         UntisVersion = null;
