@@ -244,21 +244,28 @@ public class Stundenplan
 
         string masterPath = Path.Combine(directory, masterFileName);
         string xmlPath = Path.ChangeExtension(masterPath, "xml");
+        try
+        {
+            UntisXmlDocument? xml = File.Exists(xmlPath) ? ReadXml(xmlPath) : null;
+            if (xml?.general is { } general)
+                ApplyGeneralSettings(general);
+            if (xml?.timeperiods is { } timeperiods)
+                ImportZeitraster(timeperiods, xmlPath);
 
-        UntisXmlDocument? xml = File.Exists(xmlPath) ? ReadXml(xmlPath) : null;
-        if (xml?.general is { } general)
-            ApplyGeneralSettings(general);
-        if (xml?.timeperiods is { } timeperiods)
-            ImportZeitraster(timeperiods, xmlPath);
+            ImportMaster(directory, masterPath);
 
-        ImportMaster(directory, masterPath);
+            if (xml is not null)
+                ApplyXml(xml, xmlPath);
 
-        if (xml is not null)
-            ApplyXml(xml, xmlPath);
-
-        _periode = null;
-        BuildLookups();
-        RaiseLoaded();
+            BuildLookups();
+            RaiseLoaded();
+        }
+        finally
+        {
+            // Einzelne Dateien, die später nachgelesen werden (GPU014, GPU015), melden ihre
+            // Fehler wieder als Ausnahme.
+            _importOptions = UntisImportOptions.Default;
+        }
 
         if (_importIssues.Count == 0)
             Activate();

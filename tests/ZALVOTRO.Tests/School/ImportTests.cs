@@ -381,4 +381,19 @@ public sealed class ImportTests : IDisposable
         // Die schon geladenen Vertretungen bleiben unverändert.
         Assert.Equal(VertretungsTyp.StattVertretung, plan.Vertretungen[4].Art);
     }
+
+    [Fact]
+    public void UpdateGPU014_AfterCollectImport_ThrowsOnBadLine()
+    {
+        var plan = Load();
+        string dir = CopySample();
+        string path = Path.Combine(dir, "GPU014_neu.TXT");
+        File.WriteAllText(path, "8;20230105;1;;;\"SCH\";\"BEC\";;;;;;;;;;;0;;;;;\r\n");
+
+        var ex = Assert.Throws<UntisImportException>(() => plan.UpdateGPU014(path, Encoding.UTF8));
+
+        Assert.Equal(1, ex.Issue.LineNumber);
+        Assert.Empty(plan.ImportIssues);
+        Assert.False(plan.Vertretungen.Contains(8));
+    }
 }
