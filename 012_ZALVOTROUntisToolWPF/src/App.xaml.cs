@@ -20,7 +20,6 @@ using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
 using ZALVOTRO.UntisTool.Modul.SchILD.ViewModels;
 using ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
 using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
-using ZALVOTRO.UntisTool.Services.Update;
 using ZALVOTRO.UntisTool.ViewModels;
 using ZALVOTRO.UntisTool.WPF.Modul.ASD.Views;
 using ZALVOTRO.UntisTool.WPF.Modul.LBV.Views;
@@ -130,12 +129,10 @@ internal sealed partial class App : Application
 
         // Untis: Seite und die Fenster, die UntisViewModel über ShowWindow öffnet
         services
-            .AddSingleton<UntisViewModel>()
             .AddSingleton<UntisPage>()
             .AddWindow<UntisDataViewModel, UntisDataWindow>()
             .AddWindow<UntisUnterrichteViewModel, UntisUnterrichteWindow>()
             .AddWindow<ZeitrasterFensterViewModel, UntisZeitrasterWindow>()
-            .AddTransient(typeof(UntisCustomViewModel<>))
             .AddTransient<UntisCustomWindow>();
         // UntisCustomViewModel<T> is generic; the window service looks up each closed type.
         foreach (Type element in new[]
@@ -151,15 +148,10 @@ internal sealed partial class App : Application
             services.AddSingleton(new WindowMapping(typeof(UntisCustomViewModel<>).MakeGenericType(element), typeof(UntisCustomWindow)));
         }
 
-        // Einstellungen und Updates
+        // Einstellungen und der Dialog des Update-Dienstes (MsiUpdateService, registriert in 013)
         services
             .AddSingleton<ISettingsService, Services.SettingsService>()
-            .AddTransient<IView<UpdateViewModel>, UpdateView>()
-            .AddMsiUpdateService(new UpdateOptions
-            {
-                UpdateUrl = new Uri(context.Configuration["UpdateUrl"] ?? "https://updates.example/wp-content/uploads/app_update.xml"),
-                RegistryKeyPath = @"SOFTWARE\Policies\ZALVOTRO\ZALVOTRO_Untis_Tool",
-            });
+            .AddTransient<IView<UpdateViewModel>, UpdateView>();
     }
 
     /// <summary>
