@@ -1,5 +1,4 @@
 using ZALVOTRO.Configuration.Windows;
-using ZALVOTRO.Configuration.Windows.Interfaces;
 
 using Microsoft.Extensions.DependencyInjection;
 

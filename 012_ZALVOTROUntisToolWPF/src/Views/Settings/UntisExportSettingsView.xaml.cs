@@ -37,9 +37,9 @@ internal partial class UntisExportSettingsView : UserControl, ISettingPage
 
         // Quote flags are split into three check boxes here and combined again in UpdateSource.
         Quotes q = ExportSettings.LineSettings.QuoteFlags;
-        cbQuoteStrings.IsChecked = q.HasFlag(Quotes.WhenStringType);
-        cbQuoteEmpty.IsChecked = q.HasFlag(Quotes.ForEmpty);
-        cbQuoteNull.IsChecked = q.HasFlag(Quotes.ForNull);
+        cbQuoteStrings.IsChecked = q.HasFlag(Quotes.Strings);
+        cbQuoteEmpty.IsChecked = q.HasFlag(Quotes.EmptyStrings);
+        cbQuoteNull.IsChecked = q.HasFlag(Quotes.NullStrings);
 
         DataContext = this;
     }
@@ -56,9 +56,9 @@ internal partial class UntisExportSettingsView : UserControl, ISettingPage
 
         // Starts from None so that cleared check boxes also clear their flag.
         Quotes q = Quotes.None;
-        if (cbQuoteStrings.IsChecked == true) q |= Quotes.WhenStringType;
-        if (cbQuoteEmpty.IsChecked == true) q |= Quotes.ForEmpty;
-        if (cbQuoteNull.IsChecked == true) q |= Quotes.ForNull;
+        if (cbQuoteStrings.IsChecked == true) q |= Quotes.Strings;
+        if (cbQuoteEmpty.IsChecked == true) q |= Quotes.EmptyStrings;
+        if (cbQuoteNull.IsChecked == true) q |= Quotes.NullStrings;
 
         ExportSettings.LineSettings.QuoteFlags = q;
     }
