@@ -66,7 +66,7 @@ public sealed partial class XamlBindingTests
         }
 
         Assert.True(checkedViews > 30, $"nur {checkedViews} Views geprüft");
-        Assert.Empty(errors);
+        Assert.True(errors.Count == 0, string.Join(Environment.NewLine, errors));
     }
 
     [Fact]
