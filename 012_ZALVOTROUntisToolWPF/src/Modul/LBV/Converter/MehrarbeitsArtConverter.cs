@@ -94,14 +94,14 @@ internal sealed class MehrarbeitsArtTypeConverter : TypeConverter
 	{
 		if (destinationType == typeof(string) && value is MehrarbeitsArt typedValue)
 		{
-			// Unknown maps to an empty text, while values outside the listed members, such as an
+			// neutral maps to an empty text, while values outside the listed members, such as an
 			// undefined numeric cast, show "-unbekannt-".
 			return typedValue switch
 			{
-				MehrarbeitsArt.Unknown => string.Empty,
+				MehrarbeitsArt.neutral => string.Empty,
 				MehrarbeitsArt.TeilzeitPositiv => "Teilzeit Positiv",
 				MehrarbeitsArt.TeilzeitNegativ => "Teilzeit Negativ",
-				MehrarbeitsArt.TeilzeitUebertrag => "Teilzeit Verrechnet",
+				MehrarbeitsArt.Verrechnet => "Teilzeit Verrechnet",
 				MehrarbeitsArt.VollzeitPositiv => "Vollzeit Positiv",
 				MehrarbeitsArt.VollzeitNegativ => "Vollzeit Negativ",
 				_ => "-unbekannt-",

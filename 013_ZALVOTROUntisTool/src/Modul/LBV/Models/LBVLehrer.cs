@@ -229,7 +229,7 @@ public sealed partial class LBVLehrer
             MonateImZeitraum = [];
             MehrarbeitImZeitraum = 0;
             // With no start month, errors still take precedence over "no overtime".
-            ErgebnisImZeitraum = Hinweise.HasAny ? LBVErgebnis.Fehler : LBVErgebnis.KeineMehrarbeit;
+            ErgebnisImZeitraum = Hinweise.HasAny ? LBVErgebnis.Hinweise : LBVErgebnis.KeineMehrarbeit;
             return;
         }
         
@@ -243,11 +243,11 @@ public sealed partial class LBVLehrer
         MehrarbeitImZeitraum = MonateImZeitraum.Sum(m => m.Abrechnung?.Mehrarbeit ?? 0);
         // Priority: errors, then billable, then any overtime, otherwise none.
         ErgebnisImZeitraum = Hinweise.HasAny 
-            ? LBVErgebnis.Fehler 
+            ? LBVErgebnis.Hinweise 
             : IsAbrechnungsfähigIn(range) 
-                ? LBVErgebnis.Abrechenbar 
+                ? LBVErgebnis.Abrechnung 
                 : HasMehrarbeitIn(range) 
-                    ? LBVErgebnis.Mehrarbeit
+                    ? LBVErgebnis.UnterBagatellgrenze
                     : LBVErgebnis.KeineMehrarbeit;
     }
 }

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using ZALVOTRO.UntisTool.Properties;
 
 using System.ComponentModel;
 using System.IO;
@@ -66,9 +65,9 @@ public partial class LBVSettings : ObservableObject
   [ObservableProperty] public partial RoundingMode RundungBagatellgrenze { get; set; }
 
   /// <summary>
-  /// Same description as the rounding setting; the flag defaults to true.
+  /// The flag defaults to true.
   /// </summary>
-  [Description("Rundungslogik für die Bagatellgrenze")]
+  [Description("Mehrarbeit bei Teilzeitkräften wochenweise verrechnen")]
   [ObservableProperty] public partial bool TeilzeitWochenweise { get; set; } = true;
 
   [Description("Entfälle/Freisetzungen bei Teilzeitkräften nicht werten")]

@@ -269,7 +269,7 @@ public sealed class LBVService(
         return Werten(mehrarbeit);
     }
 
-    private static Mehrarbeit Create(IMehrarbeitsItem item, string source, Fach? fach, IEnumerable<Klasse>? klassen,
+    private static Mehrarbeit Create(IMehrarbeitsItem item, string source, Fach? fach, IReadOnlyCollection<Klasse>? klassen,
         Absenzgrund? grund, MehrarbeitOptions options)
     {
         var position = item.Position;
@@ -281,7 +281,7 @@ public sealed class LBVService(
             Position = position,
             Source = source,
             Fach = fach!,
-            Klassen = klassen?.ToList() ?? [],
+            Klassen = klassen!,
             Text = item.Text ?? string.Empty,
             IsGrundLangfristig = grund is not null && options.AbsenzgründeMappings.FindOrDefault(grund)?.IsGrundLangfristig == true,
         };

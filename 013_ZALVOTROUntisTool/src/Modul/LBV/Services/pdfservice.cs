@@ -11,6 +11,7 @@ using System.Threading;
 using iTextSharp.text.pdf;
 using static ZALVOTRO.Core.DateTimeExtensions;
 using ZALVOTRO.ComponentModel.MVVM.Services;
+using ZALVOTRO.UI.Contracts.Services;
 
 namespace ZALVOTRO.UntisTool.Modul.LBV.Services
 {
@@ -20,8 +21,8 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
     /// </summary>
     public sealed class PDFService
     {
-        static readonly string s_lBV_Vorlage_FileName = Product.ApplicationFile(AppDomain.CurrentDomain, "LBV-Vorlage.pdf");
-        static readonly string s_lBV_Vorlage_Ref_FileName = Product.ApplicationFile(AppDomain.CurrentDomain, "LBV-Vorlage_Ref.pdf");
+        readonly string _lBV_Vorlage_FileName;
+        readonly string _lBV_Vorlage_Ref_FileName;
         private ISetting<LBVSettings> als;
         private ISetting<ZALVOTRO.UntisTool.Models.UserSettings> alt;
         /// <summary>
@@ -35,14 +36,25 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
         /// </summary>
         private const string Leerwert = " ";
 
-        public PDFService(ISetting<LBVSettings> lbvSettings, ISetting<ZALVOTRO.UntisTool.Models.UserSettings> userSettings)
+        public PDFService(ISetting<LBVSettings> lbvSettings, ISetting<ZALVOTRO.UntisTool.Models.UserSettings> userSettings, IApplicationService applicationService)
         {
+            // The templates ship beside the program.
+            _lBV_Vorlage_FileName = applicationService.GetApplicationFile("LBV-Vorlage.pdf");
+            _lBV_Vorlage_Ref_FileName = applicationService.GetApplicationFile("LBV-Vorlage_Ref.pdf");
             als = lbvSettings;
             alt = userSettings;
         }
 
         static void RemoveBorders(AcroFields fields, IEnumerable<string> fieldNames)
         {
+            foreach (string fieldName in fieldNames)
+            {
+                if (fields.Fields.ContainsKey(fieldName))
+                {
+                    // A null border colour removes the border from the field's appearance.
+                    fields.SetFieldProperty(fieldName, "bordercolor", null, null);
+                }
+            }
         }
 
         static void SetTextSize(AcroFields fields, IEnumerable<string> fieldNames, float textSize)
@@ -275,7 +287,7 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
 
             // The same flag picks both the template and the fill routine. The two must stay in
             // sync, since field names differ between the forms.
-            string templatePath = lehrkraft.IsReferendar == true ? s_lBV_Vorlage_Ref_FileName : s_lBV_Vorlage_FileName;
+            string templatePath = lehrkraft.IsReferendar == true ? _lBV_Vorlage_Ref_FileName : _lBV_Vorlage_FileName;
             using FileStream output = new(filepath, FileMode.Create);
             using PdfReader reader = new(templatePath);
             // Removes usage rights so that stamping does not break the reader-enabled form.

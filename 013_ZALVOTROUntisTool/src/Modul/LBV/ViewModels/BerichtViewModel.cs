@@ -137,11 +137,11 @@ public sealed partial class BerichtViewModel : ObservableObject
         // A report always covers exactly one month: the range starts and ends at Monat.
         var range = new Range<MonthYear>(Monat, Monat);
         var options = new PickFileOptions(
-            defaultFileName: ZALVOTRO.UntisTool.Modul.LBV.Services.BerichtDruckService.GetFilename(Lehrer, range),
-            title: "Bericht speichern",
-            filter: "PDF-Datei (.pdf)|*.pdf|Alle Dateien (*.*)|*.*",
-            defaultExtension: ".pdf",
-            initialDirectory: Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments));
+            SuggestedFileName: ZALVOTRO.UntisTool.Modul.LBV.Services.BerichtDruckService.GetFilename(Lehrer, range),
+            Title: "Bericht speichern",
+            Filter: "PDF-Datei (.pdf)|*.pdf|Alle Dateien (*.*)|*.*",
+            DefaultExt: ".pdf",
+            InitialDirectory: Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments));
         // A cancelled dialog returns null, and then nothing is written.
         if (await dialogService.PickSaveFileAsync(options).ConfigureAwait(true) is { } path)
             printService.Print(path, Lehrer, range);

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Services;
-using ZALVOTRO.UntisTool.Settings;
 using ZALVOTRO.UntisTool.ViewModels;
 using System.Collections;
 using System.Linq;

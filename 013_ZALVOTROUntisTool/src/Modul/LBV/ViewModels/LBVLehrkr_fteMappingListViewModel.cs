@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Modul.LBV.Services;
 using ZALVOTRO.UntisTool.Services;
-using ZALVOTRO.UntisTool.Settings;
 using ZALVOTRO.UntisTool.ViewModels;
 using System.Collections;
 using System.Linq;

@@ -39,7 +39,7 @@ public sealed partial class LBVViewModel(
     IPageService pageService,
     IServiceProvider serviceProvider,
     ILogger<LBVViewModel> logger)
-    : ModulViewModel, IRecipient<PlanStatusChangedMessage>
+    : ModulViewModel(logger), IRecipient<PlanStatusChangedMessage>
 {
     private readonly Stundenplan                         stundeplan      = stundenplan;
     private readonly LBVSessionContext                   context         = lbvContext;
@@ -594,10 +594,10 @@ public sealed partial class LBVViewModel(
     private async Task ExportExcelAsync()
     {
         var options = new PickFileOptions(
-            defaultFileName: $"Übersicht Mehrarbeit {context.StartMonat} ({context.AnzahlMonate} Monate).xlsx",
-            title: "Übersicht Mehrarbeit speichern unter...",
-            filter: "Excel-Datei (*.xlsx)|*.xlsx|Alle Dateien (*.*)|*.*",
-            defaultExtension: ".xlsx");
+            SuggestedFileName: $"Übersicht Mehrarbeit {context.StartMonat} ({context.AnzahlMonate} Monate).xlsx",
+            Title: "Übersicht Mehrarbeit speichern unter...",
+            Filter: "Excel-Datei (*.xlsx)|*.xlsx|Alle Dateien (*.*)|*.*",
+            DefaultExt: ".xlsx");
 
         string? filePath = await fileDialogService.PickSaveFileAsync(options);
 

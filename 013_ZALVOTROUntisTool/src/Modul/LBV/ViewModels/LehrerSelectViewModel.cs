@@ -63,7 +63,7 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.ViewModels
 		public required partial MonthYear StartMonat { get; set; }
 
 		public IEnumerable<MonthYear> StartMonatSource =>
-			new Range<MonthYear>(_schuljahr.Start, _schuljahr.End).Months();
+			new Range<MonthYear>((MonthYear)_schuljahr.Start, (MonthYear)_schuljahr.End).Months();
 
 		[ObservableProperty]
 		private LehrerSelectMode selectMode = LehrerSelectMode.Abrechnungsfähig;

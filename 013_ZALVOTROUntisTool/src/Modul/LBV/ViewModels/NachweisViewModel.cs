@@ -201,15 +201,17 @@ public sealed partial class NachweisViewModel(Stundenplan stundenplan, LBVSessio
 
         // Shallow copy, so edits below don't mutate the displayed Nachweis; Nachweis is a record
         // and the user's field values overwrite those computed by Create.
-        Nachweis result = Nachweis with { };
-        result.Dienstbezeichnung = Dienstbezeichnung;
-        result.Besoldungsgruppe = Besoldungsgruppe;
-        result.SchuleUndSchulform = SchuleUndSchulform;
-        result.VergütungJeEinzelstunde = VergütungJeEinzelstunde;
-        result.MehrarbeitAndereSchule = MehrarbeitAndereSchule;
-        result.AnzahlAndereSchulen = AnzahlAndereSchulen;
-        result.NebenamtlicherUnterricht = NebenamtlicherUnterricht;
-        result.AnzahlNebenamtSchulen = AnzahlNebenamtSchulen;
+        Nachweis result = Nachweis with
+        {
+            Dienstbezeichnung = Dienstbezeichnung,
+            Besoldungsgruppe = Besoldungsgruppe,
+            SchuleUndSchulform = SchuleUndSchulform,
+            VergütungJeEinzelstunde = VergütungJeEinzelstunde,
+            MehrarbeitAndereSchule = MehrarbeitAndereSchule,
+            AnzahlAndereSchulen = AnzahlAndereSchulen,
+            NebenamtlicherUnterricht = NebenamtlicherUnterricht,
+            AnzahlNebenamtSchulen = AnzahlNebenamtSchulen,
+        };
 
         PickFileOptions options = new(
             NachweisService.GetFilename(result),
