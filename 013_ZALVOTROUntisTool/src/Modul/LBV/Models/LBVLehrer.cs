@@ -44,8 +44,11 @@ public sealed partial class LBVLehrer
 
     public ICollection<Absenz> Absenzen => Lehrer.Absenzen; 
 
+    /// <summary>
+    /// The same checks as the teacher mapping page: the plan's and the <see cref="LehrkraftService"/>'s.
+    /// </summary>
     public IEnumerable<ValidationResult> Validate(ValidationContext validationContext) =>
-        LehrerExtender.Validate(Lehrer);
+        LehrerExtender.Validate(Lehrer).Concat(_lehrkraftService.Validate(Lehrer));
 
     public AbrechnungsCollection Abrechnungen { get; }
     

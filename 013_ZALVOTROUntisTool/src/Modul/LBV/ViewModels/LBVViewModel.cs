@@ -256,7 +256,7 @@ public sealed partial class LBVViewModel(
         AnzahlMitHinweisen             = LehrerCollection.Count(l => l.ErgebnisImZeitraum == LBVErgebnis.Hinweise);
     }
 
-    public MappingBereichSelection ZuordnungSelection { get; } = new(ZuordnungBereiche);
+    public MappingBereichSelection ZuordnungSelection { get; } = new(serviceProvider, ZuordnungBereiche);
 
     public static IReadOnlyList<MappingBereich> ZuordnungBereiche { get; } =
     [
