@@ -64,7 +64,10 @@ public partial class BerichtMailService
             throw new ArgumentException($"E-Mail Adresse für \"{lehrkraft.Nachname}, {lehrkraft.Vorname}\" falsch oder nicht eingetragen");
         }
 
-        var dateiname = $"{lehrkraft.Kurzname}_{range.Start:yyyy_MM}.pdf";
+        // A report over several months is named by its first and last month.
+        var isEinMonat = range.Start == range.End;
+        var dateiname = isEinMonat ? $"{lehrkraft.Kurzname}_{range.Start:yyyy_MM}.pdf" : $"{lehrkraft.Kurzname}_{range.Start:yyyy_MM}-{range.End:yyyy_MM}.pdf";
+        var zeitraum = isEinMonat ? $"{range.Start}" : $"{range.Start} - {range.End}";
 
         // The stream is not disposed on success, because the attachment in the returned message
         // reads from it; the caller disposes it by disposing the message.
@@ -77,10 +80,10 @@ public partial class BerichtMailService
             pdfStream.Position = 0;
 
             var body = $"Sehr geehrte(r) {lehrkraft.Vorname} {lehrkraft.Nachname},\n\n" +
-                $"im Anhang dieser Mail befindet sich die Mehrarbeitsabrechnung für den Zeitraum {range.Start}. \n\n" +
+                $"im Anhang dieser Mail befindet sich die Mehrarbeitsabrechnung für den Zeitraum {zeitraum}. \n\n" +
                 $"Ihr ZALVOTRO Untis Tool";
 
-            var subject = $"Mehrarbeitsabrechnung {range.Start}";
+            var subject = $"Mehrarbeitsabrechnung {zeitraum}";
 
             var message = new MailMessage()
             {

@@ -139,8 +139,10 @@ public sealed partial class LBVViewModel(
     private void UpdateColumns()
     {
         // The range is inclusive of both ends, so AnzahlMonate 3 from StartMonat March gives March
-        // to May; AnzahlMonate 0 would put the end one month before the start.
-        Range<MonthYear> range = (context.StartMonat, context.StartMonat + (context.AnzahlMonate - 1));
+        // to May. Without a plan the start month is empty and so is the range.
+        Range<MonthYear> range = context.StartMonat.IsEmpty
+            ? (MonthYear.Empty, MonthYear.Empty)
+            : (context.StartMonat, context.StartMonat + (context.AnzahlMonate - 1));
 
         // Each teacher's check is recalculated before the key figures are summed, because
         // UpdateKennzahlen counts by ErgebnisImZeitraum and the per-teacher months.
@@ -151,8 +153,9 @@ public sealed partial class LBVViewModel(
 
         UpdateKennzahlen(range);
         // Views rebuild their month columns from this message; it is sent last so they see updated
-        // teachers and figures.
-        Messenger.Send(new RebuildColumnsMessage(range));
+        // teachers and figures. An empty range has no months to build columns from.
+        if (!range.Start.IsEmpty)
+            Messenger.Send(new RebuildColumnsMessage(range));
     }
 
     private async Task UpdateLehrerCollectionAsync()
