@@ -8,7 +8,7 @@ namespace ZALVOTRO.Tests.LBV;
 // Test doubles for the UI services the WPF host hands in: they answer as a user would.
 
 /// <summary>Notes every box; questions are answered with <see cref="Answer"/>.</summary>
-internal sealed class MessageBoxDouble : IMessageBoxService
+public sealed class MessageBoxDouble : IMessageBoxService
 {
     public List<string> Informations { get; } = [];
     public List<string> Warnings { get; } = [];
@@ -24,7 +24,7 @@ internal sealed class MessageBoxDouble : IMessageBoxService
 }
 
 /// <summary>The save dialog answers with <see cref="SavePath"/>; the suggested name is kept.</summary>
-internal sealed class FileDialogDouble : IFileDialogService
+public sealed class FileDialogDouble : IFileDialogService
 {
     public string? SavePath { get; set; }
     public PickFileOptions? LastOptions { get; private set; }
@@ -40,7 +40,7 @@ internal sealed class FileDialogDouble : IFileDialogService
 }
 
 /// <summary>A dialog is confirmed after <see cref="OnShow"/> has filled it in.</summary>
-internal sealed class ViewDialogDouble : IViewDialogService
+public sealed class ViewDialogDouble : IViewDialogService
 {
     public Func<object, bool> OnShow { get; set; } = _ => true;
 
@@ -49,24 +49,24 @@ internal sealed class ViewDialogDouble : IViewDialogService
 }
 
 /// <summary>Runs the action at once, without cancel; tells when the last run has ended.</summary>
-internal sealed class ProgressDialogDouble : IProgressDialogService
+public sealed class ProgressDialogDouble : IProgressDialogService
 {
     public async Task RunAsync(Func<IProgress<ProgressData>, CancellationToken, Task> action, bool canCancel = true)
         => await action(new Progress<ProgressData>(), CancellationToken.None);
 }
 
-internal sealed class WindowDouble : IWindowService
+public sealed class WindowDouble : IWindowService
 {
     public void ShowWindow<TViewModel>(Action<TViewModel>? setup = null, bool forceNew = false) where TViewModel : class { }
 }
 
-internal sealed class PageDouble : IPageService
+public sealed class PageDouble : IPageService
 {
     public object? GetPage(Type viewModelType) => null;
     public Type? GetPageType(Type viewModelType) => null;
 }
 
-internal sealed class ApplicationDouble : IApplicationService
+public sealed class ApplicationDouble : IApplicationService
 {
     public void Shutdown(int exitCode = 0) { }
     public string GetBaseDirectory() => AppContext.BaseDirectory;
