@@ -48,7 +48,7 @@ public sealed class ViewDialogDouble : IViewDialogService
         where TViewModel : class => Task.FromResult(OnShow(viewModel));
 }
 
-/// <summary>Runs the action at once, without cancel; tells when the last run has ended.</summary>
+/// <summary>Runs the action at once, without cancel.</summary>
 public sealed class ProgressDialogDouble : IProgressDialogService
 {
     public async Task RunAsync(Func<IProgress<ProgressData>, CancellationToken, Task> action, bool canCancel = true)

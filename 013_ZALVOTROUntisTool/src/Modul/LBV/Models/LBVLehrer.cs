@@ -241,7 +241,7 @@ public sealed partial class LBVLehrer
         // a range adds nothing to Abrechnungen.
         monate.AddRange(range.Months().Select(monat => new LBVMonat(monat, 
             Abrechnungen.TryGetValue(monat, out var abrechnung) ? abrechnung : null)));
-        MonateImZeitraum = new AsReadOnlyList<LBVMonat>(monate);
+        MonateImZeitraum = new System.Collections.ObjectModel.ReadOnlyCollection<LBVMonat>(monate);
         // Null settlements count as zero; e.g. months with 3, none and 2 sum to 5.
         MehrarbeitImZeitraum = MonateImZeitraum.Sum(m => m.Abrechnung?.Mehrarbeit ?? 0);
         // Priority: errors, then billable, then any overtime, otherwise none.
