@@ -25,7 +25,7 @@ public sealed class LBVCollection : ICollectionFixture<LBVFixture>
 
 /// <summary>
 /// The program's host (013 <see cref="App"/>) with the UI doubles, the sample plan imported and,
-/// for six of its teachers, master data and substitutions (GPU014) of one month added.
+/// for four of its teachers, master data and substitutions (GPU014) added.
 /// </summary>
 public sealed class LBVFixture : IDisposable
 {
@@ -48,12 +48,12 @@ public sealed class LBVFixture : IDisposable
     public Lehrer Entfälle { get; }
     /// <summary>Five substitutions but neither birthday nor personnel number.</summary>
     public Lehrer OhneDaten { get; }
-    /// <summary>The teacher the others cover for.</summary>
+    /// <summary>
+    /// The teacher the others cover for; has a supervision (Betreuung) and a release (Freisetzung)
+    /// with unequal values in <see cref="Monat"/> and three substitutions, exactly the limit, two
+    /// months later.
+    /// </summary>
     public Lehrer Vertretener { get; }
-    /// <summary>A supervision (Betreuung) and a release (Freisetzung) with unequal values.</summary>
-    public Lehrer Regeln { get; }
-    /// <summary>Three substitutions: exactly the limit.</summary>
-    public Lehrer Bagatelle { get; }
 
     public LBVFixture()
     {
@@ -90,18 +90,19 @@ public sealed class LBVFixture : IDisposable
         if (Plan.IsImportPending)
             Plan.Activate();
 
-        var lehrer = Plan.Lehrer.Where(l => l.Name != "?").OrderBy(l => l.Name, StringComparer.Ordinal).Take(6).ToList();
-        (Vollzeit, Entfälle, OhneDaten, Vertretener, Regeln, Bagatelle) = (lehrer[0], lehrer[1], lehrer[2], lehrer[3], lehrer[4], lehrer[5]);
+        var lehrer = Plan.Lehrer.Where(l => l.Name != "?").OrderBy(l => l.Name, StringComparer.Ordinal).Take(4).ToList();
+        (Vollzeit, Entfälle, OhneDaten, Vertretener) = (lehrer[0], lehrer[1], lehrer[2], lehrer[3]);
         SetStammdaten(Vollzeit, "Albers", "Anna", "albers@schule.de");
         SetStammdaten(Entfälle, "Brandt", "Bernd", "brandt@schule.de");
         SetStammdaten(OhneDaten, "Conrad", "Clara", null, ohneGeburtstagUndNummer: true);
         SetStammdaten(Vertretener, "Dietz", "Dora", null);
-        SetStammdaten(Regeln, "Ernst", "Emil", null);
-        SetStammdaten(Bagatelle, "Franke", "Fritz", null);
 
+        // The first month of the school year with enough school days and no records of the
+        // sample plan for these teachers.
         var schuljahr = Plan.Schuljahr;
         Monat = new Range<MonthYear>((MonthYear)schuljahr.Start, (MonthYear)schuljahr.End).Months()
-            .First(m => m + 1 <= (MonthYear)schuljahr.End && Schultage(m).Count >= 8);
+            .First(m => m + 2 <= (MonthYear)schuljahr.End && Schultage(m).Count >= 8 && Schultage(m + 2).Count >= 3
+                && !Plan.Vertretungen.Any(v => (MonthYear)v.Position.Date == m || (MonthYear)v.Position.Date == m + 2));
         AddVertretungen();
     }
 
@@ -163,11 +164,12 @@ public sealed class LBVFixture : IDisposable
         for (var i = 1; i <= 3; i++)
             Zeile(tage[i], 1, Entfälle, null, 1, "C");
 
-        Zeile(tage[0], 14, Vertretener, Regeln, 2, "S");
-        Zeile(tage[1], 2, Regeln, null, 16, "L", wert: "1", wertUnterricht: "2");
+        Zeile(tage[0], 14, Vollzeit, Vertretener, 2, "S");
+        Zeile(tage[1], 2, Vertretener, null, 16, "L", wert: "1", wertUnterricht: "2");
 
+        var späterTage = Schultage(Monat + 2);
         for (var i = 0; i < 3; i++)
-            Zeile(tage[i], 15, Vertretener, Bagatelle, 0, "");
+            Zeile(späterTage[i], 15, Entfälle, Vertretener, 0, "");
 
         var datei = Path.Combine(Directory, "GPU014.TXT");
         File.WriteAllLines(datei, zeilen, Encoding.UTF8);

@@ -57,8 +57,9 @@ public sealed class LBVTests(LBVFixture fixture)
             Assert.Equal(LBVErgebnis.UnterBagatellgrenze, entfälle.ErgebnisImZeitraum);
             Assert.False(entfälle.IsChecked);
 
-            // The covered teacher's lessons were given by others: nothing counts for them.
-            Assert.Empty(LBVFixture.Get(vm, f.Vertretener).Mehrarbeit);
+            // The covered teacher's lessons were given by others: only the own supervision and
+            // release count for them.
+            Assert.Equal(2, LBVFixture.Get(vm, f.Vertretener).GetAbrechnung(f.Monat).Mehrarbeiten.Count());
             Assert.True(vm.AnzahlMitAbrechnung >= 1);
             Assert.Equal([f.Monat], vm.MonateImZeitraum);
         }
@@ -279,11 +280,11 @@ public sealed class LBVTests(LBVFixture fixture)
         }
     }
 
-    private async Task<Abrechnung> BerechneAsync(ZALVOTRO.School.Untis.Lehrer lehrer)
+    private async Task<Abrechnung> BerechneAsync(ZALVOTRO.School.Untis.Lehrer lehrer, MonthYear? monat = null)
     {
         var service = f.Services.GetRequiredService<LBVService>();
         var alle = await service.GetLBVLehrerAsync(f.Plan);
-        return alle.Single(l => l.Lehrer == lehrer).GetAbrechnung(f.Monat);
+        return alle.Single(l => l.Lehrer == lehrer).GetAbrechnung(monat ?? f.Monat);
     }
 
     /// <summary>Billable only above the limit of 3: 4 lessons are, exactly 3 are not.</summary>
@@ -292,7 +293,7 @@ public sealed class LBVTests(LBVFixture fixture)
     [InlineData(false)]
     public async Task Abrechnung_Bagatellgrenze_ErstUeberDerGrenzeAbrechenbar(bool überGrenze)
     {
-        var abrechnung = await BerechneAsync(überGrenze ? f.Vollzeit : f.Bagatelle);
+        var abrechnung = überGrenze ? await BerechneAsync(f.Vollzeit) : await BerechneAsync(f.Vertretener, f.Monat + 2);
         Assert.Equal(überGrenze ? 4 : 3, abrechnung.Mehrarbeit);
         Assert.Equal(überGrenze, abrechnung.IsAbrechnungsfähig);
     }
@@ -306,7 +307,7 @@ public sealed class LBVTests(LBVFixture fixture)
         f.Settings.IncludeBetreuung = includeBetreuung;
         try
         {
-            var abrechnung = await BerechneAsync(f.Regeln);
+            var abrechnung = await BerechneAsync(f.Vertretener);
             Assert.Equal(1, abrechnung.AnzahlBetreuungen);
             Assert.Equal(vertretungen, abrechnung.SummeVertretungen);
             Assert.Equal(nichtGezählt, abrechnung.AnzahlVertretungenNichtZählen);
@@ -327,7 +328,7 @@ public sealed class LBVTests(LBVFixture fixture)
         f.Settings.FreisetzungZaehltWert = freisetzungZähltWert;
         try
         {
-            var abrechnung = await BerechneAsync(f.Regeln);
+            var abrechnung = await BerechneAsync(f.Vertretener);
             Assert.Equal(erwartet, abrechnung.SummeFreisetzungen);
         }
         finally
