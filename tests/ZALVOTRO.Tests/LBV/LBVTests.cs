@@ -337,6 +337,45 @@ public sealed class LBVTests(LBVFixture fixture)
         }
     }
 
+    /// <summary>
+    /// Part-time: from TeilzeitquoteAb on, hours up to the full week are part-time hours (section C
+    /// of the form); before it they are billed as full-time extra work.
+    /// </summary>
+    [Theory]
+    [InlineData(true, 3, 0)]
+    [InlineData(false, 0, 3)]
+    public async Task Abrechnung_Teilzeit_TeiltNachTeilzeitquote(bool quoteGilt, int teilzeit, int vollzeit)
+    {
+        var lehrer = f.Vertretener;
+        var monat = f.Monat + 2;
+        var vorher = f.Settings.TeilzeitquoteAb;
+        f.Settings.TeilzeitquoteAb = quoteGilt ? (DateOnly)monat : ((DateOnly)monat).AddMonths(1);
+        foreach (var periode in f.Plan.Perioden)
+        {
+            lehrer.Statistikkennzeichen[periode] = (ZALVOTRO.School.Untis.Statistikkennzeichen)"LT";
+            lehrer.WochenSoll[periode] = 12.75;
+        }
+        try
+        {
+            var abrechnung = await BerechneAsync(lehrer, monat);
+            Assert.Equal(1.5, abrechnung.Bagatellgrenze);
+            Assert.Equal(3, abrechnung.Mehrarbeit);
+            Assert.Equal(teilzeit, abrechnung.MehrarbeitTeilzeit);
+            Assert.Equal(vollzeit, abrechnung.MehrarbeitVollzeit);
+            Assert.True(abrechnung.IsAbrechnungsfähig);
+            Assert.All(abrechnung.Mehrarbeiten, m => Assert.Equal(MehrarbeitsArt.TeilzeitPositiv, m.Zählart));
+        }
+        finally
+        {
+            f.Settings.TeilzeitquoteAb = vorher;
+            foreach (var periode in f.Plan.Perioden)
+            {
+                lehrer.Statistikkennzeichen[periode] = (ZALVOTRO.School.Untis.Statistikkennzeichen)"L";
+                lehrer.WochenSoll[periode] = 25.5;
+            }
+        }
+    }
+
     [Fact]
     public async Task GetLBVLehrerAsync_AbgebrochenVorDemStart_WirftOperationCanceled()
     {
