@@ -376,6 +376,20 @@ public sealed class LBVTests(LBVFixture fixture)
         }
     }
 
+    /// <summary>The sample plan's counted event (excursion on 22.05.2025) is one day of extra work for its teacher.</summary>
+    [Fact]
+    public async Task Abrechnung_GezaehlteVeranstaltung_ZaehltJeTag()
+    {
+        var veranstaltung = Assert.Single(f.Plan.Veranstaltungen, v => v.Zählen);
+        var lehrer = veranstaltung.Lehrer.First();
+        var abrechnung = await BerechneAsync(lehrer, (MonthYear)veranstaltung.Date.Start.Date);
+
+        var mehrarbeit = Assert.Single(abrechnung.Mehrarbeiten, m => m.Source == "Veranstaltung");
+        Assert.Equal(veranstaltung.Date.Start.Date, mehrarbeit.Datum);
+        Assert.Equal(veranstaltung.Wert, mehrarbeit.Wert);
+        Assert.Equal(veranstaltung.Wert, abrechnung.SummeVertretungen);
+    }
+
     [Fact]
     public async Task GetLBVLehrerAsync_AbgebrochenVorDemStart_WirftOperationCanceled()
     {
