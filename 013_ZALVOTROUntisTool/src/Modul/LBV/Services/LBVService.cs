@@ -194,6 +194,9 @@ public sealed class LBVService(
             && options.AbsenzZurVeranstaltung.TryGetValue(vertretung.Absenz, out var veranstaltung))
             mehrarbeit.Text = veranstaltung.Text;
 
+        // The mappings' flags (subject ignored for LBV, exam counted neutral, long-term reason)
+        // say no more than their names; the plainest reading: such an entry is listed but counts
+        // nothing, whatever its kind.
         var isIgnored = IsIgnoredFach(fach, options);
         var isNeutralKlausur = options.KlausurLookup[vertretung.Position]
             .Any(klausur => options.KlausurenMappings.FindOrDefault(klausur)?.IsNeutral == true);
