@@ -44,8 +44,11 @@ public sealed partial class LBVLehrer
 
     public ICollection<Absenz> Absenzen => Lehrer.Absenzen; 
 
+    /// <summary>
+    /// The same checks as the teacher mapping page: the plan's and the <see cref="LehrkraftService"/>'s.
+    /// </summary>
     public IEnumerable<ValidationResult> Validate(ValidationContext validationContext) =>
-        LehrerExtender.Validate(Lehrer);
+        LehrerExtender.Validate(Lehrer).Concat(_lehrkraftService.Validate(Lehrer));
 
     public AbrechnungsCollection Abrechnungen { get; }
     
@@ -229,7 +232,7 @@ public sealed partial class LBVLehrer
             MonateImZeitraum = [];
             MehrarbeitImZeitraum = 0;
             // With no start month, errors still take precedence over "no overtime".
-            ErgebnisImZeitraum = Hinweise.HasAny ? LBVErgebnis.Fehler : LBVErgebnis.KeineMehrarbeit;
+            ErgebnisImZeitraum = Hinweise.HasAny ? LBVErgebnis.Hinweise : LBVErgebnis.KeineMehrarbeit;
             return;
         }
         
@@ -238,16 +241,16 @@ public sealed partial class LBVLehrer
         // a range adds nothing to Abrechnungen.
         monate.AddRange(range.Months().Select(monat => new LBVMonat(monat, 
             Abrechnungen.TryGetValue(monat, out var abrechnung) ? abrechnung : null)));
-        MonateImZeitraum = new AsReadOnlyList<LBVMonat>(monate);
+        MonateImZeitraum = new System.Collections.ObjectModel.ReadOnlyCollection<LBVMonat>(monate);
         // Null settlements count as zero; e.g. months with 3, none and 2 sum to 5.
         MehrarbeitImZeitraum = MonateImZeitraum.Sum(m => m.Abrechnung?.Mehrarbeit ?? 0);
         // Priority: errors, then billable, then any overtime, otherwise none.
         ErgebnisImZeitraum = Hinweise.HasAny 
-            ? LBVErgebnis.Fehler 
+            ? LBVErgebnis.Hinweise 
             : IsAbrechnungsfähigIn(range) 
-                ? LBVErgebnis.Abrechenbar 
+                ? LBVErgebnis.Abrechnung 
                 : HasMehrarbeitIn(range) 
-                    ? LBVErgebnis.Mehrarbeit
+                    ? LBVErgebnis.UnterBagatellgrenze
                     : LBVErgebnis.KeineMehrarbeit;
     }
 }
