@@ -130,6 +130,7 @@ internal sealed partial class App : Application
         // Untis: Seite und die Fenster, die UntisViewModel über ShowWindow öffnet
         services
             .AddSingleton<UntisPage>()
+            .AddTransient<IView<UntisEinstellungenViewModel>, UntisEinstellungenView>()
             .AddWindow<UntisDataViewModel, UntisDataWindow>()
             .AddWindow<UntisUnterrichteViewModel, UntisUnterrichteWindow>()
             .AddWindow<ZeitrasterFensterViewModel, UntisZeitrasterWindow>()
