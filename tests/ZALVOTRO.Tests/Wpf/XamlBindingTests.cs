@@ -87,6 +87,20 @@ public sealed partial class XamlBindingTests
         });
     }
 
+    [Fact]
+    public void EveryWindowAskedForIsRegistered()
+    {
+        HashSet<string> registered = [.. Registrations().Select(r => r.ViewModel.Name), "UntisCustomViewModel"];
+        string module = Path.Combine(s_src, "..", "..", "013_ZALVOTROUntisTool", "src");
+
+        string[] asked = [.. Directory.EnumerateFiles(module, "*.cs", SearchOption.AllDirectories)
+            .SelectMany(file => ShowWindow().Matches(File.ReadAllText(file)).Select(m => m.Groups[1].Value))
+            .Distinct()];
+
+        Assert.NotEmpty(asked);
+        Assert.All(asked, viewModel => Assert.Contains(viewModel, registered));
+    }
+
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
     /// <summary>Pairs (view, view model) from PageService and App.xaml.cs.</summary>
@@ -175,6 +189,9 @@ public sealed partial class XamlBindingTests
     /// <summary>Configure&lt;VM, Page&gt;, IView&lt;VM&gt;, View, AddWindow&lt;VM, Window&gt;, Register&lt;VM, Window&gt;.</summary>
     [GeneratedRegex(@"(?:Configure|AddWindow|Register|IView)<(\w+)>?,\s*(\w+)>")]
     private static partial Regex Pair();
+
+    [GeneratedRegex(@"ShowWindow<(\w+)")]
+    private static partial Regex ShowWindow();
 
     [GeneratedRegex(@"public\s+(?:static\s+)?([\w.?]+(?:<[^>]*>)?\??)\s+(\w+)\s*(?:\{\s*get|=>)")]
     private static partial Regex OwnProperty();
