@@ -17,6 +17,8 @@ namespace ZALVOTRO.UntisTool.WPF.Modul.WebUntis.Views
         {
             if (sender is Button button && null != button.ContextMenu)
             {
+                // Opened by code, the menu takes its DataContext (the rule) only from a placement target.
+                button.ContextMenu.PlacementTarget = button;
                 button.ContextMenu.IsOpen = true;
             }
         }
