@@ -31,10 +31,10 @@ public sealed partial class StundenplanImportService
         ArgumentException.ThrowIfNullOrWhiteSpace(directory);
         ArgumentException.ThrowIfNullOrWhiteSpace(masterFileName);
 
-        // StopOnError turns the first issue into an exception instead of collecting it.
+        // Collect gathers the faulty records for the issues dialog instead of stopping at the first.
         var options = new UntisImportOptions
         {
-            ErrorMode = UntisImportErrorMode.StopOnError,
+            ErrorMode = UntisImportErrorMode.Collect,
             Logger = _logger
         };
 

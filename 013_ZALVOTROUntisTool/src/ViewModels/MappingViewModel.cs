@@ -15,8 +15,6 @@ using ZALVOTRO.School.Untis;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations;
-using ZALVOTRO.ComponentModel.MVVM.ViewModels;
-using ZALVOTRO.School.WebUntis.Converter;
 
 namespace ZALVOTRO.UntisTool.ViewModels;
 

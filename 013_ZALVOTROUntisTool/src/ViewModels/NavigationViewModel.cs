@@ -1,5 +1,4 @@
 using ZALVOTRO.UI.Contracts.Navigation;
-using ZALVOTRO.UI.Contracts.ViewModels;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 

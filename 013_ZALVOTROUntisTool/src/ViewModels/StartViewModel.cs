@@ -162,7 +162,11 @@ public partial class StartViewModel
         // completion follows only after it returns.
         await _progressDialogService.RunAsync((progress, token) => _untisService.ImportUntisFileAsync(path, progress, token)).ConfigureAwait(true);
 
-        await _untisService.CompleteImportAsync().ConfigureAwait(true);
+        // An active plan takes the user from the file area to the start page.
+        if (await _untisService.CompleteImportAsync().ConfigureAwait(true))
+        {
+            Messenger.Send(new NavigateToShellMessage());
+        }
     }
 
     [RelayCommand]
@@ -183,7 +187,7 @@ public partial class StartViewModel
         // The parameter comes from the view binding and can be null; that is logged and ignored.
         if (parameter is null)
         {
-            _logger.LogMethod((object)LogLevel.Error, parameter, "OpenLastFile wurde ohne Parameter aufgerufen.");
+            _logger.LogMethod(LogLevel.Error, parameter, "OpenLastFile wurde ohne Parameter aufgerufen.");
             return;
         }
 
