@@ -48,7 +48,9 @@ using ZALVOTRO.UntisTool.Modul.WebUntis.Services;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Evaluation;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys;
 using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels;
+using ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
 using ZALVOTRO.UntisTool.Services;
+using ZALVOTRO.UntisTool.Services.Update;
 using ZALVOTRO.UntisTool.ViewModels;
 
 namespace ZALVOTRO.UntisTool;
@@ -194,7 +196,8 @@ public partial class App : IRecipient<LicenceChangedMessage>
       .AddSingleton<StartViewModel>();
 
     // The string argument selects the configuration section a settings type binds to, for example
-    // "Untis" or "Mail". UserSettings binds without a section name.
+    // "Untis" or "Mail". Without it, UserSettings binds to the section named after its type,
+    // "UserSettings".
     services
       .AddSettings<UserSettings>()
       .AddSettings<UntisSettings>("Untis")
@@ -204,6 +207,9 @@ public partial class App : IRecipient<LicenceChangedMessage>
     services
       .AddOptions<AppSettings>()
       .BindConfiguration("");
+    // Update über das MSI-Installationsprogramm, Optionen aus dem Abschnitt "Update"
+    services.AddMsiUpdateService(context.Configuration.GetSection("Update").Get<UpdateOptions>()
+      ?? throw new InvalidOperationException("Der Abschnitt \"Update\" fehlt in der Konfiguration."));
     // Registrierung der ViewModels
     services
       .AddSingleton<DataGridViewModel>()
@@ -297,15 +303,6 @@ public partial class App : IRecipient<LicenceChangedMessage>
       .AddSingleton<SubjectSummaryService>()
       .AddSingleton<StudentService>()
       .AddSingleton<RuleService>();
-    // Registrierung der ViewModels des WebUntis-Moduls
-    services
-      .AddSingleton<EvaluatedAbsenceViewModel>()
-      .AddSingleton<ExamConflictViewModel>()
-      .AddSingleton<StudentSubjectSummaryViewModel>()
-      .AddSingleton<StudentEvaluationViewModel>()
-      .AddSingleton<RuleViewModel>()
-      .AddSingleton<RuleConditionViewModel>()
-      .AddSingleton<RuleEffectViewModel>();
     // Registrierung der Einstellungen des WebUntis-Moduls
     services.AddSettings<WebUntisSettings>("WebUntis");
     // Registrierung der Dienste des Support-Moduls
@@ -314,6 +311,13 @@ public partial class App : IRecipient<LicenceChangedMessage>
     // Registrierung der ViewModels des Support-Moduls
     services
       .AddSingleton<SupportViewModel>();
+    // Registrierung der ViewModels der Untis-Datenansicht; die Fenster holt IWindowService aus dem Container
+    services
+      .AddSingleton<UntisViewModel>()
+      .AddTransient<UntisDataViewModel>()
+      .AddTransient<UntisUnterrichteViewModel>()
+      .AddTransient<ZeitrasterFensterViewModel>()
+      .AddTransient(typeof(UntisCustomViewModel<>));
   }
 
   /// <summary>
