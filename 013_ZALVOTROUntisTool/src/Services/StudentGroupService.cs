@@ -2,6 +2,7 @@ using ZALVOTRO.Collections;
 using ZALVOTRO.Core;
 using ZALVOTRO.Extensions.Storage;
 using ZALVOTRO.Text.CSV;
+using System.ComponentModel;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Globalization;
 
@@ -37,10 +38,15 @@ public class StudentGroupService
     /// </summary>
     internal static string StudentGroupsStorageKey = "StudentGroups";
 
-    private readonly List<StudentGroupDto> _studentGroups;
+    private readonly StorageService _storageService;
 
     public StudentGroupService(StorageService storageService)
-        => _studentGroups = storageService.GetOrCreate<List<StudentGroupDto>>(StudentGroupsStorageKey);
+        => _storageService = storageService;
+
+    /// <summary>
+    /// Fetched from the storage on each use, so a store reloaded by a mapping import is seen.
+    /// </summary>
+    private List<StudentGroupDto> _studentGroups => _storageService.GetOrCreate<List<StudentGroupDto>>(StudentGroupsStorageKey);
 
     public void ImportCsv(string filePath)
     {
@@ -163,9 +169,11 @@ public class StudentGroupService
         public string? Subject { get; set; }
 
         [Column("startDate")]
+        [TypeConverter(typeof(DateOnlyConverter))]
         public DateOnly? StartDate { get; set; }
 
         [Column("endDate")]
+        [TypeConverter(typeof(DateOnlyConverter))]
         public DateOnly? EndDate { get; set; }
     }
 }
