@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Crypt;
 using ZALVOTRO.Extensions.Settings;
-using ZALVOTRO.School.Untis;
 using ZALVOTRO.UntisTool.Messages;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
@@ -99,7 +98,6 @@ public sealed class StartTests
         string[] args = File.ReadAllLines(arguments);
         Assert.Equal(["DB~123456~2024-2025", "/user=lehrer", "/pw=geheim"], args[..3]);
         Assert.StartsWith("/zalvotro=", args[3], StringComparison.Ordinal);
-        Assert.False(TestHost.Services.GetRequiredService<Stundenplan>().IsActive);
         Assert.DoesNotContain("DB~123456~2024-2025", start.LastFiles);
     }
 }

@@ -8,6 +8,9 @@ using ZALVOTRO.UI.Services;
 using ZALVOTRO.UntisTool;
 using ZALVOTRO.UntisTool.Contracts.Services;
 
+// Every test on the host shares its state (plan, settings, user data store): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZALVOTRO.Tests.Host;
 
 /// <summary>
@@ -43,7 +46,7 @@ public static class TestHost
         Environment.SetEnvironmentVariable("Temp", Directory + Path.DirectorySeparatorChar);
         Environment.SetEnvironmentVariable("AppData", Directory + Path.DirectorySeparatorChar);
 
-        return new App((_, services) =>
+        var app = new App((_, services) =>
         {
             services
                 .AddSingleton<IMessageBoxService>(MessageBox)
@@ -61,10 +64,22 @@ public static class TestHost
                 .AddSingleton<IWebWindowService, WebWindowDouble>();
             Registrations = services;
         });
+
+        // As on the program's start; without a UI thread the bridge forwards plan events at once.
+        var context = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(null);
+        try
+        {
+            app.OnLaunched();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+        return app;
     }
 }
 
-/// <summary>The tests on the shared host run one after the other.</summary>
 [CollectionDefinition(Name)]
 public sealed class HostCollection
 {

@@ -3,6 +3,7 @@ using System.Text;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Core;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.UI.Contracts;
@@ -29,9 +30,9 @@ public sealed class LBVCollection : ICollectionFixture<LBVFixture>
 /// </summary>
 public sealed class LBVFixture : IDisposable
 {
-    public MessageBoxDouble MessageBox { get; } = new();
-    public FileDialogDouble FileDialog { get; } = new();
-    public ViewDialogDouble ViewDialog { get; } = new();
+    public Host.MessageBoxDouble MessageBox => TestHost.MessageBox;
+    public Host.FileDialogDouble FileDialog => TestHost.FileDialog;
+    public Host.ViewDialogDouble ViewDialog => TestHost.ViewDialog;
 
     public App App { get; }
     public IServiceProvider Services => App.ServiceProvider;
@@ -60,14 +61,8 @@ public sealed class LBVFixture : IDisposable
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         UseShellOpenStandIn();
 
-        App = new App((_, services) => services
-            .AddSingleton<IMessageBoxService>(MessageBox)
-            .AddSingleton<IFileDialogService>(FileDialog)
-            .AddSingleton<IViewDialogService>(ViewDialog)
-            .AddSingleton<IProgressDialogService, ProgressDialogDouble>()
-            .AddSingleton<IWindowService, WindowDouble>()
-            .AddSingleton<IPageService, PageDouble>()
-            .AddSingleton<IApplicationService, ApplicationDouble>());
+        // The one host of the test process (settings store and Ioc.Default are process-wide).
+        App = TestHost.App;
 
         // As on the program's start; without a UI thread the bridge forwards plan events at once.
         var context = SynchronizationContext.Current;
