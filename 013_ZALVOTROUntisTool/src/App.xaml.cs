@@ -163,8 +163,8 @@ public partial class App : IRecipient<LicenceChangedMessage>
 
   /// <summary>
   /// Almost every type is a singleton, so a view model keeps its state for the life of the process.
-  /// BerichtViewModel, NachweisViewModel and UntStatBerichtViewModel are transient and give a fresh
-  /// instance on each resolve.
+  /// BerichtViewModel, NachweisViewModel, UntStatBerichtViewModel and the Untis data windows are
+  /// transient and give a fresh instance on each resolve.
   /// </summary>
   private void ConfigureServices(HostBuilderContext context, IServiceCollection services)
   {
