@@ -132,7 +132,7 @@ public sealed class UpdateClientTests : IDisposable
 
 /// <summary>
 /// The manual update check of the program: a newer version is shown in the update dialog and
-/// installed from it, the same version is reported as current.
+/// installed from it; for the same version the user hears there is none.
 /// </summary>
 [Collection(HostCollection.Name)]
 public sealed class UpdateServiceTests : IDisposable
@@ -170,7 +170,7 @@ public sealed class UpdateServiceTests : IDisposable
     }
 
     [Fact]
-    public async Task SameVersion_IsReportedAsCurrent()
+    public async Task SameVersion_TellsThereIsNoUpdate()
     {
         var environment = new UpdateEnvironmentDouble { InstalledVersion = new Version(2026, 2, 0) };
         int before = TestHost.MessageBox.Informations.Count;
@@ -180,7 +180,7 @@ public sealed class UpdateServiceTests : IDisposable
         while (TestHost.MessageBox.Informations.Count == before && DateTime.UtcNow < timeout)
             await Task.Delay(20);
 
-        Assert.Equal("Sie verwenden die aktuelle Version (2026.2.0).", TestHost.MessageBox.Informations[before]);
+        Assert.Equal("Es gibt kein Update. Bitte versuchen Sie es später noch einmal.", TestHost.MessageBox.Informations[before]);
         Assert.Null(environment.Installer);
     }
 

@@ -82,7 +82,7 @@ public sealed partial class MsiUpdateService : IUpdateService
             if (info.Version <= installed)
             {
                 if (manual)
-                    await _messageBoxService.InformationAsync($"Sie verwenden die aktuelle Version ({installed}).", "Update").ConfigureAwait(true);
+                    await _messageBoxService.InformationAsync("Es gibt kein Update. Bitte versuchen Sie es später noch einmal.", "Kein Update erhältlich").ConfigureAwait(true);
                 return;
             }
 
@@ -93,7 +93,12 @@ public sealed partial class MsiUpdateService : IUpdateService
         {
             LogCheckFailed(_logger, ex);
             if (manual)
-                await _messageBoxService.WarningAsync("Die Suche nach Updates ist fehlgeschlagen: " + ex.Message, "Update").ConfigureAwait(true);
+            {
+                string message = ex is HttpRequestException
+                    ? "Es konnte keine Verbindung zum Update-Server hergestellt werden."
+                    : "Update-Fehler: " + ex.Message;
+                await _messageBoxService.InformationAsync(message, "Fehler").ConfigureAwait(true);
+            }
         }
     }
 
