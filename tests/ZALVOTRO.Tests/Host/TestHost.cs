@@ -45,6 +45,7 @@ public static class TestHost
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         Environment.SetEnvironmentVariable("Temp", Directory + Path.DirectorySeparatorChar);
         Environment.SetEnvironmentVariable("AppData", Directory + Path.DirectorySeparatorChar);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => System.IO.Directory.Delete(Directory, recursive: true);
 
         var app = new App((_, services) =>
         {
