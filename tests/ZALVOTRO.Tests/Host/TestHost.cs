@@ -30,8 +30,8 @@ public static class TestHost
     public static NavigationDouble Navigation { get; } = new();
     public static SettingsDouble Settings { get; } = new();
 
-    /// <summary>%Temp% and %AppData% of the host point here, as they would on Windows.</summary>
-    public static string Directory { get; } = System.IO.Directory.CreateTempSubdirectory("host").FullName;
+    /// <summary>%Temp% and %AppData% of the host point here (beside the tests), as they would on Windows.</summary>
+    public static string Directory { get; } = Path.Combine(AppContext.BaseDirectory, "host");
 
     /// <summary>All registrations the host made, captured from its service collection.</summary>
     public static IServiceCollection Registrations { get; private set; } = null!;
@@ -45,7 +45,9 @@ public static class TestHost
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         Environment.SetEnvironmentVariable("Temp", Directory + Path.DirectorySeparatorChar);
         Environment.SetEnvironmentVariable("AppData", Directory + Path.DirectorySeparatorChar);
-        AppDomain.CurrentDomain.ProcessExit += (_, _) => System.IO.Directory.Delete(Directory, recursive: true);
+        if (System.IO.Directory.Exists(Directory))
+            System.IO.Directory.Delete(Directory, recursive: true);
+        System.IO.Directory.CreateDirectory(Directory);
 
         var app = new App((_, services) =>
         {
