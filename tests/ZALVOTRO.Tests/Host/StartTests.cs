@@ -100,4 +100,20 @@ public sealed class StartTests
         Assert.StartsWith("/zalvotro=", args[3], StringComparison.Ordinal);
         Assert.DoesNotContain("DB~123456~2024-2025", start.LastFiles);
     }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task RecentFile_Missing_IsDroppedOnlyIfTheUserAgrees(bool answer)
+    {
+        string missing = Path.Combine(TestHost.Directory, "weg.gpn");
+        UserSettings.LastFileUsed = ["C:\\Untis\\da.gpn", missing];
+        TestHost.MessageBox.Answer = answer;
+        var start = TestHost.Services.GetRequiredService<StartViewModel>();
+        start.OnNavigatedTo(null!);
+
+        await start.OpenLastFileCommand.ExecuteAsync(missing);
+
+        Assert.Equal(answer ? ["C:\\Untis\\da.gpn"] : ["C:\\Untis\\da.gpn", missing], start.LastFileItems.Select(item => item.Path));
+    }
 }
