@@ -8,11 +8,11 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models
         public List<string> CompanyEmails { get; set; } = new();
 
         /// <summary>
-        /// Every recipient starts at None, so no one is notified unless a level is set.
+        /// Every recipient starts at Keine, so no one is notified unless a level is set.
         /// </summary>
-        public NotificationLevel StudentNotification { get; set; } = NotificationLevel.None;
-        public NotificationLevel LegalGuardianNotification { get; set; } = NotificationLevel.None;
-        public NotificationLevel TeacherNotification { get; set; } = NotificationLevel.None;
-        public NotificationLevel CompanyNotification { get; set; } = NotificationLevel.None;
+        public NotificationLevel StudentNotification { get; set; } = NotificationLevel.Keine;
+        public NotificationLevel LegalGuardianNotification { get; set; } = NotificationLevel.Keine;
+        public NotificationLevel TeacherNotification { get; set; } = NotificationLevel.Keine;
+        public NotificationLevel CompanyNotification { get; set; } = NotificationLevel.Keine;
     }
 }

@@ -17,7 +17,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models
                 // type counts as Absent.
                 if (Absence != null)
                 {
-                    if(Absence._absence.Type == AbsenceType.Verspätung)
+                    if(Absence._absence.Type == AbsenceType.Delay)
                         return AttendanceStatus.Late;
                     else
                         return AttendanceStatus.Absent;

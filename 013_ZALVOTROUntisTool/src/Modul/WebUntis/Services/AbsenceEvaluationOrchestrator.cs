@@ -10,6 +10,7 @@ using ZALVOTRO.Extensions.Storage;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.WebUntis.Platform;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
+using Student = ZALVOTRO.UntisTool.Modul.WebUntis.Models.Student;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Evaluation;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys;

@@ -6,31 +6,24 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels;
 public partial class ReportJobViewModel : ObservableObject
 {
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string Title { get; set; }
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string RulesSummary { get; set; }
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string Interval { get; set; }
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string Format { get; set; }
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string NextRun { get; set; }
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial bool IsEditing { get; set; } 
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial bool TriggerOnWarnings { get; set; } 
     
     /// <summary>
@@ -38,11 +31,9 @@ public partial class ReportJobViewModel : ObservableObject
     /// zero or negative values reach consumers unchanged.
     /// </summary>
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial int WarningThreshold { get; set; } = 10;
     
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial bool TriggerOnUnexcused { get; set; } 
     
     /// <summary>
@@ -50,7 +41,6 @@ public partial class ReportJobViewModel : ObservableObject
     /// model.
     /// </summary>
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial int UnexcusedThreshold { get; set; } = 5;
 
     /// <summary>

@@ -30,7 +30,6 @@ public partial class ReportRecipientSettingsViewModel : ObservableObject
     }
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial string StudentEmail { get; set; }
 
     /// <summary>
@@ -51,18 +50,14 @@ public partial class ReportRecipientSettingsViewModel : ObservableObject
         Enum.GetValues(typeof(NotificationLevel)).Cast<NotificationLevel>();
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial NotificationLevel StudentNotification { get; set; }
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial NotificationLevel LegalGuardianNotification { get; set; }
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial NotificationLevel TeacherNotification { get; set; }
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial NotificationLevel CompanyNotification { get; set; }
 }

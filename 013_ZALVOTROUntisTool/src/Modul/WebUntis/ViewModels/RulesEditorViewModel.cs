@@ -19,7 +19,6 @@ public partial class RuleConditionViewModel : ObservableObject
     public string Description => Model.GetDescription();
 
     [ObservableProperty]
-    [ExcludeFromCodeCoverage]
     public partial bool IsEditing { get; set; }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using ZALVOTRO.Core;
-using ZALVOTRO.Net.IDE;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys;
 using System;

@@ -7,9 +7,8 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Contracts.Models;
 
 /// <summary>
 /// The discriminator string marks the concrete type in JSON, so new conditions need their own
-/// attribute here.
+/// entry in RuleService.GetTypeInfoResolver.
 /// </summary>
-[JsonDerivedType(typeof(AbsenceStatusCondition), "AbsenceStatusCondition")]
 public interface IRuleCondition
 {
     bool IsMet(RuleContext context);

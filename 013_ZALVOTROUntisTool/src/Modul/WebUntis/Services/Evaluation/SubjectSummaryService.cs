@@ -1,5 +1,6 @@
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
+using Student = ZALVOTRO.UntisTool.Modul.WebUntis.Models.Student;
 
 namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Evaluation
 {

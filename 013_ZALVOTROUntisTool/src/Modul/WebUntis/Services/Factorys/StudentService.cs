@@ -5,6 +5,7 @@ using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.Untis.Abstraction;
 using ZALVOTRO.School.WebUntis.Platform.Components.Schemas;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
+using Student = ZALVOTRO.UntisTool.Modul.WebUntis.Models.Student;
 using System.Runtime.CompilerServices;
 using ClassAssignment = ZALVOTRO.UntisTool.Modul.WebUntis.Models.ClassAssignment;
 

@@ -1,6 +1,7 @@
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.Collections;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
+using Student = ZALVOTRO.UntisTool.Modul.WebUntis.Models.Student;
 
 namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
 {
@@ -30,7 +31,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
             var subjects = await LoadSubjectsFromPlanAsync();
             // Fills the existing list in place, so callers holding the returned instance see the
             // same object on later calls.
-            _ = AllSubjects.Assign(subjects);
+            AllSubjects.Assign(subjects);
             return AllSubjects;
         }
 
@@ -40,7 +41,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
                 return AllSubjectGroups;
 
             var groups = await LoadSubjectGroupsFromPlanAsync();
-            _ = AllSubjectGroups.Assign(groups);
+            AllSubjectGroups.Assign(groups);
             return AllSubjectGroups;
         }
 
@@ -109,7 +110,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
                 // A subject with no held lessons gets count 0, since TryGetValue leaves the
                 // default on a miss.
                 _ = lessons_delayed_group.TryGetValue(subject_uk.Key, out var count);
-                result.Add(new Subject(subject_uk.Key, lessons_delayed: count, subject_uk.Fachgruppe?.Key));
+                result.Add(new Subject(subject_uk.Key, lessonsteached: count, subject_uk.Fachgruppe?.Key));
             }
 
 
