@@ -297,15 +297,6 @@ public partial class App : IRecipient<LicenceChangedMessage>
       .AddSingleton<SubjectSummaryService>()
       .AddSingleton<StudentService>()
       .AddSingleton<RuleService>();
-    // Registrierung der ViewModels des WebUntis-Moduls
-    services
-      .AddSingleton<EvaluatedAbsenceViewModel>()
-      .AddSingleton<ExamConflictViewModel>()
-      .AddSingleton<StudentSubjectSummaryViewModel>()
-      .AddSingleton<StudentEvaluationViewModel>()
-      .AddSingleton<RuleViewModel>()
-      .AddSingleton<RuleConditionViewModel>()
-      .AddSingleton<RuleEffectViewModel>();
     // Registrierung der Einstellungen des WebUntis-Moduls
     services.AddSettings<WebUntisSettings>("WebUntis");
     // Registrierung der Dienste des Support-Moduls

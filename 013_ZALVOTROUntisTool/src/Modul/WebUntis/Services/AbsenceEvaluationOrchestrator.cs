@@ -64,19 +64,8 @@ public class AbsenceEvaluationOrchestrator
         var subjectDict = context.Subjects.ToDictionary(s => s.UntisKey);
         var results = new List<StudentEvaluationObject>();
 
-        List<string> nummernArray = [
-            "010","022","015","433","419","376","399","395","398","397","398","391","389","377","378","384","392",
-            "393","394","396","386","389","390","035","073","072","068","066","070","064","1000","1002","1003",
-            "1004","1007","1011","1013","1016","1018","1021","1024","1025","1029","1030","1036","1042","1043",
-            "1044","1046","1049","1059","1067","1081","1083","1091","1095","1097","1111","1117","1119","1139","1222"
-        ];
-
-        // The students evaluated are the first 33 plus those whose ExternKey is in the list above.
-        // Union drops students in both sets, so nobody is evaluated twice, and a repeated
-        // ExternKey in the list does nothing.
-        var first33 = context.Students.Take(33);
-        var extraStudents = context.Students.Where(s => nummernArray.Contains(s.ExternKey));
-        var studentsToEvaluate = first33.Union(extraStudents).ToList();
+        // Every student of the context is evaluated.
+        var studentsToEvaluate = context.Students.ToList();
 
         // Each evaluation holds a slot from await until its finally block, so a failing evaluation
         // still releases its slot.
@@ -120,6 +109,9 @@ public class AbsenceEvaluationOrchestrator
 
                 // relevante Zeit neu berechnen
                 evabs.AbsenceTimeRelevantMinutes = evabs._absence.AbsenceTimeMinutes;
+                // Status effects of the previous run are undone: the evaluated absence keeps the
+                // status the platform delivered.
+                evabs._absence.Status = evabs.Status;
                 evabs.HasWarning = false;
                 evabs.AppliedRules.Clear();
 

@@ -228,6 +228,24 @@ public partial class RuleViewModel : ObservableObject
         _rule = rule;
         // New rules start cyan until a colour is picked.
         BackgroundColor = Color.Cyan;
+        Conditions = [];
+        Effects = [];
+        AvailableConditions = [];
+        RuleColors = [Color.Gray, Color.Cyan, Color.LightGreen, Color.Gold, Color.Orange, Color.Tomato, Color.Orchid, Color.CornflowerBlue];
+        InitializeConditionDescriptors(subjects);
+        // The editor starts from the rule it edits; its conditions and effects get their editors
+        // from the factories.
+        if (rule is not null)
+        {
+            Name = rule.Name;
+            IsAktiv = rule.isAktiv;
+            Operator = rule.Operator;
+            BackgroundColor = rule.Color;
+            foreach (var condition in rule.Conditions)
+                Conditions.Add(RuleConditionViewModelFactory.Create(condition, subjects, students, subjectGroups));
+            foreach (var effect in rule.Effects)
+                Effects.Add(RuleEffectViewModelFactory.Create(effect));
+        }
         // Re-syncing on every collection change makes a newly added condition or effect take the
         // current edit mode instead of its own default.
         Conditions.CollectionChanged += (a, c) =>

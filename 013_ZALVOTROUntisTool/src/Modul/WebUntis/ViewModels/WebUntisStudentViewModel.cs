@@ -8,6 +8,7 @@ using CommunityToolkit.Mvvm.Input;
 
 using ZALVOTRO.Collections;
 using ZALVOTRO.Collections.Generic;
+using ZALVOTRO.ComponentModel.MVVM;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services;
@@ -19,7 +20,11 @@ using System;
 
 namespace ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels
 {
-    public partial class WebUntisStudentViewModel : ObservableRecipient
+    /// <summary>
+    /// Activates on the first PropertyChanged subscription (the page's binding), so the module's
+    /// load command can run.
+    /// </summary>
+    public partial class WebUntisStudentViewModel : ObservableActiveRecipient
     {
         /// <summary>
         /// View over AllStudents that applies StudentFilter and sorts by FullName using the current

@@ -65,7 +65,8 @@ public class AbsenceService
                     {
                         subject = new Subject(subjectElement.Name)
                         {
-                            Name = subjectElement.Name
+                            Name = subjectElement.Name,
+                            SubjectGroupKey = subjectElement.Fachgruppe?.Key
                         };
                     }
 

@@ -107,7 +107,8 @@ public class ExamService
 
         foreach (var klasse in klassen)
         {
-            var g = loadedGroups.FirstOrDefault(g => g.UntisKey == klasse.Key);
+            // Class groups are named "Klasse <Name>" by the StudentGroupService.
+            var g = loadedGroups.FirstOrDefault(g => g.UntisKey == $"Klasse {klasse.Name}");
             if (g is not null)
                 result.Add(g);
         }

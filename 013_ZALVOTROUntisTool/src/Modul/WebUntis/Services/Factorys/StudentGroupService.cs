@@ -24,17 +24,14 @@ public class StudentGroupService
 
     /// <summary>
     /// Lädt alle verfügbaren Schülergruppen basierend auf Schülern, Klassen und benutzerdefinierten Metadaten.
-    /// Die Ergebnisse werden zwischengespeichert, um doppelte Berechnungen zu vermeiden.
+    /// Die Ergebnisse werden für <see cref="GetLoadedGroups"/> gespeichert.
     /// </summary>
     /// <param name="students">Sammlung aller Schüler.</param>
     /// <returns>Eine Aufzählung von <see cref="StudentGroup"/>-Objekten.</returns>
     public async Task<IEnumerable<StudentGroup>> GetAllGroupsAsync(IEnumerable<Student> students)
     {
-        // Once built, the same list is returned for every later call, even when a different
-        // student set is passed in.
-        if (_groups != null)
-            return _groups;
-
+        // The groups are built anew for every load, so they hold the student objects just
+        // loaded.
         // The "Alle Schüler" group is always the first element of the result, followed by class
         // groups and then year-level groups.
         var groups = new List<StudentGroup>
@@ -53,8 +50,8 @@ public class StudentGroupService
         // to the result.
         BuildWebUntisStudentGroups();
 
-        // The cache is set only after every step has finished; if one throws, nothing is cached
-        // and the next call starts over.
+        // The groups are kept only after every step has finished; if one throws, the groups of
+        // the previous load stay.
         _groups = groups;
         return _groups;
     }

@@ -86,11 +86,12 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
         {
             var result = new List<Subject>();
 
-            var periode = stundenplan.Perioden.FindOrDefault(DateOnly.FromDateTime(DateTime.Today));
-            // Only the first class assignment is used; a student with no assignments makes First()
-            // throw.
-            var klasse = stundenplan.Klassen.FirstOrDefault(f => f.Key == student.ClassAssignments.First().ClassName);
-            if (klasse is null) return result;
+            // Today is forced into the school year, so a plan that is not current still has a period.
+            var periode = stundenplan.Perioden.FindOrDefault(stundenplan.Schuljahr.Force(DateOnly.FromDateTime(DateTime.Today)));
+            // Only the first class assignment is used; a student with no assignments gets no
+            // subjects.
+            var klasse = stundenplan.Klassen.FirstOrDefault(f => f.Key == student.ClassAssignments.FirstOrDefault()?.ClassName);
+            if (klasse is null || periode is null) return result;
             // Lessons held in the school year, counted per subject key; lessons without a subject
             // count under "Unbekannt".
             var lessons_delayed_group = klasse.GetGehalteneStunden(stundenplan.Schuljahr).GroupBy(f => f.Fach?.Key ?? "Unbekannt").ToDictionary(g => g.Key, g => g.Count());

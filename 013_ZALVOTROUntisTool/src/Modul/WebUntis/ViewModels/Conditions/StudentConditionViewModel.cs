@@ -53,7 +53,7 @@ public partial class StudentConditionViewModel : RuleConditionViewModel
 
     /// <summary>
     /// Builds one item per student; an item starts selected when the model already holds that
-    /// student, by Contains equality.
+    /// student, by Id (the stored key).
     /// </summary>
     public StudentConditionViewModel(StudentCondition model, IEnumerable<Subject> subjects, IEnumerable<Student> students) : base(model)
     {
@@ -64,7 +64,7 @@ public partial class StudentConditionViewModel : RuleConditionViewModel
             var item = new StudentItemViewModel()
             {
                 Student = student,
-                IsSelected = model.Students.Contains(student)
+                IsSelected = model.Students.Any(s => s.Id == student.Id)
             };
             // Any item property change rewrites the whole selection, so the model always mirrors
             // the checkboxes.

@@ -53,7 +53,8 @@ public partial class SubjectConditionViewModel
     public ObservableList<Subject> AvailableSubjects { get; set; } = [];
 
     /// <summary>
-    /// Builds one item per subject, preselected when the model already contains that subject.
+    /// Builds one item per subject, preselected when the model already contains that subject by
+    /// Name (the stored key).
     /// </summary>
     public SubjectConditionViewModel(SubjectCondition model, IEnumerable<Subject> subjects) : base(model)
     {
@@ -64,7 +65,7 @@ public partial class SubjectConditionViewModel
             var item = new SubjectItemViewmodel()
             {
                 Subject = subject,
-                IsSelected = model.Subjects.Contains(subject)
+                IsSelected = model.Subjects.Any(s => s.Name == subject.Name)
             };
             // Every item property change re-syncs the model selection at once.
             item.PropertyChanged += (_, __) => ApplyChanges();

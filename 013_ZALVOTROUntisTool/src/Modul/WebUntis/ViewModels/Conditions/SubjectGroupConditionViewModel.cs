@@ -47,7 +47,7 @@ public partial class SubjectGroupConditionViewModel : RuleConditionViewModel
             // Items start with IsSelected already matching the model, so the PropertyChanged
             // handler is attached only afterwards and does not rewrite the model during
             // construction.
-            var groupVm = new SubjectGroupItemViewModel { Group = group, IsSelected = model.SubjectGroups.Contains(group) };
+            var groupVm = new SubjectGroupItemViewModel { Group = group, IsSelected = model.SubjectGroups.Any(g => g.Name == group.Name) };
             // Any property change on an item, including ones unrelated to selection, rebuilds the
             // model's group list from every selected item.
             groupVm.PropertyChanged += (_, _) => ApplyChanges();

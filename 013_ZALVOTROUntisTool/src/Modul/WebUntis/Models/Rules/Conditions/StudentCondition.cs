@@ -12,15 +12,15 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules.Conditions
         private ObservableList<Student>? _students = new ObservableList<Student>();
         public StudentCondition() { }
         /// <summary>
-        /// Matches by ExternKey of the absence's student. Entries with a null key never match, and
-        /// a null list matches nothing.
+        /// Matches by the Id of the absence's student, the key that is stored with the rule. A null
+        /// list matches nothing.
         /// </summary>
         public bool IsMet(RuleContext context)
         {
             if (Students is null)
                 return false;
-            return Students.Any(s => s?.ExternKey is not null &&
-                   s.ExternKey == context?.Absence?.Student?.ExternKey);
+            return Students.Any(s => s is not null &&
+                   s.Id == context?.Absence?.Student?.Id);
         }
         public string GetDescription()
         {
