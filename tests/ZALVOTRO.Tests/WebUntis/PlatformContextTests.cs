@@ -42,8 +42,8 @@ public sealed class PlatformContextTests : IDisposable
 
         var students = (await context.GetStudentsAsync()).ToList();
 
-        Assert.Equal([1001L, 1002, 1003, 1004, 1005], students.Select(s => s.Id));
-        Assert.Equal([Gender.Female, Gender.Male, Gender.Female, Gender.Diverse, Gender.Male], students.Select(s => s.Gender!.Value));
+        Assert.Equal([1001L, 1002, 1003, 1004, 1005, 1006, 1007, 1008], students.Select(s => s.Id));
+        Assert.Equal([Gender.Female, Gender.Male, Gender.Female, Gender.Diverse, Gender.Male, Gender.Male, Gender.Female, Gender.Male], students.Select(s => s.Gender!.Value));
         var deniz = students.Single(s => s.ExternKey == "S1004");
         Assert.Equal("YilmazDeniz", deniz.ShortName);
         Assert.Equal(new DateOnly(2008, 7, 9), deniz.Birthday);
