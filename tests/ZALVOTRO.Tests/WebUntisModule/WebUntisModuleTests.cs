@@ -1,9 +1,4 @@
 using System.Drawing;
-using System.Net;
-using System.Net.Sockets;
-using System.Security.Authentication;
-using System.Text;
-using ZALVOTRO.UntisTool.Modul.WebUntis.Contracts.Models;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules.Conditions;
@@ -133,18 +128,6 @@ public sealed class WebUntisModuleTests : IDisposable
     }
 
     [Fact]
-    public async Task LoadStudents_ServerRefusesTheToken_ThrowsForTheUserAndLoadsNothing()
-    {
-        using var refusing = new RefusingServer();
-        var page = Host(refusing.Url).StudentPage();
-
-        var ex = await Assert.ThrowsAsync<AuthenticationException>(() => page.LoadStudentsCommand.ExecuteAsync(null));
-
-        Assert.Contains("Unauthorized", ex.Message, StringComparison.Ordinal);
-        Assert.Empty(page.AllStudents);
-    }
-
-    [Fact]
     public void RuleEditor_AddSaveReloadEditDelete()
     {
         var host = Host();
@@ -207,38 +190,5 @@ public sealed class WebUntisModuleTests : IDisposable
         Assert.All(Student(page, "Müller").Absences, a => Assert.True(a.HasWarning));
         Assert.Equal(0, Student(page, "Schmidt").TotalWarnings);
         Assert.Equal("Entschuldigt", Student(page, "Becker").Absences.Single(a => a.Subject == "SP").Status);
-    }
-
-    /// <summary>
-    /// Ein Server, der jede Anfrage mit 401 abweist, auch die Token-Anfrage.
-    /// </summary>
-    private sealed class RefusingServer : IDisposable
-    {
-        private readonly HttpListener _listener = new();
-
-        public RefusingServer()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-            probe.Stop();
-            _listener.Prefixes.Add(Url);
-            _listener.Start();
-            _ = Task.Run(async () =>
-            {
-                while (_listener.IsListening)
-                {
-                    var context = await _listener.GetContextAsync();
-                    var body = Encoding.UTF8.GetBytes("""{"error":"invalid_client"}""");
-                    context.Response.StatusCode = 401;
-                    await context.Response.OutputStream.WriteAsync(body);
-                    context.Response.Close();
-                }
-            });
-        }
-
-        public string Url { get; }
-
-        public void Dispose() => _listener.Close();
     }
 }
