@@ -73,6 +73,16 @@ public class ASDSessionContext : ObservableActiveRecipient, IRecipient<PlanPerio
 	}
 
 	/// <summary>
+	/// Wie bei den Sitzungen von LBV und UntStat: wird die Sitzung erst nach dem Laden des Plans aktiv,
+	/// übernimmt sie dessen Stand hier.
+	/// </summary>
+	protected override void OnActivated()
+	{
+		base.OnActivated();
+		Receive(new PlanStatusChangedMessage(stundenplan, stundenplan.IsActive));
+	}
+
+	/// <summary>
 	/// Status changes refresh the date bounds and move Date to the start of the current period when
 	/// one exists.
 	/// </summary>

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Drawing;
-using ZALVOTRO.Office.Excel.Attributes;
 using ZALVOTRO.School;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.School.Untis;

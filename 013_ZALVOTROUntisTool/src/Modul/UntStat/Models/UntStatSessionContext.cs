@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using ZALVOTRO.Core;
+using ZALVOTRO.Extensions.Logging;
 using ZALVOTRO.ComponentModel.MVVM;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.UntisTool.Messages;
@@ -105,7 +106,7 @@ public partial class UntStatSessionContext
     public DateOnly Kalenderwoche
     {
         // The Monday on or before the range start, so any day within a week maps to that week.
-        get => Zeitraum.Start.LastMonday();
+        get => Zeitraum.Start.LastMonday;
 
         // Always sets a seven-day range beginning at the given date.
         set => Zeitraum = new(value, value.AddDays(6));
@@ -139,7 +140,7 @@ public partial class UntStatSessionContext
             return;
 
         // Fülle Kalenderwochen auf
-        var date = _stundenplan.Schuljahr.Start.LastMonday();
+        var date = _stundenplan.Schuljahr.Start.LastMonday;
         // One entry per Monday from the week that holds the school year start, stepping seven days
         // until the school year end.
         while (date < _stundenplan.Schuljahr.End)
@@ -150,7 +151,7 @@ public partial class UntStatSessionContext
 
         // Wähle letzte abgeschlossene Kalenderwoche aus
         var aktuell = KalenderWochen
-            .FirstOrDefault(date => date.WeekOfYear == DateOnlyExtensions.Today.WeekOfYear - 1);
+            .FirstOrDefault(date => date.WeekOfYear == DateOnly.Today.WeekOfYear - 1);
 
         // If the list is empty, the default date is assigned.
         if (aktuell == default)

@@ -42,12 +42,12 @@ public sealed class UntStatPdfService
 
     /// <summary>Liefert das D-Feldpräfix, die Jahrgangsstufen sowie die Anzahl der Jahrgänge.</summary>
     private static (string Block, string[] Jahrgaenge, string AnzahlJahrgaenge) GetDBlock(Stundenplan stundenplan, SchulStufe stufe)
-            => (stundenplan.Schultyp == "PS" && stufe != SchulStufe.SekundaerstufeII)
+            => (stundenplan.Schultyp == "PS" && stufe != SchulStufe.Sekundarstufe2)
                 ? ("FS", ["1+2", "3+4", "5+6", "7+8", "9+10"], "1 - 10")
                 : stufe switch {
                     SchulStufe.Primarstufe => ("GS", ["1+2", "3+4"], "1 - 4"),
-                    SchulStufe.SekundaerstufeI => ("SekI", ["5+6", "7+8", "9+10"], "5 - 10"),
-                    SchulStufe.SekundaerstufeII => ("SekII", ["EF", "Q1", "Q2"], "EF - Q2"),
+                    SchulStufe.Sekundarstufe1 => ("SekI", ["5+6", "7+8", "9+10"], "5 - 10"),
+                    SchulStufe.Sekundarstufe2 => ("SekII", ["EF", "Q1", "Q2"], "EF - Q2"),
                     _ => throw new ArgumentOutOfRangeException(nameof(stufe), stufe, null),
                 };
 
@@ -56,8 +56,8 @@ public sealed class UntStatPdfService
     /// </summary>
     private static string GetStufenText(SchulStufe stufe) => stufe switch {
         SchulStufe.Primarstufe => "Primarstufe",
-        SchulStufe.SekundaerstufeI => "Sekundarstufe I",
-        SchulStufe.SekundaerstufeII => "Sekundarstufe II",
+        SchulStufe.Sekundarstufe1 => "Sekundarstufe I",
+        SchulStufe.Sekundarstufe2 => "Sekundarstufe II",
         _ => stufe.ToString(),
     };
 
@@ -232,7 +232,7 @@ public sealed class UntStatPdfService
 
         // Only the upper secondary level has a second D block, filled from D3 with the same year
         // groups EF, Q1 and Q2.
-        if (stufe == SchulStufe.SekundaerstufeII)
+        if (stufe == SchulStufe.Sekundarstufe2)
         {
             FillD(fields, "D2_SekII", result.D3, jahrgaenge);
         }

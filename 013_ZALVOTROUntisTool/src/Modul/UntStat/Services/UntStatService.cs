@@ -4,10 +4,12 @@ using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using ZALVOTRO.Collections;
 using ZALVOTRO.Core;
 using ZALVOTRO.Extensions.Logging;
 using ZALVOTRO.Linq;
 using ZALVOTRO.Office.Excel;
+using ZALVOTRO.School;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.Untis.Contracts;
@@ -464,7 +466,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             else
             {
                 var klassenVertretungen = context.Vertretungen[position]
-                    .Where(iv => iv.Klassen.Contains(vertretung.Klassen!))
+                    .Where(iv => iv.Klassen.ContainsAny(vertretung.Klassen!))
                     .ToList();
 
                 if (klassenVertretungen
@@ -629,7 +631,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
                 if (vertretung.IsEVA)
                 {
                     // Nur in Stufe Q1 ...
-                    if (gs.Stufe != ZALVOTRO.School.NRW.SchulStufe.Q1)
+                    if (gs.Stufe != ZALVOTRO.School.NRW.SchulStufe.Sekundarstufe2)
                     {
                         ReportProblem(item, ResultType.Warning, "EVA in Stufe nicht erlaubt!", $"Stufe: {gs.Stufe}");
                         return;
@@ -1149,12 +1151,12 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             switch (stundenPlan.Schultyp)
             {
                 case "G":
-                    return ZALVOTRO.School.NRW.SchulStufe.E;
+                    return ZALVOTRO.School.NRW.SchulStufe.Primarstufe;
 
                 case "SK":
                 case "H":
                 case "R":
-                    return ZALVOTRO.School.NRW.SchulStufe.S1;
+                    return ZALVOTRO.School.NRW.SchulStufe.Sekundarstufe1;
 
                 case "BK":
                 case "GM":
@@ -1283,16 +1285,16 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             int stufenIndex;
             switch (klassenstufe)
             {
-                case KlassenStufe.S1:
-                case KlassenStufe.S2: stufenIndex = 0; break;
-                case KlassenStufe.S3:
-                case KlassenStufe.S4: stufenIndex = 1; break;
-                case KlassenStufe.S5:
-                case KlassenStufe.S6: stufenIndex = 2; break;
-                case KlassenStufe.S7:
-                case KlassenStufe.S8: stufenIndex = 3; break;
-                case KlassenStufe.S9:
-                case KlassenStufe.S10: stufenIndex = 4; break;
+                case KlassenStufe.JG1:
+                case KlassenStufe.JG2: stufenIndex = 0; break;
+                case KlassenStufe.JG3:
+                case KlassenStufe.JG4: stufenIndex = 1; break;
+                case KlassenStufe.JG5:
+                case KlassenStufe.JG6: stufenIndex = 2; break;
+                case KlassenStufe.JG7:
+                case KlassenStufe.JG8: stufenIndex = 3; break;
+                case KlassenStufe.JG9:
+                case KlassenStufe.JG10: stufenIndex = 4; break;
                 case KlassenStufe.EF: stufenIndex = 5; break;
                 case KlassenStufe.Q1: stufenIndex = 6; break;
                 case KlassenStufe.Q2: stufenIndex = 7; break;

@@ -45,6 +45,33 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 	private int _updateVersion;
 	private UntStatBerichtViewModel _bericht;
 
+	public UntStatViewModel(
+		Stundenplan stundenplan,
+		UntStatService untStatService,
+		ISetting<UserSettings> userSettings,
+		IWindowService windowService,
+		IFileDialogService fileDialogService,
+		IMessageBoxService messageBoxService,
+		UntStatPdfService pdfService,
+		UntStatSessionContext sessionContext,
+		IPageService pageService,
+		IServiceProvider serviceProvider,
+		ILogger<UntStatViewModel> logger)
+		: base(logger) {
+		_stundenplan = stundenplan;
+		_untStatService = untStatService;
+		_userSettings = userSettings;
+		_windowService = windowService;
+		_fileDialogService = fileDialogService;
+		_messageBoxService = messageBoxService;
+		_pdfService = pdfService;
+		_sessionContext = sessionContext;
+		_pageService = pageService;
+		_serviceProvider = serviceProvider;
+		_logger = logger;
+		ZuordnungSelection = new MappingBereichSelection(serviceProvider, ZuordnungBereiche);
+	}
+
 	public override bool IsEnabled => base.IsEnabled && _stundenplan.IsActive && _stundenplan.UntisVersion?.Major >= 2019;
 
 	public override void OnNavigatedFrom() {
@@ -145,9 +172,9 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 			if (IsPrimarstufeEnabled) {
 				UntStatStufe = SchulStufe.Primarstufe;
 			} else if (IsSekundarstufe1Enabled) {
-				UntStatStufe = SchulStufe.Sekundarstufe_I;
+				UntStatStufe = SchulStufe.Sekundarstufe1;
 			} else if (IsSekundarstufe2Enabled) {
-				UntStatStufe = SchulStufe.Sekundarstufe_II;
+				UntStatStufe = SchulStufe.Sekundarstufe2;
 			}
 		} catch (Exception ex) {
 			_logger.LogMethod(LogLevel.Error, new { ex.Message });
@@ -245,17 +272,17 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 	public bool IsPrimarstufeEnabled => PrimarData != null && PrimarData.A[0].Value > 0;
 
 	public bool IsSekundarstufe1 {
-		get => (UntStatStufe == SchulStufe.Sekundarstufe_I);
+		get => (UntStatStufe == SchulStufe.Sekundarstufe1);
 		set {
-			if (value != IsSekundarstufe1) UntStatStufe = SchulStufe.Sekundarstufe_I;
+			if (value != IsSekundarstufe1) UntStatStufe = SchulStufe.Sekundarstufe1;
 		}
 	}
 	public bool IsSekundarstufe1Enabled => SekIData != null && SekIData.A[0].Value > 0;
 
 	public bool IsSekundarstufe2 {
-		get => (UntStatStufe == SchulStufe.Sekundarstufe_II);
+		get => (UntStatStufe == SchulStufe.Sekundarstufe2);
 		set {
-			if (value != IsSekundarstufe2) UntStatStufe = SchulStufe.Sekundarstufe_II;
+			if (value != IsSekundarstufe2) UntStatStufe = SchulStufe.Sekundarstufe2;
 		}
 	}
 	public bool IsSekundarstufe2Enabled => SekIIData != null && SekIIData.A[0].Value > 0;
@@ -420,8 +447,8 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 		var zeitraum = _sessionContext.Zeitraum;
 		var stufeName = stufe switch {
 			SchulStufe.Primarstufe => "Primarstufe",
-			SchulStufe.Sekundarstufe_I => "SekI",
-			SchulStufe.Sekundarstufe_II => "SekII",
+			SchulStufe.Sekundarstufe1 => "SekI",
+			SchulStufe.Sekundarstufe2 => "SekII",
 			_ => stufe.ToString()
 		};
 
