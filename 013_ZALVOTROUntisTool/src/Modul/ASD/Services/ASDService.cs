@@ -183,7 +183,7 @@ public sealed class ASDService
                                     }
                                     }
                                         if (flag3 || item2.UnterrichtsGruppe is not null) {
-                                        uVDItem.Lehrer = item2.Lehrer.AliasOrName(plan.Periode);
+                                        uVDItem.Lehrer = item2.Lehrer.AliasOrName(periode);
                                         }
 										uVDItem.Klasse = klasse.AliasOrName;
                             if (flag3) {
@@ -245,7 +245,9 @@ public sealed class ASDService
                                 {
                                 Unterrichtsnummer = item.Number,
                                     AlternationIndex = GetAltIndex(item.Number),
-                                    Lehrer = item2.Lehrer.Name,
+                                    // Co-teachers carry the same key as the first teacher and Lehrer.txt: the
+                                    // abbreviation (alias) where one is set.
+                                    Lehrer = item2.Lehrer.AliasOrName(periode),
                                     WoStd = CalculateWochenWert( item2,settings.Value.IsMinutenModell)};
                             if (isBK9) {
                                 uVDItem2.Bildungsgang = "GY9";
@@ -313,9 +315,9 @@ public sealed class ASDService
                 schulnummer = plan.Schulnummer.Value;
             }
             // The abbreviation field is exactly 4 characters: "AB" becomes "AB  " and "MEIER"
-            // becomes "MEIE". Teachers whose names share the first four letters therefore merge
-            // when records are matched below.
-            string satzLehrerabkürzung = lehrer.Name.PadRight(4).Substring(0, 4);
+            // becomes "MEIE". Teachers whose abbreviations share the first four letters therefore
+            // merge when records are matched below. The abbreviation is the one the UVD writes.
+            string satzLehrerabkürzung = lehrer.AliasOrName(periode)!.PadRight(4).Substring(0, 4);
             list.Add(new LehrerItem
                 {
                 Satzart = "LS",

@@ -101,7 +101,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             var stufen = new string[] { "1+2", "3+4", "5+6", "7+8", "9+10", "EF", "Q1", "Q2" };
             var notices = new List<UntStatNotice>();
 
-            return new CalculationContext
+            var context = new CalculationContext
             {
                 Stundenplan = stundenPlan,
                 Zeitraum = zeitraum,
@@ -118,6 +118,9 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
                     new(this.lookupService),
                 ],
             };
+            // The notice about an unknown school type belongs to the result.
+            context.Notices.AddRange(notices);
+            return context;
 
             ObservableCollection<UntStatDataDRow> CreateDRows()
             {
