@@ -1,7 +1,12 @@
 using System.ComponentModel;
+using ClosedXML.Excel;
+using iTextSharp.text.pdf;
 using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.Tests.ASD;
+using ZALVOTRO.UI.Contracts.Services;
+using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Modul.UntStat.Models;
 using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
 using ZALVOTRO.UntisTool.Services;
@@ -11,19 +16,20 @@ namespace ZALVOTRO.Tests.UntStat;
 /// <summary>
 /// The UntStat statistic through <see cref="UntStatViewModel"/> and <see cref="UntStatBerichtViewModel"/>
 /// as the page and the report window call them, on the sample plan for the week of 4 November 2024:
-/// a substitution and a cancellation for SCH (absent, sick) on Tuesday, a substitution without
-/// reason on Friday, two lessons held as planned on Monday.
+/// SCH is absent (sick) on Tuesday, his first lesson there is substituted in the same subject, the
+/// second cancelled; on Friday a substitution has no reason; on Monday two lessons of 5a and one of
+/// EF are held as planned (GPP002), the other planned lessons have no record.
 /// </summary>
 [Collection(HostCollection.Name)]
 public sealed class UntStatTests(HostFixture fixture)
 {
     private static readonly DateOnly s_woche = new(2024, 11, 4);
 
-    private void Map()
+    /// <summary>Sets the UntStat mappings as the user would.</summary>
+    private MappingService Map()
     {
         var mappings = fixture.Services.GetRequiredService<MappingService>();
         mappings.GetKlassenMappings().UpdateCollection(fixture.Plan.Klassen);
-        mappings.GetFächerMappings().UpdateCollection(fixture.Plan.Fächer);
         foreach (var klasse in mappings.GetKlassenMappings())
         {
             klasse.IsIgnoredUntStat = false;
@@ -45,17 +51,19 @@ public sealed class UntStatTests(HostFixture fixture)
         }
         foreach (var grund in mappings.GetAbsenzgründeMappings())
             grund.UntStatName = grund.Key switch { "KR" => "C1", "FB" => "C2", "EX" => "B2.2", "UF" => "B2.8", _ => null };
+        return mappings;
     }
 
-    /// <summary>Opens the page as the navigation does and waits for the calculation of the week.</summary>
+    /// <summary>Opens the page as the navigation does, selects the week and waits for its result.</summary>
     private async Task<UntStatViewModel> OpenPageAsync()
     {
-        Map();
         var viewModel = fixture.Services.GetRequiredService<UntStatViewModel>();
         var berechnet = new TaskCompletionSource();
         PropertyChangedEventHandler handler = (_, e) =>
         {
-            if (e.PropertyName == nameof(UntStatViewModel.UntStatResult) && viewModel.UntStatResult?.Report.FirstOrDefault()?.Datum >= s_woche)
+            if (e.PropertyName == nameof(UntStatViewModel.UntStatResult)
+                && viewModel.UntStatResult?.Report is { Count: > 0 } report
+                && report.All(i => i.Datum >= s_woche && i.Datum <= s_woche.AddDays(6)))
                 berechnet.TrySetResult();
         };
         viewModel.PropertyChanged += handler;
@@ -73,20 +81,170 @@ public sealed class UntStatTests(HostFixture fixture)
         return viewModel;
     }
 
+    private WindowDouble Windows => (WindowDouble)fixture.Services.GetRequiredService<IWindowService>();
+
     [Fact]
-    public async Task Woche()
+    public async Task Week_counts_planned_held_substituted_and_cancelled_lessons()
     {
+        Map();
         var viewModel = await OpenPageAsync();
         var result = viewModel.UntStatResult;
-        foreach (var i in result.Report) Console.WriteLine($"{i.Datum} {i.Position.Hour} U{i.Number} {i.Klassen} {i.Fach} {i.Lehrer} V{i.Vertretungsnummer} {i.Stufe} {i.SWert} | {i.Text} | {i.GroupKey} | {i.Hinweis}");
-        foreach (var n in result.Notices) Console.WriteLine(n);
-        for (int s = 0; s < 3; s++)
+
+        Assert.Equal(5, result.AnzahlSchultage);
+        Assert.Equal(1, result.AnzahlAbsenzen);
+        // The first level with lessons is selected.
+        Assert.Equal(SchulStufe.Sekundarstufe1, viewModel.UntStatStufe);
+        var sekI = result.Data[(int)SchulStufe.Sekundarstufe1];
+        // 5a/5b: Mon 4, Tue 3, Wed 4 (sport of 5a and 5b counts once), Thu 3, Fri 3.
+        Assert.Equal(17, sekI.A[0].Value);
+        Assert.Equal(2, sekI.B1[0].Value);
+        // Sick (KR -> C1): Tuesday's first lesson substituted in its subject, the second cancelled.
+        Assert.Equal(1, sekI.C[0].M11);
+        Assert.Equal(1, sekI.C[0].Ausfall);
+        Assert.Equal(2, sekI.C[^1].Summe);
+        Assert.Equal(4, viewModel.Z.Single().BC);
+        // The cancelled lesson is mathematics (group 1) in year 5.
+        Assert.Equal(1, result.D2.Single(d => d.Jahrgangsstufe == "5+6")[0]);
+        var sekII = result.Data[(int)SchulStufe.Sekundarstufe2];
+        // EF physics 3 lessons; Q1 German 3 lessons valued "=3/2", half each.
+        Assert.Equal(4.5, sekII.A[0].Value);
+        Assert.Equal(1, sekII.B1[0].Value);
+        var freitag = Assert.Single(result.Report, i => i.Vertretungsnummer == 4);
+        Assert.Equal(ResultType.Warning, freitag.Severity);
+        Assert.Equal("Vertretung ohne Grund!", freitag.GroupKey);
+        Assert.Equal(1, result.WarningCount);
+    }
+
+    [Fact]
+    public async Task Class_without_level_and_subject_without_group_give_problem_rows()
+    {
+        var mappings = Map();
+        mappings.GetKlassenMappings().Single(m => m.Name == "5b").KlassenStufe = null;
+        mappings.GetFächerMappings().Single(m => m.Name == "M").UntStatFachgruppe = null;
+
+        var result = (await OpenPageAsync()).UntStatResult;
+
+        // English (lesson 3) four times and biology (lesson 7) twice are 5b's alone.
+        Assert.Equal(6, result.Report.Count(i => i.Problems.Any(p => p.Category == "Klasse ohne Stufe")));
+        var ausfall = Assert.Single(result.Report, i => i.Vertretungsnummer == 2);
+        Assert.Equal(ResultType.Error, ausfall.Severity);
+        Assert.Equal("Fach ohne UntStat-Fachgruppe!", ausfall.GroupKey);
+    }
+
+    [Fact]
+    public async Task Report_filters_and_its_Excel_export()
+    {
+        Map();
+        var viewModel = await OpenPageAsync();
+        var settings = fixture.Services.GetRequiredService<ISetting<UntStatSettings>>().Value!;
+
+        viewModel.BerichtCommand.Execute(null);
+        var bericht = (UntStatBerichtViewModel)Windows.Shown[^1];
+        try
         {
-            var d = result.Data[s];
-            Console.WriteLine($"Stufe {s}: A {d.A[0].Value} A2 {d.A[1].Value} B1 {d.B1[0].Value} B2 {string.Join(",", d.B2.Select(b => b.Value))}");
-            foreach (var c in d.C) Console.WriteLine($"  C {c.Caption}: M11 {c.M11} M12 {c.M12} Ausfall {c.Ausfall} EVA {c.EVA} Summe {c.Summe}");
+            Assert.Equal(23, bericht.ItemsView!.Count);
+            Assert.Equal(17, bericht.ProblemCount);
+            Assert.Equal(1, bericht.WarningCount);
+            // Three lessons were held as planned.
+            bericht.HideGehaltenWieGeplant = true;
+            Assert.Equal(20, bericht.ItemsView.Count);
+            Assert.True(settings.Bericht_HideGehaltenWieGeplant);
         }
-        Console.WriteLine($"Schultage {result.AnzahlSchultage} Absenzen {result.AnzahlAbsenzen}");
-        foreach (var d in result.D2) Console.WriteLine($"D2 {d.Jahrgangsstufe}: {string.Join(",", d.Data)}");
+        finally
+        {
+            bericht.HideGehaltenWieGeplant = false;
+        }
+
+        viewModel.ProblemeCommand.Execute(null);
+        var probleme = (UntStatBerichtViewModel)Windows.Shown[^1];
+        Assert.True(probleme.NurProbleme);
+        Assert.Equal(18, probleme.ItemsView!.Count);
+        Assert.All(probleme.ItemsView, i => Assert.True(i.HasProblems));
+
+        var datei = fixture.FileDialog.SavePath = Path.Combine(fixture.Directory, "bericht.xlsx");
+        await probleme.ExportExcelCommand.ExecuteAsync(null);
+
+        Assert.Equal("UntStat-Bericht 2024-11-04 bis 2024-11-08.xlsx", fixture.FileDialog.LastOptions!.SuggestedFileName);
+        using var workbook = new XLWorkbook(datei);
+        var sheet = workbook.Worksheets.First();
+        Assert.Equal("Datum", sheet.Cell(1, 1).GetString());
+        Assert.Equal("Text", sheet.Cell(1, 9).GetString());
+        Assert.Equal(19, sheet.LastRowUsed()!.RowNumber());
+        Assert.Contains(sheet.Column(9).CellsUsed(), c => c.GetString() == "Vertretung ohne Grund!");
+    }
+
+    [Fact]
+    public async Task PDF_form_is_filled_for_the_selected_level()
+    {
+        Map();
+        var viewModel = await OpenPageAsync();
+        var datei = fixture.FileDialog.SavePath = Path.Combine(fixture.Directory, "untstat.pdf");
+
+        Assert.True(viewModel.ExportPdfCommand.CanExecute(null));
+        await viewModel.ExportPdfCommand.ExecuteAsync(null);
+
+        Assert.Equal("UntStat_Detail_SekI_2024-11-04_2024-11-10.pdf", fixture.FileDialog.LastOptions!.SuggestedFileName);
+        var reader = new PdfReader(datei);
+        var fields = reader.AcroFields;
+        Assert.Equal("166666", fields.GetField("Schule_Schulnummer"));
+        Assert.Equal("Sekundarstufe I", fields.GetField("Schule_Schulstufe"));
+        Assert.Equal("5", fields.GetField("Erhebung_Unterrichtstage"));
+        Assert.Equal("17,00", fields.GetField("A_Summe"));
+        Assert.Equal("2,00", fields.GetField("B1_Summe"));
+        Assert.Equal("1,00", fields.GetField("C_G1_Vertretung"));
+        Assert.Equal("1,00", fields.GetField("C_G1_ErsatzloserAusfall"));
+        Assert.Equal("2,00", fields.GetField("C_Summen_Summen"));
+        Assert.Equal("4,00", fields.GetField("Zsf_BplusC"));
+        Assert.Equal("1,00", fields.GetField("D1_SekI_Mathematik_Jg5_6"));
+        Assert.Equal("1,00", fields.GetField("D1_SekI_Summe_Summe"));
+    }
+
+    [Theory]
+    [InlineData("2018.1")]
+    [InlineData(null)]
+    public void Module_is_disabled_without_an_active_plan_or_below_Untis_2019(string? version)
+    {
+        var viewModel = fixture.Services.GetRequiredService<UntStatViewModel>();
+        var gemeldet = new List<string?>();
+        PropertyChangedEventHandler handler = (_, e) => gemeldet.Add(e.PropertyName);
+        viewModel.PropertyChanged += handler;
+        try
+        {
+            Assert.True(viewModel.IsEnabled);
+            if (version is null)
+                fixture.Plan.Discard();
+            else
+                fixture.ImportPlan(dir => File.WriteAllText(Path.Combine(dir, "master.txt"),
+                    File.ReadAllText(Path.Combine(dir, "master.txt")).Replace("Untis;2024.5;", $"Untis;{version};", StringComparison.Ordinal)));
+
+            Assert.False(viewModel.IsEnabled);
+            Assert.Contains(nameof(UntStatViewModel.IsEnabled), gemeldet);
+        }
+        finally
+        {
+            viewModel.PropertyChanged -= handler;
+            fixture.ImportPlan();
+        }
+        Assert.True(viewModel.IsEnabled);
+    }
+
+    [Fact]
+    public async Task Unknown_school_type_is_noticed()
+    {
+        try
+        {
+            fixture.ImportPlan(dir => File.WriteAllText(Path.Combine(dir, "master.xml"),
+                File.ReadAllText(Path.Combine(dir, "master.xml")).Replace("<schooltype>GY</schooltype>", "<schooltype>XY</schooltype>", StringComparison.Ordinal)));
+            Map();
+
+            var result = (await OpenPageAsync()).UntStatResult;
+
+            var notice = Assert.Single(result.Notices, n => n.Title == "Unbekannte Schulart (UntStat)");
+            Assert.Equal("XY", notice.Message);
+        }
+        finally
+        {
+            fixture.ImportPlan();
+        }
     }
 }
