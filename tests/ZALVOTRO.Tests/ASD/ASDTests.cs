@@ -5,6 +5,7 @@ using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.UntisTool.Modul.ASD.Messages;
 using ZALVOTRO.UntisTool.Modul.ASD.Models;
 using ZALVOTRO.UntisTool.Modul.ASD.ViewModels;
+using ZALVOTRO.UI.Contracts.Navigation;
 using ZALVOTRO.UntisTool.Services;
 
 namespace ZALVOTRO.Tests.ASD;
@@ -157,5 +158,26 @@ public sealed class ASDTests(HostFixture fixture)
         await viewModel.ExportLehrerTxtCommand.ExecutionTask!;
 
         Assert.StartsWith("LS166666", File.ReadLines(lehrer, Encoding.Latin1).First(), StringComparison.Ordinal);
+    }
+
+    [Fact]
+    public void Mapping_grids_and_the_lists_about_to_be_exported()
+    {
+        var viewModel = OpenPage();
+
+        // Without pages of their own the four areas are loaded with the plan's elements.
+        Assert.Equal(["Fächer", "Klassen", "Lehrkräfte", "Anrechnungsgründe"], viewModel.ZuordnungSelection.Bereiche.Select(b => b.Name));
+        Assert.Equal(
+            [fixture.Plan.Fächer.Count, fixture.Plan.Klassen.Count, fixture.Plan.Lehrer.Count, fixture.Plan.Anrechnungsgründe.Count],
+            viewModel.ZuordnungSelection.Bereiche.Select(b => viewModel.ZuordnungSelection.ItemCounts[b]));
+
+        var navigation = (NavigationDouble)fixture.Services.GetRequiredService<INavigationService>();
+        viewModel.ShowUVDCommand.Execute(null);
+        Assert.Equal(8, Assert.IsType<ASDUVDListViewModel>(navigation.Current).ItemsSource!.Cast<UVDItem>().Count());
+        viewModel.ShowLehrerTxtCommand.Execute(null);
+        var lehrer = Assert.IsType<ASDLehrerTxtListViewModel>(navigation.Current);
+        Assert.Equal(7, lehrer.ItemsSource!.Cast<LehrerItem>().Count());
+        Assert.Single(lehrer.Results);
+        viewModel.OnNavigatedFrom();
     }
 }

@@ -90,6 +90,8 @@ public sealed class UntStatTests(HostFixture fixture)
         var viewModel = await OpenPageAsync();
         var result = viewModel.UntStatResult;
 
+        // The active session lists the weeks of the school year.
+        Assert.Contains(s_woche, viewModel.SessionContext.KalenderWochen);
         Assert.Equal(5, result.AnzahlSchultage);
         Assert.Equal(1, result.AnzahlAbsenzen);
         // The first level with lessons is selected.
