@@ -39,7 +39,7 @@ public sealed partial class LBVViewModel(
     IPageService pageService,
     IServiceProvider serviceProvider,
     ILogger<LBVViewModel> logger)
-    : ModulViewModel, IRecipient<PlanStatusChangedMessage>
+    : ModulViewModel(logger), IRecipient<PlanStatusChangedMessage>
 {
     private readonly Stundenplan                         stundeplan      = stundenplan;
     private readonly LBVSessionContext                   context         = lbvContext;
@@ -139,8 +139,10 @@ public sealed partial class LBVViewModel(
     private void UpdateColumns()
     {
         // The range is inclusive of both ends, so AnzahlMonate 3 from StartMonat March gives March
-        // to May; AnzahlMonate 0 would put the end one month before the start.
-        Range<MonthYear> range = (context.StartMonat, context.StartMonat + (context.AnzahlMonate - 1));
+        // to May. Without a plan the start month is empty and so is the range.
+        Range<MonthYear> range = context.StartMonat.IsEmpty
+            ? (MonthYear.Empty, MonthYear.Empty)
+            : (context.StartMonat, context.StartMonat + (context.AnzahlMonate - 1));
 
         // Each teacher's check is recalculated before the key figures are summed, because
         // UpdateKennzahlen counts by ErgebnisImZeitraum and the per-teacher months.
@@ -151,8 +153,9 @@ public sealed partial class LBVViewModel(
 
         UpdateKennzahlen(range);
         // Views rebuild their month columns from this message; it is sent last so they see updated
-        // teachers and figures.
-        Messenger.Send(new RebuildColumnsMessage(range));
+        // teachers and figures. An empty range has no months to build columns from.
+        if (!range.Start.IsEmpty)
+            Messenger.Send(new RebuildColumnsMessage(range));
     }
 
     private async Task UpdateLehrerCollectionAsync()
@@ -256,7 +259,7 @@ public sealed partial class LBVViewModel(
         AnzahlMitHinweisen             = LehrerCollection.Count(l => l.ErgebnisImZeitraum == LBVErgebnis.Hinweise);
     }
 
-    public MappingBereichSelection ZuordnungSelection { get; } = new(ZuordnungBereiche);
+    public MappingBereichSelection ZuordnungSelection { get; } = new(serviceProvider, ZuordnungBereiche);
 
     public static IReadOnlyList<MappingBereich> ZuordnungBereiche { get; } =
     [
@@ -594,10 +597,10 @@ public sealed partial class LBVViewModel(
     private async Task ExportExcelAsync()
     {
         var options = new PickFileOptions(
-            defaultFileName: $"Übersicht Mehrarbeit {context.StartMonat} ({context.AnzahlMonate} Monate).xlsx",
-            title: "Übersicht Mehrarbeit speichern unter...",
-            filter: "Excel-Datei (*.xlsx)|*.xlsx|Alle Dateien (*.*)|*.*",
-            defaultExtension: ".xlsx");
+            SuggestedFileName: $"Übersicht Mehrarbeit {context.StartMonat} ({context.AnzahlMonate} Monate).xlsx",
+            Title: "Übersicht Mehrarbeit speichern unter...",
+            Filter: "Excel-Datei (*.xlsx)|*.xlsx|Alle Dateien (*.*)|*.*",
+            DefaultExt: ".xlsx");
 
         string? filePath = await fileDialogService.PickSaveFileAsync(options);
 
