@@ -24,6 +24,8 @@ public class ASDLehrerTxtListViewModel(ASDService asdService, ASDSessionContext 
 
     /// <inheritdoc/>
     protected override IEnumerable GetItemSource() {
+        // Erst die aktive Sitzung trägt den Stichtag der Periode.
+        sessionContext.IsActive = true;
         return new ObservableCollection<LehrerItem>(asdService.GetLehrerItems(sessionContext.Date, Results));
     }
 }

@@ -24,6 +24,8 @@ public class ASDUVDListViewModel(ASDService asdService, ASDSessionContext sessio
 
     /// <inheritdoc/>
     protected override IEnumerable GetItemSource() {
+        // Erst die aktive Sitzung trägt den Stichtag der Periode.
+        sessionContext.IsActive = true;
         return new ObservableCollection<UVDItem>(asdService.GetUnterrichtsItems(sessionContext.Date, Results));
     }
 }
