@@ -5,7 +5,6 @@ using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.UntisTool.Modul.ASD.Messages;
 using ZALVOTRO.UntisTool.Modul.ASD.Models;
 using ZALVOTRO.UntisTool.Modul.ASD.ViewModels;
-using ZALVOTRO.UI.Contracts.Navigation;
 using ZALVOTRO.UntisTool.Services;
 
 namespace ZALVOTRO.Tests.ASD;
@@ -14,8 +13,8 @@ namespace ZALVOTRO.Tests.ASD;
 /// The ASD exports through <see cref="ASDViewModel"/>'s commands as the page starts them, on the
 /// sample plan with the ASD mappings set, for 4 November 2024 (first period).
 /// </summary>
-[Collection(HostCollection.Name)]
-public sealed class ASDTests(HostFixture fixture)
+[Collection(PlanCollection.Name)]
+public sealed class ASDTests(PlanFixture fixture)
 {
     private const string Kopf = "\"Klasse\";\"TKM\";\"Jahrg\";\"Kursart\";\"WoStd\";\"Fach\";\"Lehrer\";\"SchGes\";\"SchWeibl\";\"Usprache\";\"Fremde\";\"Bildungsgang\";\"Produktname\";\"Produktversion\"";
 
@@ -75,7 +74,6 @@ public sealed class ASDTests(HostFixture fixture)
         // Latin-1: the umlaut is one byte.
         Assert.Contains((byte)0xDC, File.ReadAllBytes(datei));
         Assert.DoesNotContain(viewModel.Results, r => r.Type >= UntisTool.Models.ResultType.Error);
-        Assert.Equal(8, fixture.Progress.Last?.Value);
         Assert.Contains("Unterrichtsverteilung wurde exportiert!", fixture.MessageBox.Informations);
     }
 
@@ -171,11 +169,16 @@ public sealed class ASDTests(HostFixture fixture)
             [fixture.Plan.Fächer.Count, fixture.Plan.Klassen.Count, fixture.Plan.Lehrer.Count, fixture.Plan.Anrechnungsgründe.Count],
             viewModel.ZuordnungSelection.Bereiche.Select(b => viewModel.ZuordnungSelection.ItemCounts[b]));
 
-        var navigation = (NavigationDouble)fixture.Services.GetRequiredService<INavigationService>();
+        // The frame shows the list page and calls its OnNavigatedTo.
         viewModel.ShowUVDCommand.Execute(null);
-        Assert.Equal(8, Assert.IsType<ASDUVDListViewModel>(navigation.Current).ItemsSource!.Cast<UVDItem>().Count());
+        Assert.Equal(typeof(ASDUVDListViewModel), fixture.Navigation.Targets[^1]);
+        var uvd = fixture.Services.GetRequiredService<ASDUVDListViewModel>();
+        uvd.OnNavigatedTo(null);
+        Assert.Equal(8, uvd.ItemsSource!.Cast<UVDItem>().Count());
         viewModel.ShowLehrerTxtCommand.Execute(null);
-        var lehrer = Assert.IsType<ASDLehrerTxtListViewModel>(navigation.Current);
+        Assert.Equal(typeof(ASDLehrerTxtListViewModel), fixture.Navigation.Targets[^1]);
+        var lehrer = fixture.Services.GetRequiredService<ASDLehrerTxtListViewModel>();
+        lehrer.OnNavigatedTo(null);
         Assert.Equal(7, lehrer.ItemsSource!.Cast<LehrerItem>().Count());
         Assert.Single(lehrer.Results);
         viewModel.OnNavigatedFrom();

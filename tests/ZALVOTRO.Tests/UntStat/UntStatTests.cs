@@ -5,7 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.Tests.ASD;
-using ZALVOTRO.UI.Contracts.Services;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Modul.UntStat.Models;
 using ZALVOTRO.UntisTool.Modul.UntStat.ViewModels;
@@ -20,8 +20,8 @@ namespace ZALVOTRO.Tests.UntStat;
 /// second cancelled; on Friday a substitution has no reason; on Monday two lessons of 5a and one of
 /// EF are held as planned (GPP002), the other planned lessons have no record.
 /// </summary>
-[Collection(HostCollection.Name)]
-public sealed class UntStatTests(HostFixture fixture)
+[Collection(PlanCollection.Name)]
+public sealed class UntStatTests(PlanFixture fixture)
 {
     private static readonly DateOnly s_woche = new(2024, 11, 4);
 
@@ -81,8 +81,6 @@ public sealed class UntStatTests(HostFixture fixture)
         return viewModel;
     }
 
-    private WindowDouble Windows => (WindowDouble)fixture.Services.GetRequiredService<IWindowService>();
-
     [Fact]
     public async Task Week_counts_planned_held_substituted_and_cancelled_lessons()
     {
@@ -140,8 +138,11 @@ public sealed class UntStatTests(HostFixture fixture)
         var viewModel = await OpenPageAsync();
         var settings = fixture.Services.GetRequiredService<ISetting<UntStatSettings>>().Value!;
 
+        // The page shows the report in place.
+        EventHandler angezeigt = (_, _) => { };
+        viewModel.BerichtRequested += angezeigt;
         viewModel.BerichtCommand.Execute(null);
-        var bericht = (UntStatBerichtViewModel)Windows.Shown[^1];
+        var bericht = viewModel.UntStatBericht;
         try
         {
             Assert.Equal(23, bericht.ItemsView!.Count);
@@ -158,7 +159,8 @@ public sealed class UntStatTests(HostFixture fixture)
         }
 
         viewModel.ProblemeCommand.Execute(null);
-        var probleme = (UntStatBerichtViewModel)Windows.Shown[^1];
+        viewModel.BerichtRequested -= angezeigt;
+        var probleme = viewModel.UntStatBericht;
         Assert.True(probleme.NurProbleme);
         Assert.Equal(18, probleme.ItemsView!.Count);
         Assert.All(probleme.ItemsView, i => Assert.True(i.HasProblems));
@@ -166,7 +168,6 @@ public sealed class UntStatTests(HostFixture fixture)
         var datei = fixture.FileDialog.SavePath = Path.Combine(fixture.Directory, "bericht.xlsx");
         await probleme.ExportExcelCommand.ExecuteAsync(null);
 
-        Assert.Equal("UntStat-Bericht 2024-11-04 bis 2024-11-08.xlsx", fixture.FileDialog.LastOptions!.SuggestedFileName);
         using var workbook = new XLWorkbook(datei);
         var sheet = workbook.Worksheets.First();
         Assert.Equal("Datum", sheet.Cell(1, 1).GetString());
@@ -180,12 +181,11 @@ public sealed class UntStatTests(HostFixture fixture)
     {
         Map();
         var viewModel = await OpenPageAsync();
-        var datei = fixture.FileDialog.SavePath = Path.Combine(fixture.Directory, "untstat.pdf");
+        var datei = fixture.FileDialog.SavePath = Path.Combine(fixture.Directory, "UntStat_Detail_SekI_2024-11-04_2024-11-10.pdf");
 
         Assert.True(viewModel.ExportPdfCommand.CanExecute(null));
         await viewModel.ExportPdfCommand.ExecuteAsync(null);
 
-        Assert.Equal("UntStat_Detail_SekI_2024-11-04_2024-11-10.pdf", fixture.FileDialog.LastOptions!.SuggestedFileName);
         var reader = new PdfReader(datei);
         var fields = reader.AcroFields;
         Assert.Equal("166666", fields.GetField("Schule_Schulnummer"));

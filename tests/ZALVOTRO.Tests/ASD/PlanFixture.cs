@@ -2,50 +2,36 @@ using System.Globalization;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.UI.Contracts;
-using ZALVOTRO.UI.Contracts.Navigation;
-using ZALVOTRO.UI.Contracts.Services;
-using ZALVOTRO.UI.Services;
-using ZALVOTRO.UntisTool;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UntisTool.Services;
 
 namespace ZALVOTRO.Tests.ASD;
 
 [CollectionDefinition(Name)]
-public sealed class HostCollection : ICollectionFixture<HostFixture>
+public sealed class PlanCollection : ICollectionFixture<PlanFixture>
 {
-    public const string Name = "ASD/UntStat host";
+    public const string Name = "ASD/UntStat";
 }
 
 /// <summary>
-/// The program's host (013 <see cref="App"/>) with the UI doubles and the sample plan imported; two
+/// The one host of the test process (<see cref="TestHost"/>) with the sample plan imported; two
 /// credits are added to the sample's GPU020 (a second one of the same reason for one teacher, a
 /// negative one for another).
 /// </summary>
-public sealed class HostFixture : IDisposable
+public sealed class PlanFixture : IDisposable
 {
-    public MessageBoxDouble MessageBox { get; } = new();
-    public FileDialogDouble FileDialog { get; } = new();
-    public ProgressDialogDouble Progress { get; } = new();
+    public MessageBoxDouble MessageBox => TestHost.MessageBox;
+    public FileDialogDouble FileDialog => TestHost.FileDialog;
+    public NavigationDouble Navigation => TestHost.Navigation;
 
-    public App App { get; }
-    public IServiceProvider Services => App.ServiceProvider;
+    public IServiceProvider Services => TestHost.Services;
     public Stundenplan Plan { get; }
     public string Directory { get; } = System.IO.Directory.CreateTempSubdirectory("asdstat").FullName;
 
-    public HostFixture()
+    public PlanFixture()
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-
-        App = new App((_, services) => services
-            .AddSingleton<IMessageBoxService>(MessageBox)
-            .AddSingleton<IFileDialogService>(FileDialog)
-            .AddSingleton<IProgressDialogService>(Progress)
-            .AddSingleton<IViewDialogService, ViewDialogDouble>()
-            .AddSingleton<IWindowService, WindowDouble>()
-            .AddSingleton<IPageService, PageDouble>()
-            .AddSingleton<INavigationService, NavigationDouble>()
-            .AddSingleton<IApplicationService, ApplicationDouble>());
+        UseShellOpenStandIn();
 
         // As on the program's start; without a UI thread the bridge forwards plan events at once.
         var context = SynchronizationContext.Current;
@@ -59,7 +45,6 @@ public sealed class HostFixture : IDisposable
             SynchronizationContext.SetSynchronizationContext(context);
         }
 
-        UseShellOpenStandIn();
         Plan = Services.GetRequiredService<Stundenplan>();
         ImportPlan();
     }
