@@ -58,7 +58,7 @@ public sealed class UntStatTests(PlanFixture fixture)
     private async Task<UntStatViewModel> OpenPageAsync()
     {
         var viewModel = fixture.Services.GetRequiredService<UntStatViewModel>();
-        var berechnet = new TaskCompletionSource();
+        var berechnet = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         PropertyChangedEventHandler handler = (_, e) =>
         {
             if (e.PropertyName == nameof(UntStatViewModel.UntStatResult)
@@ -72,6 +72,10 @@ public sealed class UntStatTests(PlanFixture fixture)
             viewModel.OnNavigatedTo(null!);
             viewModel.KalenderwocheAuswahl = s_woche;
             await berechnet.Task.WaitAsync(TimeSpan.FromSeconds(30));
+            // The calculation ends by selecting the first level with lessons.
+            var stufe = viewModel.IsPrimarstufeEnabled ? SchulStufe.Primarstufe
+                : viewModel.IsSekundarstufe1Enabled ? SchulStufe.Sekundarstufe1 : SchulStufe.Sekundarstufe2;
+            Assert.True(SpinWait.SpinUntil(() => viewModel.UntStatStufe == stufe, TimeSpan.FromSeconds(30)));
         }
         finally
         {
@@ -92,7 +96,7 @@ public sealed class UntStatTests(PlanFixture fixture)
         Assert.Contains(s_woche, viewModel.SessionContext.KalenderWochen);
         Assert.Equal(5, result.AnzahlSchultage);
         Assert.Equal(1, result.AnzahlAbsenzen);
-        // The first level with lessons is selected.
+        Assert.False(viewModel.IsPrimarstufeEnabled);
         Assert.Equal(SchulStufe.Sekundarstufe1, viewModel.UntStatStufe);
         var sekI = result.Data[(int)SchulStufe.Sekundarstufe1];
         // 5a/5b: Mon 4, Tue 3, Wed 4 (sport of 5a and 5b counts once), Thu 3, Fri 3.
