@@ -4,10 +4,12 @@ using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using ZALVOTRO.Collections;
 using ZALVOTRO.Core;
 using ZALVOTRO.Extensions.Logging;
 using ZALVOTRO.Linq;
 using ZALVOTRO.Office.Excel;
+using ZALVOTRO.School;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.Untis.Contracts;
@@ -99,7 +101,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             var stufen = new string[] { "1+2", "3+4", "5+6", "7+8", "9+10", "EF", "Q1", "Q2" };
             var notices = new List<UntStatNotice>();
 
-            return new CalculationContext
+            var context = new CalculationContext
             {
                 Stundenplan = stundenPlan,
                 Zeitraum = zeitraum,
@@ -116,6 +118,9 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
                     new(this.lookupService),
                 ],
             };
+            // The notice about an unknown school type belongs to the result.
+            context.Notices.AddRange(notices);
+            return context;
 
             ObservableCollection<UntStatDataDRow> CreateDRows()
             {
@@ -464,7 +469,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             else
             {
                 var klassenVertretungen = context.Vertretungen[position]
-                    .Where(iv => iv.Klassen.Contains(vertretung.Klassen!))
+                    .Where(iv => iv.Klassen.ContainsAny(vertretung.Klassen!))
                     .ToList();
 
                 if (klassenVertretungen
