@@ -60,7 +60,7 @@ public partial class Kurs42Service(IMessageBoxService messageBoxService, ILogger
             LineSettings = new CSVLineSettings
             {
                 Delimiter = ','
-                , QuoteChar = '"', QuoteFlags = Quotes.Beginning | Quotes.Ending | Quotes.NewLine
+                , QuoteChar = '"', QuoteFlags = Quotes.Strings
             }
         };
 
@@ -141,7 +141,7 @@ public partial class Kurs42Service(IMessageBoxService messageBoxService, ILogger
             LineSettings = new CSVLineSettings
             {
                 Delimiter = ';'
-                , QuoteChar = '"', QuoteFlags = Quotes.Beginning | Quotes.Ending | Quotes.NewLine
+                , QuoteChar = '"', QuoteFlags = Quotes.Strings
             }
         };
 

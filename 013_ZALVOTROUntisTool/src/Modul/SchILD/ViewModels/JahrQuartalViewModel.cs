@@ -29,12 +29,13 @@ public sealed partial class JahrQuartalViewModel : ObservableObject
     /// </summary>
     public JahrQuartalViewModel(Range<DateOnly>? schuljahr = null)
     {
+        Schuljahr = schuljahr;
         var now = DateOnly.FromDateTime(DateTime.Today);
         // Default: SJ-Anfang 1.8. des aktuellen Jahres; ist now vor 1.8., des lfd. SJs.
         var start = schuljahr?.Start
             ?? new DateOnly(now.Month >= 8 ? now.Year : now.Year - 1, 8, 1);
 
-        // Year labels use the start year plus the two-digit next year, e.g. 2024 gives "2024/25".
+        // SchILD-NRW's "Jahr" column takes the start year of the school year, e.g. "2024".
         JahrSource = [Format(start.Year - 1), Format(start.Year)];
         Jahr = JahrSource.Last();
 
@@ -46,6 +47,11 @@ public sealed partial class JahrQuartalViewModel : ObservableObject
             : QuartalSource.Last();
     }
 
+    /// <summary>
+    /// Das Schuljahr, aus dem die Vorgaben abgeleitet werden.
+    /// </summary>
+    public Range<DateOnly>? Schuljahr { get; }
+
     private static string Format(int startJahr)
-        => string.Create(CultureInfo.InvariantCulture, $"{startJahr}/{(startJahr + 1) % 100:00}");
+        => startJahr.ToString(CultureInfo.InvariantCulture);
 }

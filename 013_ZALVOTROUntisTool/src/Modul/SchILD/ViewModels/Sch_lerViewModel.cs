@@ -8,10 +8,8 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 using ZALVOTRO.ComponentModel.DataAnnotations;
 using ZALVOTRO.ComponentModel.MVVM;
-using ZALVOTRO.ComponentModel.SampleData;
 using ZALVOTRO.Contact;
 using ZALVOTRO.Core;
-using ZALVOTRO.Core.Extensions;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.WebUntis;
 

@@ -11,19 +11,15 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 
 using ZALVOTRO.ComponentModel.MVVM;
-using ZALVOTRO.ComponentModel.MVVM.Commands;
-using ZALVOTRO.ComponentModel.SampleData;
 using ZALVOTRO.Core;
 using ZALVOTRO.Extensions.Logging;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.Text.CSV;
 using ZALVOTRO.UI.Contracts.Services;
-using ZALVOTRO.UntisTool.Eingebettet;
 using ZALVOTRO.UntisTool.Messages;
 using ZALVOTRO.UntisTool.Modul.SchILD.Models;
 using ZALVOTRO.UntisTool.Modul.SchILD.Services;
-using ZALVOTRO.UntisTool.Modul.SchILD.Views;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.ViewModels;
 
@@ -40,6 +36,29 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.ViewModels
         private IViewDialogService viewDialogService;
         private Stundenplan stundenplan;
         private ILogger<SchILDViewModel> logger;
+
+        public SchILDViewModel(
+            SchildService schilder,
+            Kurs42Service kurs42Service,
+            ISetting<SchildSettings> schildSettings,
+            ISetting<UntisSettings> untisSettings,
+            ISetting<CSVFileSettings> csvSettings,
+            IFileDialogService fileDialogService,
+            IViewDialogService viewDialogService,
+            Stundenplan stundenplan,
+            ILogger<SchILDViewModel> logger)
+            : base(logger)
+        {
+            this.schilder = schilder;
+            this.kurs42Service = kurs42Service;
+            this.schildSettings = schildSettings;
+            this.untisSettings = untisSettings;
+            this.csvSettings = csvSettings;
+            this.fileDialogService = fileDialogService;
+            this.viewDialogService = viewDialogService;
+            this.stundenplan = stundenplan;
+            this.logger = logger;
+        }
 
         [ObservableProperty]
         public partial ViewModelCollection<Student, SchülerViewModel>? SchülerSource { get; private set; }
@@ -60,7 +79,7 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.ViewModels
 
             // Students named "?" are hidden. UpdateKennzahlen uses the same filter, so the
             // counters match the list.
-            SchülerSource = new(stundenplan.Studenten, predicate: schüler => schüler.Name != "?");
+            SchülerSource = new(stundenplan.Studenten, filter: schüler => schüler.Name != "?");
             // The counters are computed here on navigation, and again after every plan status
             // change and every import.
             UpdateKennzahlen();

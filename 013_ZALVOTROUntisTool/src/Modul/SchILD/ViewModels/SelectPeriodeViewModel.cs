@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 using ZALVOTRO.ComponentModel.MVVM;
-using ZALVOTRO.ComponentModel.SampleData;
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.School.WebUntis.Abstraction;
 using ZALVOTRO.School.WebUntis.Platform;
 using ZALVOTRO.Text.CSV;
 

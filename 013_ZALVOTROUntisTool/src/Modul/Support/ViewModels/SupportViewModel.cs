@@ -48,7 +48,7 @@ public sealed partial class SupportViewModel(SupportService supportService, IFil
     private void CheckForUpdate() => _updateService.CheckForUpdatesManual();
 
     [RelayCommand]
-    private void ChangeLog() => _ = _supportService.ChangeLogExecute();
+    private void ChangeLog() => _supportService.ChangeLogExecute();
 
     [RelayCommand]
     private async Task ExportGPU(string parameter)
@@ -69,7 +69,7 @@ public sealed partial class SupportViewModel(SupportService supportService, IFil
         };
 
         // The suggested file name is the code itself, e.g. "GPU018.TXT".
-        PickFileOptions options = new(parameter + ".TXT", "Export DIF-Datei " + dateiTitel, filter: "Export DIF-Datei (*.TXT)|*.TXT|Alle Dateien (*.*)|*.*", ".TXT");
+        PickFileOptions options = new(parameter + ".TXT", "Export DIF-Datei " + dateiTitel, Filter: "Export DIF-Datei (*.TXT)|*.TXT|Alle Dateien (*.*)|*.*", ".TXT");
 
         string? fileName = await _fileDialogService.PickSaveFileAsync(options).ConfigureAwait(true);
 
@@ -142,7 +142,7 @@ public sealed partial class SupportViewModel(SupportService supportService, IFil
                 throw new System.InvalidOperationException($"Kann GPU \"{parameter}\" nicht importieren!");
         }
 
-        PickFileOptions options = new(parameter + ".TXT", "Import DIF-Datei " + dateiTitel, filter: "Import DIF-Datei (*.TXT)|*.TXT|Alle Dateien (*.*)|*.*", ".TXT");
+        PickFileOptions options = new(parameter + ".TXT", "Import DIF-Datei " + dateiTitel, Filter: "Import DIF-Datei (*.TXT)|*.TXT|Alle Dateien (*.*)|*.*", ".TXT");
 
         string? fileName = await _fileDialogService.PickSingleFileAsync(options).ConfigureAwait(true);
 
@@ -175,7 +175,7 @@ public sealed partial class SupportViewModel(SupportService supportService, IFil
         // The warning names the expected path and the download address when the quick support
         // program cannot be started.
         if (!SupportService.TeamViewer())
-            await _messageBoxService.WarningAsync($"TeamViewer QuickSupport wurde nicht gefunden:{System.Environment.NewLine}{SupportService.TeamViewerPath}{System.Environment.NewLine}{System.Environment.NewLine}Die Datei kann unter {AppSettings.TEAMVIEWER_URL} heruntergeladen werden.", "Fernwartung").ConfigureAwait(true);
+            await _messageBoxService.WarningAsync($"TeamViewer QuickSupport wurde nicht gefunden:{System.Environment.NewLine}{SupportService.TeamViewerPath}{System.Environment.NewLine}{System.Environment.NewLine}Die Datei kann unter {SupportService.TeamViewerDownloadUrl} heruntergeladen werden.", "Fernwartung").ConfigureAwait(true);
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using ZALVOTRO.Extensions;
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.UntisTool.Untis.ViewModels;
 using System.ComponentModel.DataAnnotations;
 
 namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels;

@@ -1,7 +1,6 @@
 using ZALVOTRO.Core;
 using ZALVOTRO.School;
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.UntisTool.Untis.ViewModels;
 using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -11,6 +10,14 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels;
 public sealed class KlasseViewModel : CustomUntisPeriodicElementViewModel
 {
     private Klasse _klasse;
+
+    public KlasseViewModel(Klasse klasse, Periode periode) : base(periode)
+    {
+        _klasse = klasse ?? throw new ArgumentNullException(nameof(klasse));
+        // Held lessons and lesson rows of the class are looked up for the period on first read.
+        _gehalteneStunden = new(() => [.. _klasse.GetGehalteneStunden(Periode.Date).Select(stunde => new GehalteneStundeViewModel(stunde))]);
+        _unterrichtsZeilen = new(() => [.. _klasse.GetUnterrichtszeilen(Periode).Select(zeile => new UnterrichtsZeileViewModel(zeile))]);
+    }
 
     public override string ToString()
     {

@@ -3,7 +3,6 @@ using ZALVOTRO.ComponentModel;
 using ZALVOTRO.Extensions;
 using ZALVOTRO.School;
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.UntisTool.Untis.ViewModels;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using ZALVOTRO.ComponentModel.MVVM;
@@ -24,9 +23,9 @@ public sealed class LehrerViewModel : CustomUntisPeriodicElementViewModel, IDisp
         _lehrer = lehrer;
         // Lehrbefähigungen are taken for the period passed here, so they reflect that period only.
         // Wertkorrekturen and Anrechnungen are not period-indexed.
-        this._wertkorrekturen = new(source: _lehrer.Wertkorrekturen);
-        this._anrechnungen = new(source: _lehrer.Anrechnungen);
-        this._lehrbefähigungen = new(source: _lehrer.Lehrbefähigungen[periode]);
+        this._wertkorrekturen = new(models: _lehrer.Wertkorrekturen);
+        this._anrechnungen = new(models: _lehrer.Anrechnungen);
+        this._lehrbefähigungen = new(models: _lehrer.Lehrbefähigungen[periode]);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using ZALVOTRO.School.Untis;
-using ZALVOTRO.UntisTool.Untis.ViewModels;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 

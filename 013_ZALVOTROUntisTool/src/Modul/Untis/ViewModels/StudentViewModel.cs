@@ -64,11 +64,11 @@ public class StudentViewModel(Student student) : ViewModel<Student>(student)
 	public bool IsMarked => Model.IsMarked;
 
 	[Display(Name = "männl.")]
-	public bool IsMännlich => Geschlecht == Gender.Männlich;
+	public bool IsMännlich => Geschlecht == Gender.Male;
 
 	[Display(Name = "weibl.")]
-	public bool IsWeiblich => Geschlecht == Gender.Weiblich;
+	public bool IsWeiblich => Geschlecht == Gender.Female;
 
 	[Display(Name = "x (inter)")]
-	public bool IsDivers => Geschlecht == Gender.Divers;
+	public bool IsDivers => Geschlecht == Gender.Diverse;
 }

@@ -19,7 +19,7 @@ public class UnterrichtViewModel(Unterricht unterricht) : ViewModel<Unterricht>(
 	public UntisWert? Wert => Model.Wert;
 
 	[Display(Name = "Statistik-Kennzeichen")]
-	public Statistikkennzeichen StatistikKennzeichen => Model.Statistikkennzeichen;
+	public Statistikkennzeichen? StatistikKennzeichen => Model.Statistikkennzeichen;
 
 	public string Klassen => string.Join(",", Model.Klassen);
 

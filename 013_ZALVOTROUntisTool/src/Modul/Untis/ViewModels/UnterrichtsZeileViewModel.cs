@@ -110,10 +110,10 @@ public class UnterrichtsZeileViewModel(UnterrichtsZeile zeile) : ViewModel<Unter
 	public string Beschreibung => Model.Unterricht.Beschreibung?.Langname;
 
 	[Browsable(false)]
-	public Statistikkennzeichen UnterrichtStatistik => Model.Unterricht.Statistikkennzeichen;
+	public Statistikkennzeichen? UnterrichtStatistik => Model.Unterricht.Statistikkennzeichen;
 
 	[Browsable(false)]
-	public Statistikkennzeichen ZeilenStatistik => Model.Statistikkennzeichen;
+	public Statistikkennzeichen? ZeilenStatistik => Model.Statistikkennzeichen;
 
 	[Browsable(false)]
 	public string UnterrichtGruppe => Model.Unterricht.UnterrichtsGruppe?.Name;

@@ -250,7 +250,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
                 // The initial items come from a separate call to the query, so the first view and
                 // later refreshes are built the same way.
                 vm.ItemsSource = [.. items()];
-            }, showDialog: true);
+            }, forceNew: true);
         }
 
         private void ShowStammdaten(string title, Func<IEnumerable> items)
@@ -260,7 +260,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
                 vm.Title = title;
                 vm.ItemsFactory = items;
                 vm.ItemsSource = items();
-            }, showDialog: true);
+            }, forceNew: true);
         }
 
         private void ShowUnterrichte<TElement>(string title, IEnumerable<TElement> elemente, Func<TElement, string> name, Func<TElement, UnterrichtsZeile, bool> gehörtZu)
@@ -281,7 +281,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
                 vm.Title = title;
                 vm.ItemsFactory = CreateElemente;
                 vm.ItemsSource = CreateElemente();
-            }, showDialog: true);
+            }, forceNew: true);
         }
 
         /// <summary>
@@ -606,7 +606,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
                 // for this window.
                 vm.ItemsFactory = () => [new UnterrichtsElementViewModel("Alle", [.. CreateUnterrichtsZeilen()])];
                 vm.ItemsSource = [new UnterrichtsElementViewModel("Alle", [.. CreateUnterrichtsZeilen()])];
-            }, showDialog: true);
+            }, forceNew: true);
         }
 
         [RelayCommand(CanExecute = nameof(IsPlanActive))]
@@ -642,7 +642,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
                 // is preselected. FirstOrDefault gives null when there are none.
                 vm.Zeitraster.Assign(Stundenplan.Zeitraster.Select(z => new ZeitrasterViewModel(z)));
                 vm.SelectedZeitraster = vm.Zeitraster.FirstOrDefault();
-            }, showDialog: true);
+            }, forceNew: true);
         }
 
         [RelayCommand(CanExecute = nameof(IsPlanActive))]

@@ -66,9 +66,9 @@ public sealed class ZeitrasterViewModel : ObservableObject
             {
                 var zrtStunde = tag.Stunden[i];
 
-                // Default lessons get no time text, so their column keeps the default value
+                // Empty lessons get no time text, so their column keeps the default value
                 // "(leer)".
-                if (zrtStunde.Type == ZeitrasterStundenType.Default)
+                if (zrtStunde.Type == ZeitrasterStundenType.Empty)
                     continue;
 
                 string stdStart = zrtStunde.Time.Start.ToString("HH:mm", CultureInfo.CurrentCulture);
