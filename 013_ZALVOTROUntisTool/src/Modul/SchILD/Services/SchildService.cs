@@ -82,7 +82,6 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.Services
                         .Append() // Jahrgänge
                         .Append() // Fehlstd.
                         .Append() // unentsch. Fehlstd.
-                        .Append()
                         ;
 
                     lines.Add(line.ToString());
@@ -111,9 +110,9 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.Services
             {
                 foreach (var noteneintrag in student.NotenEintragungen)
                 {
-                    // Unlike the FindOrDefault lookup in ExportFehlzeitenToSchild, this uses the
-                    // indexer by subject name.
-                    FachMapping? mapping = noteneintrag.Fach is null ? null : mappings[noteneintrag.Fach.Name];
+                    // As in ExportFehlzeitenToSchild, a subject without a mapping (e.g. one the WebUntis
+                    // import created) leaves the Fach column empty.
+                    FachMapping? mapping = mappings.FindOrDefault(noteneintrag.Fach);
 
                     var line = new CSVLine(settings).Append(student.Lastname)
                         .Append(student.Forename)
@@ -134,7 +133,6 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.Services
                         .Append() // Jahrgänge
                         .Append() // Fehlstd.
                         .Append() // unentsch. Fehlstd.
-                        .Append()
                         ;
 
                     lines.Add(line.ToString());

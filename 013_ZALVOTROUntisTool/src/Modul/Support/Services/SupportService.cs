@@ -1,11 +1,10 @@
-using System.Configuration;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
-using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Options;
 using ZALVOTRO.Contracts.ComponentModel.MVVM.Services;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.Extensions.Storage;
@@ -28,7 +27,7 @@ public sealed class SupportService
     private readonly ISetting<CSVFileSettings> exportSettings;
     private readonly ISetting<UntisSettings> untisSettings;
     private readonly MappingService mappingService;
-    private readonly IConfiguration configuration;
+    private readonly IOptions<AppSettings> appSettings;
     private readonly LookupService lookUpService;
     private readonly IWebWindowService webWindowService;
     private readonly StorageService storageService;
@@ -36,13 +35,13 @@ public sealed class SupportService
     public const string TeamViewerDownloadUrl = "https://get.teamviewer.com/examplesupport";
 
     public SupportService(ISetting<CSVFileSettings> exportSettings, ISetting<UntisSettings> untisSettings,
-        MappingService mappingService, IConfiguration configuration, LookupService lookUpService,
+        MappingService mappingService, IOptions<AppSettings> appSettings, LookupService lookUpService,
         IWebWindowService webWindowService, StorageService storageService, IApplicationInfoService applicationInfoService)
     {
         this.exportSettings = exportSettings;
         this.untisSettings = untisSettings;
         this.mappingService = mappingService;
-        this.configuration = configuration;
+        this.appSettings = appSettings;
         this.lookUpService = lookUpService;
         this.webWindowService = webWindowService;
         this.storageService = storageService;
@@ -198,19 +197,18 @@ public sealed class SupportService
     [RequiresUnreferencedCode("Calls ZALVOTRO.Extensions.Storage.StorageService.Save(String)")]
     public void SupportDatenExecute(string untisFilePath, string supportPath)
     {
-        // A missing configuration key throws instead of falling back to a default path.
-        // Environment variables in the value are expanded.
-        static string GetConfigPath(IConfiguration configuration, string variable)
+        // The paths come from the bound AppSettings; environment variables in them are expanded.
+        static string GetConfigPath(string value)
         {
-            return Environment.ExpandEnvironmentVariables(configuration[variable] ?? throw new ConfigurationErrorsException());
+            return Environment.ExpandEnvironmentVariables(value);
         }
         ArgumentNullException.ThrowIfNull(supportPath);
-        string tempPath = GetConfigPath(this.configuration, "TempDir");
+        string tempPath = GetConfigPath(this.appSettings.Value.TempDir);
         if (!Directory.Exists(tempPath))
         {
             Directory.CreateDirectory(tempPath);
         }
-        string savePath = GetConfigPath(this.configuration, "UserDataFile");
+        string savePath = GetConfigPath(this.appSettings.Value.UserDataFile);
         string userDataPath = Path.GetDirectoryName(savePath)!;
         if (!Directory.Exists(userDataPath))
         {
@@ -249,7 +247,7 @@ public sealed class SupportService
         {
             foreach (string item in (IEnumerable<string>)[
                 savePath, // Für schwere Probleme, wenn die Programmeinstellungen komplett resetted werden müssen oder das Programm gar nicht mehr startet
-                GetConfigPath(this.configuration, "UserSettingsFile"),
+                GetConfigPath(this.appSettings.Value.UserSettingsFile),
                 Path.Combine(AppContext.BaseDirectory, "appsettings.default.json"),
                 Path.Combine(AppContext.BaseDirectory, "appsettings.json"),
                 untisFilePath,
