@@ -1,0 +1,128 @@
+using System.Globalization;
+using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.Extensions.Settings;
+using ZALVOTRO.School.Untis;
+using ZALVOTRO.UI.Contracts.Services;
+using ZALVOTRO.UntisTool;
+using ZALVOTRO.UntisTool.Contracts.Services;
+using ZALVOTRO.UntisTool.Models;
+using ZALVOTRO.UntisTool.Services;
+
+namespace ZALVOTRO.Tests.SchILD;
+
+[CollectionDefinition(Name)]
+public sealed class HostCollection : ICollectionFixture<HostFixture>
+{
+    public const string Name = "SchILD, Support, Untis-Datenansicht";
+}
+
+/// <summary>
+/// The program's host (013 <see cref="App"/>) with the UI doubles and the sample plan
+/// (tests/data/untis) imported and active. The plan's master file names a plan file in
+/// <see cref="Directory"/>, so the plan file exists as it does in the program.
+/// </summary>
+public sealed class HostFixture : IDisposable
+{
+    public MessageBoxDouble MessageBox { get; } = new();
+    public FileDialogDouble FileDialog { get; } = new();
+    public ViewDialogDouble ViewDialog { get; } = new();
+    public WebWindowDouble WebWindow { get; } = new();
+    public UpdateDouble Update { get; } = new();
+
+    public string Directory { get; } = System.IO.Directory.CreateTempSubdirectory("schild").FullName;
+    public App App { get; }
+    public IServiceProvider Services => App.ServiceProvider;
+    public Stundenplan Plan { get; }
+    public WindowDouble Windows => (WindowDouble)Services.GetRequiredService<IWindowService>();
+
+    public HostFixture()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+        UseExplorerStandIn();
+        // Windows sets TEMP; the support archive writes its info file there.
+        Environment.SetEnvironmentVariable("TEMP", System.IO.Directory.CreateDirectory(Path.Combine(Directory, "temp")).FullName);
+
+        App = new App((_, services) => services
+            .AddSingleton<IMessageBoxService>(MessageBox)
+            .AddSingleton<IFileDialogService>(FileDialog)
+            .AddSingleton<IViewDialogService>(ViewDialog)
+            .AddSingleton<IWebWindowService>(WebWindow)
+            .AddSingleton<IUpdateService>(Update)
+            .AddSingleton<IWindowService, WindowDouble>()
+            .AddSingleton<IApplicationService, ApplicationDouble>()
+            // The paths appsettings.json would give on this machine.
+            .Configure<AppSettings>(settings =>
+            {
+                settings.TempDir = Path.Combine(Directory, "GPU");
+                settings.UserDataFile = Path.Combine(Directory, "AppData", "ZALVOTRO-Untis-Tool.put");
+                settings.UserSettingsFile = Path.Combine(Directory, "AppData", "usersettings.json");
+            }));
+
+        // As on the program's start; without a UI thread the bridge forwards plan events at once.
+        var context = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(null);
+        try
+        {
+            Services.GetRequiredService<StundenplanMessageBridge>();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+
+        var untis = Services.GetRequiredService<ISetting<UntisSettings>>().Value!;
+        untis.Program = Path.Combine(Directory, "Untis", "Untis.exe");
+        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(untis.Program)!);
+        File.WriteAllText(untis.Program, "");
+
+        Plan = Services.GetRequiredService<Stundenplan>();
+        Plan.Import(CopySample(), UntisProgram.MasterFileName);
+        if (Plan.IsImportPending)
+            Plan.Activate();
+    }
+
+    /// <summary>
+    /// Copies the sample export folder; its master file names the plan file in
+    /// <see cref="Directory"/>.
+    /// </summary>
+    private string CopySample()
+    {
+        string sample = Path.Combine(AppContext.BaseDirectory, "data", "untis");
+        string target = Path.Combine(Directory, "export");
+        foreach (var file in System.IO.Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(target, Path.GetRelativePath(sample, file));
+            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
+            File.Copy(file, copy);
+        }
+        string planFile = Path.Combine(Directory, "Gymnasium.untis");
+        File.WriteAllText(planFile, "Plan");
+        string master = Path.Combine(target, UntisProgram.MasterFileName);
+        File.WriteAllLines(master, File.ReadAllLines(master)
+            .Select(line => line.StartsWith("Untis;", StringComparison.Ordinal) ? $"Untis;2024.5;{planFile};0" : line));
+        return target;
+    }
+
+    /// <summary>
+    /// Opening a folder with explorer.exe (Windows) is answered by a script that does nothing.
+    /// </summary>
+    private void UseExplorerStandIn()
+    {
+        var bin = System.IO.Directory.CreateDirectory(Path.Combine(Directory, "bin")).FullName;
+        var script = Path.Combine(bin, "explorer.exe");
+        File.WriteAllText(script, "#!/bin/sh\nexit 0\n");
+        File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            System.IO.Directory.Delete(Directory, recursive: true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
