@@ -65,6 +65,22 @@ public sealed class SchILDTests(HostFixture host)
     }
 
     [Fact]
+    public void OnNavigatedTo_ListsThePlansStudents_WithoutQuestionMark()
+    {
+        // Untis' placeholder student.
+        if (!host.Plan.Studenten.Contains("?"))
+            host.Plan.Studenten.Add(new Student(host.Plan, "?"));
+        var viewModel = ViewModel;
+        viewModel.OnNavigatedTo(null);
+
+        var schüler = host.Plan.Studenten.Where(s => s.Name != "?").ToList();
+        Assert.NotNull(viewModel.SchülerSource);
+        Assert.Equal(schüler.Select(s => s.Name), viewModel.SchülerSource.Select(s => s.Name));
+        Assert.Equal(schüler.Count, viewModel.AnzahlSchueler);
+        Assert.Equal(schüler.Count + 1, host.Plan.Studenten.Count);
+    }
+
+    [Fact]
     public async Task ImportNotenFromWebUntis_GradesOnThePlansStudents_MissingOnesCreated()
     {
         Settings.ExportGradeSuggestion = false;
