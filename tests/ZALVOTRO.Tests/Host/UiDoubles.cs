@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.ComponentModel.MVVM.Services;
 using ZALVOTRO.Crypt;
 using ZALVOTRO.UI.Contracts;
@@ -27,13 +28,14 @@ public sealed class MessageBoxDouble : IMessageBoxService
     public void Warning(string message, string? caption = null) { lock (Warnings) Warnings.Add(message); }
 }
 
-/// <summary>The pickers answer with <see cref="OpenPath"/> and <see cref="SavePath"/>.</summary>
+/// <summary>The pickers answer with <see cref="OpenPath"/>, <see cref="SavePath"/> and <see cref="FolderPath"/>.</summary>
 public sealed class FileDialogDouble : IFileDialogService
 {
     public string? OpenPath { get; set; }
     public string? SavePath { get; set; }
+    public string? FolderPath { get; set; }
 
-    public Task<string?> BrowseFolderAsync(BrowseFolderOptions options) => Task.FromResult<string?>(null);
+    public Task<string?> BrowseFolderAsync(BrowseFolderOptions options) => Task.FromResult(FolderPath);
     public Task<string?> PickSingleFileAsync(PickFileOptions options) => Task.FromResult(OpenPath);
     public Task<IEnumerable<string>> PickMultipleFilesAsync(PickFileOptions options)
         => Task.FromResult<IEnumerable<string>>(OpenPath is null ? [] : [OpenPath]);
@@ -110,9 +112,20 @@ public sealed class PageDouble : IPageService
     public Type? GetPageType(Type viewModelType) => null;
 }
 
-public sealed class WindowDouble : IWindowService
+/// <summary>
+/// Like the WPF window service without the window: the view model comes from the container, the
+/// setup runs on it and it is noted in <see cref="Shown"/>.
+/// </summary>
+public sealed class WindowDouble(IServiceProvider serviceProvider) : IWindowService
 {
-    public void ShowWindow<TViewModel>(Action<TViewModel>? setup = null, bool forceNew = false) where TViewModel : class { }
+    public List<object> Shown { get; } = [];
+
+    public void ShowWindow<TViewModel>(Action<TViewModel>? setup = null, bool forceNew = false) where TViewModel : class
+    {
+        var viewModel = serviceProvider.GetRequiredService<TViewModel>();
+        setup?.Invoke(viewModel);
+        Shown.Add(viewModel);
+    }
 }
 
 public sealed class ClipboardDouble : IClipboardService
@@ -121,9 +134,11 @@ public sealed class ClipboardDouble : IClipboardService
     public void SetText(string text) => Text = text;
 }
 
+/// <summary>Notes every page shown.</summary>
 public sealed class WebWindowDouble : IWebWindowService
 {
-    public void Show(string title, Uri uri) { }
+    public List<(string Title, Uri Uri)> Shown { get; } = [];
+    public void Show(string title, Uri uri) => Shown.Add((title, uri));
 }
 
 /// <summary>Notes which option page was asked for.</summary>

@@ -13,8 +13,8 @@ namespace ZALVOTRO.Tests.SchILD;
 /// <summary>
 /// The SchILD page's commands on the sample plan, as the page calls them.
 /// </summary>
-[Collection(HostCollection.Name)]
-public sealed class SchILDTests(HostFixture host)
+[Collection(PlanCollection.Name)]
+public sealed class SchILDTests(PlanFixture host)
 {
     private const string HeaderLeistungsdaten = "Nachname|Vorname|Geburtsdatum|Jahr|Abschnitt|Fach|Fachlehrer|Kursart|Kurs|Note|Abiturfach|Wochenstd.|Externe Schulnr.|Zusatzkraft|Wochenstd. ZK|Jahrgang|Jahrgänge|Fehlstd.|unentsch. Fehlstd.";
     private const string HeaderLuPO = "Nachname|Vorname|Geburtsdatum|Geschlecht|SchILD-ID|GUID|Klasse|BilingualerZweig|Prüfungsordnung|EMail|Schulgliederung|StatistikKrz Konfession";
@@ -60,7 +60,7 @@ public sealed class SchILDTests(HostFixture host)
 
     private async Task ImportNotenAsync()
     {
-        host.FileDialog.Answer = MarkOverview();
+        host.FileDialog.OpenPath = MarkOverview();
         await ViewModel.ImportNotenFromWebUntisCommand.ExecuteAsync(null);
     }
 
@@ -132,7 +132,7 @@ public sealed class SchILDTests(HostFixture host)
         await ImportNotenAsync();
         var vorher = host.Plan.Studenten.Count;
 
-        host.FileDialog.Answer = null;
+        host.FileDialog.OpenPath = null;
         await ViewModel.ImportNotenFromWebUntisCommand.ExecuteAsync(null);
 
         Assert.Equal(vorher, host.Plan.Studenten.Count);
@@ -153,7 +153,7 @@ public sealed class SchILDTests(HostFixture host)
             return true;
         };
         var path = NewPath("SchuelerLeistungsdaten.dat");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         await ViewModel.ExportNotenToSchildCommand.ExecuteAsync(null);
 
         // The plan's school year 2024/25: SchILD's year is its first year.
@@ -182,7 +182,7 @@ public sealed class SchILDTests(HostFixture host)
     {
         host.ViewDialog.OnShow = _ => false;
         var path = NewPath("SchuelerLeistungsdaten.dat");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         try
         {
             await ViewModel.ExportNotenToSchildCommand.ExecuteAsync(null);
@@ -211,7 +211,7 @@ public sealed class SchILDTests(HostFixture host)
         Settings.UpdateEMailFromStudents = true;
         try
         {
-            host.FileDialog.Answer = SchuelerIDs(
+            host.FileDialog.OpenPath = SchuelerIDs(
                 "Hoffmann-Alt|N.|01.01.2000|m|K-1||5b|||noah@schule.de||",
                 "meyer|LENA|05.03.2014|w|4711|0f8fad5b-d9cb-469f-a165-70867728950e|5a|||lena@schule.de||RK",
                 "Neumann|Nina|01.01.2010|w|4712||7c|||nina@schule.de||");
@@ -239,7 +239,7 @@ public sealed class SchILDTests(HostFixture host)
     {
         var schulz = Schüler("Schulz", "Ben");
         var email = schulz.EMail;
-        host.FileDialog.Answer = SchuelerIDs(
+        host.FileDialog.OpenPath = SchuelerIDs(
             "Schulz|Ben|22.11.2013|m|4713||5a|||ben@schule.de||",
             "Unbekannt|Uwe|02.02.2012|m|4714||6a|||||");
         await ViewModel.ImportLuPOStudentsFromSchildCommand.ExecuteAsync(null);
@@ -255,7 +255,7 @@ public sealed class SchILDTests(HostFixture host)
         File.WriteAllLines(path, ["Nachname|Vorname|Geburtsdatum", "Kaya|Mia|18.06.2014"], Encoding.UTF8);
         var kaya = Schüler("Kaya", "Mia");
         var schlüssel = kaya.Fremdschlüssel;
-        host.FileDialog.Answer = path;
+        host.FileDialog.OpenPath = path;
 
         var error = await Assert.ThrowsAsync<InvalidDataException>(() => ViewModel.ImportLuPOStudentsFromSchildCommand.ExecuteAsync(null));
 
@@ -269,7 +269,7 @@ public sealed class SchILDTests(HostFixture host)
     public async Task ExportSchueler_WritesGPU010_ThatReadsBackIntoAPlan()
     {
         var path = NewPath("GPU010.TXT");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         await ViewModel.ExportSchuelerCommand.ExecuteAsync(null);
 
         var gelesen = new Stundenplan();
@@ -298,7 +298,7 @@ public sealed class SchILDTests(HostFixture host)
     public async Task ImportFromKurs42_WritesTheConvertedCommaFiles()
     {
         var directory = Kurs42Export();
-        host.FileDialog.Answer = directory;
+        host.FileDialog.FolderPath = directory;
         await ViewModel.ImportFromKurs42Command.ExecuteAsync(null);
 
         var ziel = Path.Combine(directory, "- konvertiert -");
@@ -325,7 +325,7 @@ public sealed class SchILDTests(HostFixture host)
     public async Task ImportFromKurs42_MissingFile_WarnsAndWritesNothing()
     {
         var directory = Kurs42Export("GPU019.TXT");
-        host.FileDialog.Answer = directory;
+        host.FileDialog.FolderPath = directory;
         await ViewModel.ImportFromKurs42Command.ExecuteAsync(null);
 
         Assert.Contains("Die Datei 'GPU019.TXT' fehlt im Export-Ordner!", host.MessageBox.Warnings);

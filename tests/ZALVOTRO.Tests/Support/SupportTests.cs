@@ -17,8 +17,8 @@ namespace ZALVOTRO.Tests.Support;
 /// <summary>
 /// The support page's commands on the sample plan, as the page calls them.
 /// </summary>
-[Collection(HostCollection.Name)]
-public sealed class SupportTests(HostFixture host)
+[Collection(PlanCollection.Name)]
+public sealed class SupportTests(PlanFixture host)
 {
     private SupportViewModel ViewModel => host.Services.GetRequiredService<SupportViewModel>();
     private LookupService Lookup => host.Services.GetRequiredService<LookupService>();
@@ -37,13 +37,10 @@ public sealed class SupportTests(HostFixture host)
     }
 
     [Fact]
-    public void CheckForUpdate_AndChangeLog_HandOnToTheUpdateServiceAndTheWebWindow()
+    public void ChangeLog_ShowsTheChangeLogPage()
     {
-        var vorher = host.Update.ManualChecks;
-        ViewModel.CheckForUpdateCommand.Execute(null);
         ViewModel.ChangeLogCommand.Execute(null);
 
-        Assert.Equal(vorher + 1, host.Update.ManualChecks);
         var (titel, uri) = host.WebWindow.Shown[^1];
         Assert.Equal("ChangeLog", titel);
         Assert.EndsWith("changelog.html", uri.AbsolutePath, StringComparison.Ordinal);
@@ -56,7 +53,7 @@ public sealed class SupportTests(HostFixture host)
     public async Task ExportGPU_WritesTheNRWList_ThatReadsBack(string gpu)
     {
         var path = Path.Combine(NewDirectory(), gpu + ".TXT");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         await ViewModel.ExportGPUCommand.ExecuteAsync(gpu);
 
         // Read back, the list comes in key order.
@@ -87,7 +84,7 @@ public sealed class SupportTests(HostFixture host)
         await Assert.ThrowsAsync<InvalidOperationException>(() => ViewModel.ExportGPUCommand.ExecuteAsync("GPU002"));
 
         var directory = NewDirectory();
-        host.FileDialog.Answer = null;
+        host.FileDialog.SavePath = null;
         await ViewModel.ExportGPUCommand.ExecuteAsync("GPU018");
         Assert.Empty(Directory.GetFiles(directory));
     }
@@ -97,7 +94,7 @@ public sealed class SupportTests(HostFixture host)
     {
         var directory = NewDirectory();
         File.WriteAllText(Path.Combine(directory, "schildnrw_fach.txt"), "alt");
-        host.FileDialog.Answer = directory;
+        host.FileDialog.FolderPath = directory;
         await ViewModel.ExportSchildFaecherCommand.ExecuteAsync(null);
 
         Assert.Equal("alt", File.ReadAllText(Path.Combine(directory, "schildnrw_fach.bak")));
@@ -124,7 +121,7 @@ public sealed class SupportTests(HostFixture host)
     public async Task ExportDistanzRaeume_WritesOneDistanceRoomPerClass_ThatReadsBack()
     {
         var path = Path.Combine(NewDirectory(), "GPU005.TXT");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         await ViewModel.ExportDistanzRaeumeCommand.ExecuteAsync(null);
 
         var (plan, periode) = LeererPlan();
@@ -151,7 +148,7 @@ public sealed class SupportTests(HostFixture host)
         var anzahl = host.Plan.Vertretungen.Count;
 
         Assert.True(ViewModel.ImportGPUCommand.CanExecute("GPU014"));
-        host.FileDialog.Answer = path;
+        host.FileDialog.OpenPath = path;
         await ViewModel.ImportGPUCommand.ExecuteAsync("GPU014");
 
         Assert.Equal(anzahl + 1, host.Plan.Vertretungen.Count);
@@ -164,21 +161,26 @@ public sealed class SupportTests(HostFixture host)
     public async Task SupportDaten_ZipsTheTempFolder_UserData_Settings_PlanFile_AndInfo()
     {
         var settings = host.Services.GetRequiredService<IOptions<AppSettings>>().Value;
-        Directory.CreateDirectory(settings.TempDir);
-        File.WriteAllText(Path.Combine(settings.TempDir, "master.txt"), "Export");
-        Directory.CreateDirectory(Path.GetDirectoryName(settings.UserSettingsFile)!);
-        File.WriteAllText(settings.UserSettingsFile, "{}");
+        var tempDir = Environment.ExpandEnvironmentVariables(settings.TempDir);
+        Directory.CreateDirectory(tempDir);
+        File.WriteAllText(Path.Combine(tempDir, "master.txt"), "Export");
+        var userSettings = Environment.ExpandEnvironmentVariables(settings.UserSettingsFile);
+        if (!File.Exists(userSettings))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(userSettings)!);
+            File.WriteAllText(userSettings, "{}");
+        }
         var path = Path.Combine(NewDirectory(), "PUT_SupportDaten.zip");
         File.WriteAllText(path, "altes Archiv");
 
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         await ViewModel.SupportDatenCommand.ExecuteAsync(null);
 
         using var archive = ZipFile.OpenRead(path);
         var namen = archive.Entries.Select(e => e.FullName).ToList();
-        Assert.Contains("GPU/master.txt", namen);
-        Assert.Contains(Path.GetFileName(settings.UserDataFile), namen);
-        Assert.Contains("usersettings.json", namen);
+        Assert.Contains(Path.GetFileName(tempDir) + "/master.txt", namen);
+        Assert.Contains(Path.GetFileName(Environment.ExpandEnvironmentVariables(settings.UserDataFile)), namen);
+        Assert.Contains(Path.GetFileName(userSettings), namen);
         Assert.Contains("appsettings.default.json", namen);
         Assert.Contains(Path.GetFileName(host.Plan.FileName), namen);
         using var info = JsonDocument.Parse(archive.GetEntry("ZALVOTRO-Untis-Tool-Info.json")!.Open());

@@ -3,6 +3,7 @@ using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.Untis;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.Tests.SchILD;
 using ZALVOTRO.Text.CSV;
 using ZALVOTRO.UntisTool.Models;
@@ -14,8 +15,8 @@ namespace ZALVOTRO.Tests.UntisBrowser;
 /// The Untis data browser's commands on the sample plan, as its page calls them; the windows are
 /// opened through <see cref="WindowDouble"/>, which takes their view models from the host.
 /// </summary>
-[Collection(HostCollection.Name)]
-public sealed class UntisBrowserTests(HostFixture host)
+[Collection(PlanCollection.Name)]
+public sealed class UntisBrowserTests(PlanFixture host)
 {
     private UntisViewModel ViewModel => host.Services.GetRequiredService<UntisViewModel>();
     private Periode Periode => host.Plan.Periode!;
@@ -131,7 +132,7 @@ public sealed class UntisBrowserTests(HostFixture host)
     public async Task ExportGPU_WritesTheFile_ThatReadsBack(string gpu)
     {
         var path = Path.Combine(Directory.CreateTempSubdirectory("browser").FullName, gpu + ".TXT");
-        host.FileDialog.Answer = path;
+        host.FileDialog.SavePath = path;
         Assert.True(ViewModel.ExportGPUCommand.CanExecute(gpu));
         await ViewModel.ExportGPUCommand.ExecuteAsync(gpu);
 
@@ -164,7 +165,7 @@ public sealed class UntisBrowserTests(HostFixture host)
     [Fact]
     public async Task ExportGPU_UnknownList_ThrowsBeforeTheDialog()
     {
-        host.FileDialog.Answer = null;
+        host.FileDialog.SavePath = null;
         await Assert.ThrowsAsync<InvalidOperationException>(() => ViewModel.ExportGPUCommand.ExecuteAsync("GPU014"));
         Assert.False(ViewModel.ExportGPUCommand.CanExecute(null));
     }

@@ -2,61 +2,52 @@ using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.Untis;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UI.Contracts.Services;
 using ZALVOTRO.UntisTool;
-using ZALVOTRO.UntisTool.Contracts.Services;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Services;
 
 namespace ZALVOTRO.Tests.SchILD;
 
 [CollectionDefinition(Name)]
-public sealed class HostCollection : ICollectionFixture<HostFixture>
+public sealed class PlanCollection : ICollectionFixture<PlanFixture>
 {
     public const string Name = "SchILD, Support, Untis-Datenansicht";
 }
 
 /// <summary>
-/// The program's host (013 <see cref="App"/>) with the UI doubles and the sample plan
-/// (tests/data/untis) imported and active. The plan's master file names a plan file in
-/// <see cref="Directory"/>, so the plan file exists as it does in the program.
+/// The program's host (<see cref="TestHost"/>) with the sample plan (tests/data/untis) imported
+/// and active. The plan's master file names a plan file in <see cref="Directory"/>, so the plan
+/// file exists as it does in the program.
 /// </summary>
-public sealed class HostFixture : IDisposable
+public sealed class PlanFixture : IDisposable
 {
-    public MessageBoxDouble MessageBox { get; } = new();
-    public FileDialogDouble FileDialog { get; } = new();
-    public ViewDialogDouble ViewDialog { get; } = new();
-    public WebWindowDouble WebWindow { get; } = new();
-    public UpdateDouble Update { get; } = new();
+    public Host.MessageBoxDouble MessageBox => TestHost.MessageBox;
+    public Host.FileDialogDouble FileDialog => TestHost.FileDialog;
+    public Host.ViewDialogDouble ViewDialog => TestHost.ViewDialog;
+    public WindowDouble Windows => (WindowDouble)Services.GetRequiredService<IWindowService>();
+    public WebWindowDouble WebWindow => (WebWindowDouble)Services.GetRequiredService<IWebWindowService>();
 
     public string Directory { get; } = System.IO.Directory.CreateTempSubdirectory("schild").FullName;
-    public App App { get; }
+    public App App => TestHost.App;
     public IServiceProvider Services => App.ServiceProvider;
     public Stundenplan Plan { get; }
-    public WindowDouble Windows => (WindowDouble)Services.GetRequiredService<IWindowService>();
+    private readonly string _untisProgramm;
 
-    public HostFixture()
+    public PlanFixture()
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         UseExplorerStandIn();
         // Windows sets TEMP; the support archive writes its info file there.
         Environment.SetEnvironmentVariable("TEMP", System.IO.Directory.CreateDirectory(Path.Combine(Directory, "temp")).FullName);
 
-        App = new App((_, services) => services
-            .AddSingleton<IMessageBoxService>(MessageBox)
-            .AddSingleton<IFileDialogService>(FileDialog)
-            .AddSingleton<IViewDialogService>(ViewDialog)
-            .AddSingleton<IWebWindowService>(WebWindow)
-            .AddSingleton<IUpdateService>(Update)
-            .AddSingleton<IWindowService, WindowDouble>()
-            .AddSingleton<IApplicationService, ApplicationDouble>()
-            // The paths appsettings.json would give on this machine.
-            .Configure<AppSettings>(settings =>
-            {
-                settings.TempDir = Path.Combine(Directory, "GPU");
-                settings.UserDataFile = Path.Combine(Directory, "AppData", "ZALVOTRO-Untis-Tool.put");
-                settings.UserSettingsFile = Path.Combine(Directory, "AppData", "usersettings.json");
-            }));
+        // The configured Untis program: an empty file.
+        var untis = Services.GetRequiredService<ISetting<UntisSettings>>().Value!;
+        _untisProgramm = untis.Program;
+        untis.Program = Path.Combine(Directory, "Untis", "Untis.exe");
+        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(untis.Program)!);
+        File.WriteAllText(untis.Program, "");
 
         // As on the program's start; without a UI thread the bridge forwards plan events at once.
         var context = SynchronizationContext.Current;
@@ -69,11 +60,6 @@ public sealed class HostFixture : IDisposable
         {
             SynchronizationContext.SetSynchronizationContext(context);
         }
-
-        var untis = Services.GetRequiredService<ISetting<UntisSettings>>().Value!;
-        untis.Program = Path.Combine(Directory, "Untis", "Untis.exe");
-        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(untis.Program)!);
-        File.WriteAllText(untis.Program, "");
 
         Plan = Services.GetRequiredService<Stundenplan>();
         Plan.Import(CopySample(), UntisProgram.MasterFileName);
@@ -117,6 +103,7 @@ public sealed class HostFixture : IDisposable
 
     public void Dispose()
     {
+        Services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = _untisProgramm;
         try
         {
             System.IO.Directory.Delete(Directory, recursive: true);
