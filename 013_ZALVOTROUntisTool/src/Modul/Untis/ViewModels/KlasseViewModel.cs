@@ -13,7 +13,7 @@ public sealed class KlasseViewModel : CustomUntisPeriodicElementViewModel
 
     public KlasseViewModel(Klasse klasse, Periode periode) : base(periode)
     {
-        _klasse = klasse ?? throw new ArgumentNullException(nameof(klasse));
+        _klasse = klasse;
         // Held lessons and lesson rows of the class are looked up for the period on first read.
         _gehalteneStunden = new(() => [.. _klasse.GetGehalteneStunden(Periode.Date).Select(stunde => new GehalteneStundeViewModel(stunde))]);
         _unterrichtsZeilen = new(() => [.. _klasse.GetUnterrichtszeilen(Periode).Select(zeile => new UnterrichtsZeileViewModel(zeile))]);
