@@ -22,7 +22,7 @@ public sealed class SchILDTests(PlanFixture host)
     private SchILDViewModel ViewModel => host.Services.GetRequiredService<SchILDViewModel>();
     private SchildSettings Settings => host.Services.GetRequiredService<ISetting<SchildSettings>>().Value!;
 
-    private string NewPath(string name) => Path.Combine(Directory.CreateTempSubdirectory().FullName, name);
+    private string NewPath(string name) => Path.Combine(Directory.CreateDirectory(Path.Combine(host.Directory, Guid.NewGuid().ToString("N"))).FullName, name);
 
     private Student Schüler(string nachname, string vorname)
         => host.Plan.Studenten.Single(s => s.Lastname == nachname && s.Forename == vorname);
@@ -279,9 +279,9 @@ public sealed class SchILDTests(PlanFixture host)
             gelesen.Studenten.Select(s => (s.Name, s.Lastname, s.Forename, s.Birthday, s.Klasse?.Name)).Order());
     }
 
-    private static string Kurs42Export(params string[] ohne)
+    private string Kurs42Export(params string[] ohne)
     {
-        var directory = Directory.CreateTempSubdirectory("kurs42").FullName;
+        var directory = Path.GetDirectoryName(NewPath("kurs42"))!;
         var dateien = new Dictionary<string, string[]>
         {
             ["GPU002.TXT"] = ["1;4;4;4;\"EF\";\"--\";\"M-LK1\";\"R101\";;;4.00000;;;;;;;;;;;;;;;;;;;;;;;0;0;;;;;;;;;;;"],

@@ -24,7 +24,7 @@ public sealed class SupportTests(PlanFixture host)
     private LookupService Lookup => host.Services.GetRequiredService<LookupService>();
     private CSVFileSettings ExportSettings => host.Services.GetRequiredService<ISetting<CSVFileSettings>>().Value!;
 
-    private static string NewDirectory() => Directory.CreateTempSubdirectory("support").FullName;
+    private string NewDirectory() => Directory.CreateDirectory(Path.Combine(host.Directory, Guid.NewGuid().ToString("N"))).FullName;
 
     /// <summary>A plan with one period to read exported files back into.</summary>
     private static (Stundenplan Plan, Periode Periode) LeererPlan()

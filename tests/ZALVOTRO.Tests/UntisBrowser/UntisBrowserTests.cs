@@ -131,7 +131,7 @@ public sealed class UntisBrowserTests(PlanFixture host)
     [InlineData("GPU018")]
     public async Task ExportGPU_WritesTheFile_ThatReadsBack(string gpu)
     {
-        var path = Path.Combine(Directory.CreateTempSubdirectory("browser").FullName, gpu + ".TXT");
+        var path = Path.Combine(Directory.CreateDirectory(Path.Combine(host.Directory, Guid.NewGuid().ToString("N"))).FullName, gpu + ".TXT");
         host.FileDialog.SavePath = path;
         Assert.True(ViewModel.ExportGPUCommand.CanExecute(gpu));
         await ViewModel.ExportGPUCommand.ExecuteAsync(gpu);
