@@ -1,6 +1,7 @@
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.Collections;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
+using Student = ZALVOTRO.UntisTool.Modul.WebUntis.Models.Student;
 
 namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
 {
@@ -30,7 +31,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
             var subjects = await LoadSubjectsFromPlanAsync();
             // Fills the existing list in place, so callers holding the returned instance see the
             // same object on later calls.
-            _ = AllSubjects.Assign(subjects);
+            AllSubjects.Assign(subjects);
             return AllSubjects;
         }
 
@@ -40,7 +41,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
                 return AllSubjectGroups;
 
             var groups = await LoadSubjectGroupsFromPlanAsync();
-            _ = AllSubjectGroups.Assign(groups);
+            AllSubjectGroups.Assign(groups);
             return AllSubjectGroups;
         }
 
@@ -85,11 +86,12 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
         {
             var result = new List<Subject>();
 
-            var periode = stundenplan.Perioden.FindOrDefault(DateOnly.FromDateTime(DateTime.Today));
-            // Only the first class assignment is used; a student with no assignments makes First()
-            // throw.
-            var klasse = stundenplan.Klassen.FirstOrDefault(f => f.Key == student.ClassAssignments.First().ClassName);
-            if (klasse is null) return result;
+            // Today is forced into the school year, so a plan that is not current still has a period.
+            var periode = stundenplan.Perioden.FindOrDefault(stundenplan.Schuljahr.Force(DateOnly.FromDateTime(DateTime.Today)));
+            // Only the first class assignment is used; a student with no assignments gets no
+            // subjects.
+            var klasse = stundenplan.Klassen.FirstOrDefault(f => f.Key == student.ClassAssignments.FirstOrDefault()?.ClassName);
+            if (klasse is null || periode is null) return result;
             // Lessons held in the school year, counted per subject key; lessons without a subject
             // count under "Unbekannt".
             var lessons_delayed_group = klasse.GetGehalteneStunden(stundenplan.Schuljahr).GroupBy(f => f.Fach?.Key ?? "Unbekannt").ToDictionary(g => g.Key, g => g.Count());
@@ -109,7 +111,7 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys
                 // A subject with no held lessons gets count 0, since TryGetValue leaves the
                 // default on a miss.
                 _ = lessons_delayed_group.TryGetValue(subject_uk.Key, out var count);
-                result.Add(new Subject(subject_uk.Key, lessons_delayed: count, subject_uk.Fachgruppe?.Key));
+                result.Add(new Subject(subject_uk.Key, lessonsteached: count, subject_uk.Fachgruppe?.Key));
             }
 
 
