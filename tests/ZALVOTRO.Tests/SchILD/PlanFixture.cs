@@ -65,7 +65,16 @@ public sealed class PlanFixture : IDisposable
         Plan.Import(CopySample(), UntisProgram.MasterFileName);
         if (Plan.IsImportPending)
             Plan.Activate();
+
+        var mappings = Services.GetRequiredService<MappingService>();
+        _klassen = [.. mappings.GetKlassenMappings().Select(m => m.Key)];
+        _lehrer = [.. mappings.GetLehrerMappings().Select(m => m.Key)];
+        _fächer = [.. mappings.GetFächerMappings().Select(m => m.Key)];
     }
+
+    private readonly HashSet<string> _klassen;
+    private readonly HashSet<string> _lehrer;
+    private readonly HashSet<string> _fächer;
 
     /// <summary>
     /// Copies the sample export folder; its master file names the plan file in
@@ -101,9 +110,20 @@ public sealed class PlanFixture : IDisposable
         Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
 
+    /// <summary>
+    /// Leaves the shared host as the other tests expect it: the sample plan as it is, and no
+    /// mappings of the classes, teachers and subjects the jobs added to the plan.
+    /// </summary>
     public void Dispose()
     {
         Services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = _untisProgramm;
+        Plan.Import(Path.Combine(AppContext.BaseDirectory, "data", "untis"), UntisProgram.MasterFileName);
+        if (Plan.IsImportPending)
+            Plan.Activate();
+        var mappings = Services.GetRequiredService<MappingService>();
+        mappings.GetKlassenMappings().RemoveAll(m => !_klassen.Contains(m.Key));
+        mappings.GetLehrerMappings().RemoveAll(m => !_lehrer.Contains(m.Key));
+        mappings.GetFächerMappings().RemoveAll(m => !_fächer.Contains(m.Key));
         try
         {
             System.IO.Directory.Delete(Directory, recursive: true);
