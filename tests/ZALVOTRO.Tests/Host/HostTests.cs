@@ -43,7 +43,7 @@ public sealed class HostTests
         var lookup = services.GetRequiredService<LookupService>();
         Assert.Contains(lookup.FerienNRW, ferien => ferien.Langname == "Sommerferien");
         Assert.Equal(["65", "66", "67"], lookup.AnrechnungsgründeNRW.Select(grund => grund.Beschreibung!.Key).Distinct().Order());
-        Assert.Equal(lookup.UntStat_C_Bogen_Dictionary.Count, lookup.UntStat_C_Mappings.Count);
+        Assert.All(lookup.UntStat_C_Mappings.Values, row => Assert.Contains($"{row}", lookup.UntStat_C_Bogen_Dictionary.Keys));
     }
 
     [Fact]

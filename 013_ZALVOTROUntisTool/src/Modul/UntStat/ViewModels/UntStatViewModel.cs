@@ -45,6 +45,33 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 	private int _updateVersion;
 	private UntStatBerichtViewModel _bericht;
 
+	public UntStatViewModel(
+		Stundenplan stundenplan,
+		UntStatService untStatService,
+		ISetting<UserSettings> userSettings,
+		IWindowService windowService,
+		IFileDialogService fileDialogService,
+		IMessageBoxService messageBoxService,
+		UntStatPdfService pdfService,
+		UntStatSessionContext sessionContext,
+		IPageService pageService,
+		IServiceProvider serviceProvider,
+		ILogger<UntStatViewModel> logger)
+		: base(logger) {
+		_stundenplan = stundenplan;
+		_untStatService = untStatService;
+		_userSettings = userSettings;
+		_windowService = windowService;
+		_fileDialogService = fileDialogService;
+		_messageBoxService = messageBoxService;
+		_pdfService = pdfService;
+		_sessionContext = sessionContext;
+		_pageService = pageService;
+		_serviceProvider = serviceProvider;
+		_logger = logger;
+		ZuordnungSelection = new MappingBereichSelection(serviceProvider, ZuordnungBereiche);
+	}
+
 	public override bool IsEnabled => base.IsEnabled && _stundenplan.IsActive && _stundenplan.UntisVersion?.Major >= 2019;
 
 	public override void OnNavigatedFrom() {
