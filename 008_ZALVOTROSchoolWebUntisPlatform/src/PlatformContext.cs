@@ -33,7 +33,7 @@ namespace ZALVOTRO.School.WebUntis.Platform
                 throw new InvalidOperationException("APIURL ist null.");
 
             // Relative request paths such as "WebUntis/api/rest/..." resolve against APIURL. This
-            // works because the default APIURL ends with a slash.
+            // works because APIURL (the WebUntis URL setting) is the server root or ends with a slash.
             _httpClient = new HttpClient() { BaseAddress = connection.APIURL };
             _httpClient.SetBasicAuth(connection.ClientID, connection.InterfacePassword);
             _bearerToken = token;
