@@ -1,8 +1,13 @@
 using System.Drawing;
+using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.Extensions.Storage;
+using ZALVOTRO.Stubs.WebUntisPlatform;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules.Conditions;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models.Rules.Effects;
+using ZALVOTRO.UntisTool.Modul.WebUntis.Services;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Services.Factorys;
 using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels;
 using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels.Conditions;
@@ -10,26 +15,48 @@ using ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels.Conditions;
 namespace ZALVOTRO.Tests.WebUntisModule;
 
 /// <summary>
-/// Die Jobs des WebUntis-Moduls über seine ViewModels gegen den WebUntis-Stand-in (Schüler S1001–S1008)
-/// und den Beispielplan (Schuljahr 2024/25, Klassen 5a, 5b, EF, Q1).
+/// Die Jobs des WebUntis-Moduls über seine ViewModels im Host des Programms gegen den
+/// WebUntis-Stand-in (Schüler S1001–S1008) und den Beispielplan (Schuljahr 2024/25, Klassen 5a, 5b,
+/// EF, Q1). Jeder Test beginnt ohne Regeln, mit eigenem Stand-in-Server.
 /// </summary>
-public sealed class WebUntisModuleTests : IDisposable
+public sealed class WebUntisModuleTests : IClassFixture<WebUntisFixture>, IDisposable
 {
-    private readonly List<IDisposable> _hosts = [];
-    private readonly List<string> _files = [];
+    private readonly WebUntisFixture _host;
+    private readonly PlatformServer _server = new();
+
+    public WebUntisModuleTests(WebUntisFixture host)
+    {
+        _host = host;
+        host.Settings.URL = _server.Start(WebUntisFixture.SampleData, 0);
+        host.Rules.SetRulesAsync([]);
+    }
 
     public void Dispose()
     {
-        _hosts.ForEach(h => h.Dispose());
-        _files.ForEach(File.Delete);
+        _server.Dispose();
+        _host.Page.ClearFiltersCommand.Execute(null);
     }
 
-    private WebUntisHost Host(string? url = null, string? storageFile = null)
+    private StorageService? _store;
+
+    /// <summary>
+    /// Neustart: der Benutzerdatenspeicher wird beim Beenden gespeichert (App.OnExit) und beim Start
+    /// neu geladen, mit dem Resolver der Regeln (App.OnLaunched); Regeldienst, Regeleditor und
+    /// Schülerseite lesen ihn neu ein.
+    /// </summary>
+    private (RuleService Rules, WebUntisRuleEngineViewModel Editor, WebUntisStudentViewModel Page) Restart()
     {
-        var host = new WebUntisHost(url, storageFile);
-        _hosts.Add(host);
-        _files.Add(host.StorageFile);
-        return host;
+        (_store ?? _host.Storage).Save();
+        _store = ActivatorUtilities.CreateInstance<StorageService>(_host.Services);
+        _store.DefaultJsonTypeInfoResolver = RuleService.GetTypeInfoResolver();
+        _store.Load();
+        var rules = ActivatorUtilities.CreateInstance<RuleService>(_host.Services, _store);
+        var orchestrator = ActivatorUtilities.CreateInstance<AbsenceEvaluationOrchestrator>(_host.Services, _store,
+            ActivatorUtilities.CreateInstance<SchoolEvaluationContextFactory>(_host.Services, rules));
+        var page = ActivatorUtilities.CreateInstance<WebUntisStudentViewModel>(_host.Services, orchestrator, rules);
+        // Die Bindung der Seite aktiviert das ViewModel.
+        page.PropertyChanged += (_, _) => { };
+        return (rules, ActivatorUtilities.CreateInstance<WebUntisRuleEngineViewModel>(_host.Services, rules), page);
     }
 
     /// <summary>Verspätungen ab 10 Minuten werden markiert.</summary>
@@ -46,9 +73,8 @@ public sealed class WebUntisModuleTests : IDisposable
     [Fact]
     public async Task LoadStudents_ListsEveryStudentWithAbsencesRulesSubjectsAndDays()
     {
-        var host = Host();
-        host.Get<RuleService>().SetRulesAsync([WarningRule(), ExcuseRule()]);
-        var page = host.StudentPage();
+        _host.Rules.SetRulesAsync([WarningRule(), ExcuseRule()]);
+        var page = _host.Page;
 
         await page.LoadStudentsCommand.ExecuteAsync(null);
 
@@ -84,13 +110,12 @@ public sealed class WebUntisModuleTests : IDisposable
     [Fact]
     public async Task RefreshEvaluation_AfterRuleChange_EvaluatesAgainWithoutTheServer()
     {
-        var host = Host();
-        var rules = host.Get<RuleService>();
+        var rules = _host.Rules;
         var excuse = ExcuseRule();
         rules.SetRulesAsync([excuse]);
-        var page = host.StudentPage();
+        var page = _host.Page;
         await page.LoadStudentsCommand.ExecuteAsync(null);
-        host.Server.Stop();
+        _server.Stop();
 
         excuse.isAktiv = false;
         rules.SetRulesAsync([excuse, WarningRule()]);
@@ -105,7 +130,7 @@ public sealed class WebUntisModuleTests : IDisposable
     [Fact]
     public async Task LoadStudents_Again_GroupFilterShowsTheNewlyLoadedStudents()
     {
-        var page = Host().StudentPage();
+        var page = _host.Page;
         await page.LoadStudentsCommand.ExecuteAsync(null);
         await page.LoadStudentsCommand.ExecuteAsync(null);
 
@@ -117,7 +142,7 @@ public sealed class WebUntisModuleTests : IDisposable
     [Fact]
     public async Task LoadStudents_AbsenceInAnExamOfTheClass_IsAConflict()
     {
-        var page = Host().StudentPage();
+        var page = _host.Page;
 
         await page.LoadStudentsCommand.ExecuteAsync(null);
 
@@ -130,8 +155,8 @@ public sealed class WebUntisModuleTests : IDisposable
     [Fact]
     public void RuleEditor_AddSaveReloadEditDelete()
     {
-        var host = Host();
-        var editor = host.Get<WebUntisRuleEngineViewModel>();
+        // Der Regeleditor nach dem Programmstart, der Speicher ohne Regeln.
+        var editor = Restart().Editor;
 
         editor.AddRuleCommand.Execute(null);
         var rule = editor.Rules.Single();
@@ -147,7 +172,7 @@ public sealed class WebUntisModuleTests : IDisposable
         editor.SaveAllRulesAsyncCommand.Execute(null);
 
         // Neustart: die Regel kommt mit ihren Bedingungs- und Wirkungstypen aus dem Speicher.
-        editor = Host(storageFile: host.StorageFile).Get<WebUntisRuleEngineViewModel>();
+        editor = Restart().Editor;
         rule = Assert.Single(editor.Rules);
         Assert.Equal(("Lange Fehlzeit", true, Color.Gray.ToArgb()), (rule.Name, rule.IsAktiv, rule.BackgroundColor.ToArgb()));
         var minutes = Assert.IsType<MinMinutesConditionViewModel>(rule.Conditions[0]);
@@ -160,7 +185,7 @@ public sealed class WebUntisModuleTests : IDisposable
         editor.SaveRuleCommand.Execute(rule);
         editor.SaveAllRulesAsyncCommand.Execute(null);
 
-        editor = Host(storageFile: host.StorageFile).Get<WebUntisRuleEngineViewModel>();
+        editor = Restart().Editor;
         rule = Assert.Single(editor.Rules);
         Assert.Equal(20, ((MinMinutesConditionViewModel)rule.Conditions[0]).Threshold);
         Assert.Equal("D", Assert.IsType<SubjectCondition>(rule.Conditions[1].Model).Subjects.Single().Name);
@@ -168,27 +193,46 @@ public sealed class WebUntisModuleTests : IDisposable
         editor.DeleteRuleCommand.Execute(rule);
         editor.SaveAllRulesAsyncCommand.Execute(null);
 
-        Assert.Empty(Host(storageFile: host.StorageFile).Get<RuleService>().Rules);
+        Assert.Empty(Restart().Rules.Rules);
     }
 
     [Fact]
     public async Task StoredRules_AfterRestart_StillMatchTheirStudentsAndSubjectGroups()
     {
-        var first = Host();
-        var page = first.StudentPage();
-        await page.LoadStudentsCommand.ExecuteAsync(null);
-        var anna = Student(page, "Müller").Student;
-        first.Get<RuleService>().SetRulesAsync(
+        var first = Restart();
+        await first.Page.LoadStudentsCommand.ExecuteAsync(null);
+        var anna = Student(first.Page, "Müller").Student;
+        first.Rules.SetRulesAsync(
         [
             new("Anna", LogicalOperator.AND, [new StudentCondition { Students = [anna] }], [new MarkAsWarningEffect()], Color.Gold),
             ExcuseRule()
         ]);
 
-        page = Host(storageFile: first.StorageFile).StudentPage();
+        var page = Restart().Page;
         await page.LoadStudentsCommand.ExecuteAsync(null);
 
         Assert.All(Student(page, "Müller").Absences, a => Assert.True(a.HasWarning));
         Assert.Equal(0, Student(page, "Schmidt").TotalWarnings);
         Assert.Equal("Entschuldigt", Student(page, "Becker").Absences.Single(a => a.Subject == "SP").Status);
+    }
+
+    /// <summary>
+    /// Der Fehlerweg im Programm selbst: der Fehler des Ladebefehls erreicht wie unter WPF
+    /// <c>App.OnUnhandledException</c>, das ihn dem Benutzer zeigt.
+    /// </summary>
+    [Fact]
+    public async Task LoadStudents_ServerRefusesTheToken_UserSeesTheErrorAndNothingIsLoaded()
+    {
+        using var refusing = new RefusingServer();
+        _host.Settings.URL = refusing.Url;
+        var page = _host.Page;
+        Assert.True(_host.Services.GetRequiredService<WebUntisViewModel>().LoadStudentsCommand.CanExecute(null));
+        int before = TestHost.MessageBox.Warnings.Count;
+
+        var ex = await Assert.ThrowsAnyAsync<Exception>(() => page.LoadStudentsCommand.ExecuteAsync(null));
+        TestHost.App.OnUnhandledException(ex);
+
+        Assert.StartsWith("Auth Failed (Unauthorized)", TestHost.MessageBox.Warnings[before], StringComparison.Ordinal);
+        Assert.Empty(page.AllStudents);
     }
 }
