@@ -287,14 +287,17 @@ public sealed class LBVTests(LBVFixture fixture)
         return alle.Single(l => l.Lehrer == lehrer).GetAbrechnung(monat ?? f.Monat);
     }
 
-    /// <summary>Billable only above the limit of 3: 4 lessons are, exactly 3 are not.</summary>
+    /// <summary>
+    /// Billable only above the limit of 3: 4 lessons are, exactly 3 are not and leave the month
+    /// without Mehrarbeit for the billing form.
+    /// </summary>
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public async Task Abrechnung_Bagatellgrenze_ErstUeberDerGrenzeAbrechenbar(bool überGrenze)
     {
         var abrechnung = überGrenze ? await BerechneAsync(f.Vollzeit) : await BerechneAsync(f.Vertretener, f.Monat + 2);
-        Assert.Equal(überGrenze ? 4 : 3, abrechnung.Mehrarbeit);
+        Assert.Equal(überGrenze ? 4 : 0, abrechnung.Mehrarbeit);
         Assert.Equal(überGrenze, abrechnung.IsAbrechnungsfähig);
     }
 
@@ -373,6 +376,30 @@ public sealed class LBVTests(LBVFixture fixture)
                 lehrer.Statistikkennzeichen[periode] = (ZALVOTRO.School.Untis.Statistikkennzeichen)"L";
                 lehrer.WochenSoll[periode] = 25.5;
             }
+        }
+    }
+
+    /// <summary>
+    /// The sample plan's lesson cancelled on 05.11.2024 while its teacher is ill (reason KR)
+    /// counts against the teacher only when the reason carries Untis' flag 'Z' (Entfall zählen).
+    /// </summary>
+    [Theory]
+    [InlineData("", 0, 1)]
+    [InlineData("Z", 1, 0)]
+    public async Task Abrechnung_EntfallWegenAbsenz_ZaehltNurMitKennzeichenZ(string kennzeichen, double entfälle, int nichtGezählt)
+    {
+        var vertretung = Assert.Single(f.Plan.Vertretungen, v => v.IsEntfall && v.Grund?.Name == "KR");
+        var vorher = vertretung.Grund!.Kennzeichen;
+        vertretung.Grund.Kennzeichen = kennzeichen;
+        try
+        {
+            var abrechnung = await BerechneAsync(vertretung.StattLehrer!, (MonthYear)vertretung.Position.Date);
+            Assert.Equal(entfälle, abrechnung.SummeEntfälle);
+            Assert.Equal(nichtGezählt, abrechnung.AnzahlEntfälleNichtZählen);
+        }
+        finally
+        {
+            vertretung.Grund.Kennzeichen = vorher;
         }
     }
 

@@ -211,10 +211,11 @@ public sealed class LBVService(
                     wert = options.IncludeBetreuung ? vertretung.Wert : 0;
                     break;
                 case VertretungsTyp.StattVertretung:
-                    // The teacher substitutes instead of an own lesson, so only the difference of
-                    // the values can be extra work, and only when the setting asks for it.
+                    // The teacher substitutes instead of an own lesson, whose release is a record of
+                    // its own; the setting counts the difference of the values, else the
+                    // substitution counts as any other.
                     mehrarbeit.IsStattVertretung = true;
-                    wert = options.StattvertretungZaehltDifferenz ? vertretung.Wert - vertretung.WertUnterricht : 0;
+                    wert = options.StattvertretungZaehltDifferenz ? vertretung.Wert - vertretung.WertUnterricht : vertretung.Wert;
                     break;
                 case VertretungsTyp.Bereitschaftsvertretung:
                     mehrarbeit.IsBereitschaftGenutzt = true;
@@ -255,9 +256,9 @@ public sealed class LBVService(
         }
         else if (vertretung.IsEntfall || vertretung.Art == VertretungsTyp.Entfall)
         {
-            // Untis' reason flag 'Z' counts the cancelled lesson as held, the subject flag 'z'
-            // excludes the subject's cancellations.
-            if ((grund?.IsEntfallZählen ?? false) || (fach?.IsEntfallNichtZählen ?? false)
+            // A cancellation caused by an absence counts only with the reason's flag 'Z' ("Entfall
+            // zählen"), one without a reason always; the subject flag 'z' excludes the subject's.
+            if ((grund is not null && !grund.IsEntfallZählen) || (fach?.IsEntfallNichtZählen ?? false)
                 || mehrarbeit.IsGrundLangfristig || isIgnored || isNeutralKlausur)
                 mehrarbeit.IsEntfallNichtZählen = true;
             else
@@ -378,8 +379,11 @@ public sealed class LBVService(
 
         var gezählt = teilzeit + vollzeit;
         // The form takes whole lessons: the counted value is rounded commercially, and a month is
-        // billable when it exceeds the limit ("mehr als" the Bagatellgrenze).
-        var mehrarbeitGesamt = gezählt > 0 ? (int)Math.Round(gezählt, MidpointRounding.AwayFromZero) : 0;
+        // billable when it exceeds the limit ("mehr als" the Bagatellgrenze). The billing form
+        // bills every month with Mehrarbeit, so a month under the limit has none.
+        var gerundet = gezählt > 0 ? (int)Math.Round(gezählt, MidpointRounding.AwayFromZero) : 0;
+        var isAbrechnungsfähig = gerundet > 0 && gezählt > bagatellgrenze;
+        var mehrarbeitGesamt = isAbrechnungsfähig ? gerundet : 0;
         var mehrarbeitTeilzeit = Math.Min(mehrarbeitGesamt, (int)Math.Round(teilzeit, MidpointRounding.AwayFromZero));
 
         return new Abrechnung
@@ -388,7 +392,7 @@ public sealed class LBVService(
             Bagatellgrenze = bagatellgrenze,
             WochenSoll = wochensoll,
             Mehrarbeiten = mehrarbeiten,
-            IsAbrechnungsfähig = mehrarbeitGesamt > 0 && gezählt > bagatellgrenze,
+            IsAbrechnungsfähig = isAbrechnungsfähig,
             TextNRW = TextNRW(userSettings.Value.AnzahlMinuten),
             Faktor = faktor,
             Teilzeit = teilzeit,
