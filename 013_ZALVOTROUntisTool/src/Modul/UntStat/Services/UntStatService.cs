@@ -199,6 +199,8 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
         {
             // ! ABSOLUTES HARDCODING !
             // Tage mit noch nicht eingetragenen Ereignissen
+            // Left as meant: all four lie in the summer holidays of the lookup file (SF25, SF26),
+            // so skipping them only spares the notice of holidays missing in Untis.
             if (date == new DateOnly(2026, 8, 25) ||
                 date == new DateOnly(2025, 08, 26) ||
                 date == new DateOnly(2026, 08, 31) ||
