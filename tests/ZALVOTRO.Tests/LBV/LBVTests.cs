@@ -380,6 +380,41 @@ public sealed class LBVTests(LBVFixture fixture)
     }
 
     /// <summary>
+    /// A substitution instead of an own lesson counts its value (1), with the setting the
+    /// difference to the lesson value (1 - 0.25).
+    /// </summary>
+    [Theory]
+    [InlineData(false, 1)]
+    [InlineData(true, 0.75)]
+    public async Task Abrechnung_StattVertretung_ZaehltIhrenWertOderMitEinstellungDieDifferenz(bool differenz, double erwartet)
+    {
+        var monat = f.Monat + 2;
+        var vertretung = new ZALVOTRO.School.Untis.Vertretung(f.Plan, 990000)
+        {
+            Position = new ZALVOTRO.School.DateAndHour(f.Schultage(monat)[0], 3),
+            Lehrer = f.Vollzeit,
+            StattLehrer = f.Entfälle,
+            Art = ZALVOTRO.School.Untis.VertretungsTyp.StattVertretung,
+            Wert = 1,
+            WertUnterricht = 0.25,
+        };
+        var vorher = f.Settings.StattvertretungZaehltDifferenz;
+        f.Settings.StattvertretungZaehltDifferenz = differenz;
+        f.Plan.Vertretungen.Add(vertretung);
+        try
+        {
+            var abrechnung = await BerechneAsync(f.Vollzeit, monat);
+            Assert.Equal(1, abrechnung.AnzahlStattVertretungen);
+            Assert.Equal(erwartet, abrechnung.SummeVertretungen);
+        }
+        finally
+        {
+            f.Plan.Vertretungen.Remove(vertretung);
+            f.Settings.StattvertretungZaehltDifferenz = vorher;
+        }
+    }
+
+    /// <summary>
     /// The sample plan's lesson cancelled on 05.11.2024 while its teacher is ill (reason KR)
     /// counts against the teacher only when the reason carries Untis' flag 'Z' (Entfall zählen).
     /// </summary>
