@@ -3,6 +3,7 @@ using ClosedXML.Excel;
 using iTextSharp.text.pdf;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Settings;
+using ZALVOTRO.Extensions.Storage;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.Tests.ASD;
 using ZALVOTRO.Tests.Host;
@@ -133,6 +134,26 @@ public sealed class UntStatTests(PlanFixture fixture)
         var ausfall = Assert.Single(result.Report, i => i.Vertretungsnummer == 2);
         Assert.Equal(ResultType.Error, ausfall.Severity);
         Assert.Equal("Fach ohne UntStat-Fachgruppe!", ausfall.GroupKey);
+    }
+
+    /// <summary>
+    /// A mapping file loaded after the page was opened (the mapping editor's import) gives the
+    /// mapping service new collections; the next calculation reads those.
+    /// </summary>
+    [Fact]
+    public async Task Calculation_reads_the_mappings_of_a_mapping_file_loaded_later()
+    {
+        Map();
+        await OpenPageAsync();
+        var storage = fixture.Services.GetRequiredService<StorageService>();
+        var datei = Path.Combine(fixture.Directory, "zuordnungen.json");
+        storage.Save(datei);
+        storage.Load(datei);
+        Map().GetKlassenMappings().Single(m => m.Name == "5b").KlassenStufe = null;
+
+        var result = (await OpenPageAsync()).UntStatResult;
+
+        Assert.Equal(6, result.Report.Count(i => i.Problems.Any(p => p.Category == "Klasse ohne Stufe")));
     }
 
     [Fact]
