@@ -287,14 +287,17 @@ public sealed class LBVTests(LBVFixture fixture)
         return alle.Single(l => l.Lehrer == lehrer).GetAbrechnung(monat ?? f.Monat);
     }
 
-    /// <summary>Billable only above the limit of 3: 4 lessons are, exactly 3 are not.</summary>
+    /// <summary>
+    /// Billable only above the limit of 3: 4 lessons are, exactly 3 are not and leave the month
+    /// without Mehrarbeit for the billing form.
+    /// </summary>
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public async Task Abrechnung_Bagatellgrenze_ErstUeberDerGrenzeAbrechenbar(bool überGrenze)
     {
         var abrechnung = überGrenze ? await BerechneAsync(f.Vollzeit) : await BerechneAsync(f.Vertretener, f.Monat + 2);
-        Assert.Equal(überGrenze ? 4 : 3, abrechnung.Mehrarbeit);
+        Assert.Equal(überGrenze ? 4 : 0, abrechnung.Mehrarbeit);
         Assert.Equal(überGrenze, abrechnung.IsAbrechnungsfähig);
     }
 
@@ -373,6 +376,65 @@ public sealed class LBVTests(LBVFixture fixture)
                 lehrer.Statistikkennzeichen[periode] = (ZALVOTRO.School.Untis.Statistikkennzeichen)"L";
                 lehrer.WochenSoll[periode] = 25.5;
             }
+        }
+    }
+
+    /// <summary>
+    /// A substitution instead of an own lesson counts its value (1), with the setting the
+    /// difference to the lesson value (1 - 0.25).
+    /// </summary>
+    [Theory]
+    [InlineData(false, 1)]
+    [InlineData(true, 0.75)]
+    public async Task Abrechnung_StattVertretung_ZaehltIhrenWertOderMitEinstellungDieDifferenz(bool differenz, double erwartet)
+    {
+        var monat = f.Monat + 2;
+        var vertretung = new ZALVOTRO.School.Untis.Vertretung(f.Plan, 990000)
+        {
+            Position = new ZALVOTRO.School.DateAndHour(f.Schultage(monat)[0], 3),
+            Lehrer = f.Vollzeit,
+            StattLehrer = f.Entfälle,
+            Art = ZALVOTRO.School.Untis.VertretungsTyp.StattVertretung,
+            Wert = 1,
+            WertUnterricht = 0.25,
+        };
+        var vorher = f.Settings.StattvertretungZaehltDifferenz;
+        f.Settings.StattvertretungZaehltDifferenz = differenz;
+        f.Plan.Vertretungen.Add(vertretung);
+        try
+        {
+            var abrechnung = await BerechneAsync(f.Vollzeit, monat);
+            Assert.Equal(1, abrechnung.AnzahlStattVertretungen);
+            Assert.Equal(erwartet, abrechnung.SummeVertretungen);
+        }
+        finally
+        {
+            f.Plan.Vertretungen.Remove(vertretung);
+            f.Settings.StattvertretungZaehltDifferenz = vorher;
+        }
+    }
+
+    /// <summary>
+    /// The sample plan's lesson cancelled on 05.11.2024 while its teacher is ill (reason KR)
+    /// counts against the teacher only when the reason carries Untis' flag 'Z' (Entfall zählen).
+    /// </summary>
+    [Theory]
+    [InlineData("", 0, 1)]
+    [InlineData("Z", 1, 0)]
+    public async Task Abrechnung_EntfallWegenAbsenz_ZaehltNurMitKennzeichenZ(string kennzeichen, double entfälle, int nichtGezählt)
+    {
+        var vertretung = Assert.Single(f.Plan.Vertretungen, v => v.IsEntfall && v.Grund?.Name == "KR");
+        var vorher = vertretung.Grund!.Kennzeichen;
+        vertretung.Grund.Kennzeichen = kennzeichen;
+        try
+        {
+            var abrechnung = await BerechneAsync(vertretung.StattLehrer!, (MonthYear)vertretung.Position.Date);
+            Assert.Equal(entfälle, abrechnung.SummeEntfälle);
+            Assert.Equal(nichtGezählt, abrechnung.AnzahlEntfälleNichtZählen);
+        }
+        finally
+        {
+            vertretung.Grund.Kennzeichen = vorher;
         }
     }
 
