@@ -16,11 +16,6 @@ public class AppSettings
 
 	public string UserSettingsFile { get; set; } = "%AppData%\\ZALVOTRO\\ZALVOTRO_Untis_Tool\\usersettings.json";
 
-	/// <summary>
-	/// Download-Seite von TeamViewer QuickSupport.
-	/// </summary>
-	public const string TEAMVIEWER_URL = "https://www.teamviewer.com/de/download/windows/";
-
 	public TeamViewerSettings TeamViewer { get; set; } = new TeamViewerSettings();
 
 	[DefaultValue(false)]
