@@ -44,7 +44,7 @@ public sealed partial class UntisService
     /// Lässt Untis die Datei <paramref name="path"/> exportieren und liest den Export ein. Ein
     /// Import mit Fehlern bleibt offen, bis <see cref="CompleteImportAsync"/> ihn auflöst.
     /// </summary>
-    /// <exception cref="WarningException">Untis fehlt, ist nicht startbar oder hat nichts exportiert.</exception>
+    /// <exception cref="WarningException">Untis fehlt, ist nicht startbar, hat nichts exportiert oder der Benutzer hat abgebrochen.</exception>
     public async Task ImportUntisFileAsync(string path, IProgress<ProgressData> progress, CancellationToken cancellationToken)
     {
         ArgumentException.ThrowIfNullOrWhiteSpace(path);
@@ -66,6 +66,11 @@ public sealed partial class UntisService
         catch (Win32Exception ex)
         {
             throw new WarningException($"Untis konnte nicht gestartet werden: \"{program.ProgramPath}\"", ex);
+        }
+        catch (OperationCanceledException ex)
+        {
+            // Abbrechen im Fortschrittsdialog: der bisherige Plan bleibt, das Programm läuft weiter.
+            throw new WarningException("Das Öffnen der Untis-Datei wurde abgebrochen.", ex);
         }
 
         progress?.Report(new ProgressData(Message: "Die Daten werden eingelesen …", Caption: "Untis-Datei öffnen", IsIndeterminate: true));

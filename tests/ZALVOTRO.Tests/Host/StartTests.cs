@@ -1,8 +1,10 @@
 using System.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.ComponentModel.MVVM.Services;
 using ZALVOTRO.Crypt;
 using ZALVOTRO.Extensions.Settings;
+using ZALVOTRO.School.Untis;
 using ZALVOTRO.UntisTool.Messages;
 using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Modul.LBV.ViewModels;
@@ -99,6 +101,35 @@ public sealed class StartTests
         Assert.Equal(["DB~123456~2024-2025", "/user=lehrer", "/pw=geheim"], args[..3]);
         Assert.StartsWith("/zalvotro=", args[3], StringComparison.Ordinal);
         Assert.DoesNotContain("DB~123456~2024-2025", start.LastFiles);
+    }
+
+    [Fact]
+    public async Task CancelWhileUntisExports_IsAWarning_AndLeavesPlanAndRecentFiles()
+    {
+        var untis = TestHost.Services.GetRequiredService<ISetting<UntisSettings>>().Value!;
+        string program = untis.Program;
+        // Untis still busy when the user presses Cancel in the progress dialog.
+        untis.Program = Path.Combine(TestHost.Directory, "untis-busy.sh");
+        File.WriteAllText(untis.Program, "#!/bin/sh\nexec sleep 5\n");
+        File.SetUnixFileMode(untis.Program, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        var plan = TestHost.Services.GetRequiredService<Stundenplan>();
+        bool active = plan.IsActive;
+        string file = Path.Combine(TestHost.Directory, "abbruch.gpn");
+        using var cancel = new CancellationTokenSource(TimeSpan.FromMilliseconds(300));
+        try
+        {
+            var warning = await Assert.ThrowsAsync<WarningException>(() => TestHost.Services.GetRequiredService<UntisService>()
+                .ImportUntisFileAsync(file, new Progress<ProgressData>(), cancel.Token));
+
+            Assert.IsAssignableFrom<OperationCanceledException>(warning.InnerException);
+            Assert.True(TestHost.App.OnUnhandledException(warning));
+            Assert.Equal(active, plan.IsActive);
+            Assert.DoesNotContain(file, TestHost.Services.GetRequiredService<LastFileService>().GetLastFiles());
+        }
+        finally
+        {
+            untis.Program = program;
+        }
     }
 
     [Theory]
