@@ -1,0 +1,28 @@
+using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.Extensions.Settings;
+using ZALVOTRO.School.Untis;
+using ZALVOTRO.Tests.Host;
+using ZALVOTRO.UntisTool.Models;
+using ZALVOTRO.UntisTool.Services;
+
+namespace ZALVOTRO.Tests.Start;
+
+/// <summary>
+/// Der gemeinsame Host (<see cref="TestHost"/>) für die Jobs der Startseite: Untis ist der
+/// Untis-Ersatz, kein Plan ist offen.
+/// </summary>
+internal static class StartHost
+{
+    public static Stundenplan Prepare()
+    {
+        var services = TestHost.Services;
+        // Wie 012 beim Start (App.OnLaunched): die Brücke meldet Planwechsel; ohne UI-Thread
+        // (kein SynchronizationContext) sofort.
+        Task.Run(() => services.GetRequiredService<StundenplanMessageBridge>()).Wait();
+        services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = UntisPlanFiles.Program;
+
+        var plan = services.GetRequiredService<Stundenplan>();
+        plan.Discard();
+        return plan;
+    }
+}
