@@ -19,6 +19,8 @@ public sealed class MappingEditorTests : IAsyncLifetime
     private readonly Stundenplan _plan = StartHost.Prepare();
     private readonly MappingViewModel _mapping = TestHost.Services.GetRequiredService<MappingViewModel>();
     private readonly MappingService _mappingService = TestHost.Services.GetRequiredService<MappingService>();
+    // Die Zuordnungen leben im gemeinsamen Benutzerdatenspeicher: was ein Test ändert, wird danach zurückgesetzt.
+    private readonly List<Action> _undo = [];
 
     public async Task InitializeAsync()
     {
@@ -29,6 +31,7 @@ public sealed class MappingEditorTests : IAsyncLifetime
 
     public Task DisposeAsync()
     {
+        _undo.ForEach(undo => undo());
         _mapping.OnNavigatedFrom();
         _plan.Discard();
         TestHost.ViewDialog.OnShow = _ => true;
@@ -66,6 +69,7 @@ public sealed class MappingEditorTests : IAsyncLifetime
     [Fact]
     public async Task ExportMapping_ThenImportMapping_BringsTheAssignmentsBack()
     {
+        _undo.Add(() => _mappingService.GetLehrerMappings()["MÜL"].AndereSchulen = 0);
         Rows<LehrerMappingViewModel>("Lehrkräfte").Single(l => l.Name == "MÜL").AnzahlSchulen = 2;
         TestHost.FileDialog.SavePath = Path.Combine(_files.Folder, "Zuordnung.put");
         await _mapping.ExportMappingCommand.ExecuteAsync(null);
@@ -86,6 +90,8 @@ public sealed class MappingEditorTests : IAsyncLifetime
     [InlineData(false)]
     public async Task ReNewMapping_OkDropsUnusedAndKeepsAssignments_CancelChangesNothing(bool ok)
     {
+        _undo.Add(() => _mappingService.GetLehrerMappings().Remove("ALT"));
+        _undo.Add(() => _mappingService.GetKlassenMappings()["5a"].KlassenStufe = KlassenStufe.JG5);
         _mappingService.GetLehrerMappings().Add(new LehrerMapping { Name = "ALT" });
         Rows<KlasseMappingViewModel>("Klassen")[0].KlassenStufe = KlassenStufe.JG6;
         RenewMappingOptions? options = null;
