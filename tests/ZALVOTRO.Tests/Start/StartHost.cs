@@ -3,7 +3,6 @@ using ZALVOTRO.Extensions.Settings;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UntisTool.Models;
-using ZALVOTRO.UntisTool.Services;
 
 namespace ZALVOTRO.Tests.Start;
 
@@ -16,9 +15,6 @@ internal static class StartHost
     public static Stundenplan Prepare()
     {
         var services = TestHost.Services;
-        // Wie 012 beim Start (App.OnLaunched): die Brücke meldet Planwechsel; ohne UI-Thread
-        // (kein SynchronizationContext) sofort.
-        Task.Run(() => services.GetRequiredService<StundenplanMessageBridge>()).Wait();
         services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = UntisPlanFiles.Program;
 
         var plan = services.GetRequiredService<Stundenplan>();
