@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.Extensions.Storage;
 using ZALVOTRO.School.NRW;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.Tests.Host;
@@ -19,11 +20,14 @@ public sealed class MappingEditorTests : IAsyncLifetime
     private readonly Stundenplan _plan = StartHost.Prepare();
     private readonly MappingViewModel _mapping = TestHost.Services.GetRequiredService<MappingViewModel>();
     private readonly MappingService _mappingService = TestHost.Services.GetRequiredService<MappingService>();
-    // Die Zuordnungen leben im gemeinsamen Benutzerdatenspeicher: was ein Test ändert, wird danach zurückgesetzt.
-    private readonly List<Action> _undo = [];
 
     public async Task InitializeAsync()
     {
+        // Wie bei einem neuen Benutzer ist der Benutzerdatenspeicher leer: die Zuordnungen
+        // entstehen allein aus dem Plan.
+        string leer = Path.Combine(_files.Folder, "leer.put");
+        File.WriteAllText(leer, "{}");
+        TestHost.Services.GetRequiredService<StorageService>().Load(leer);
         await TestHost.Services.GetRequiredService<StartViewModel>().OpenFileAsync(_files.CreatePlan());
         // Die Seite wird angezeigt.
         _mapping.OnNavigatedTo(null!);
@@ -31,7 +35,6 @@ public sealed class MappingEditorTests : IAsyncLifetime
 
     public Task DisposeAsync()
     {
-        _undo.ForEach(undo => undo());
         _mapping.OnNavigatedFrom();
         _plan.Discard();
         TestHost.ViewDialog.OnShow = _ => true;
@@ -69,7 +72,6 @@ public sealed class MappingEditorTests : IAsyncLifetime
     [Fact]
     public async Task ExportMapping_ThenImportMapping_BringsTheAssignmentsBack()
     {
-        _undo.Add(() => _mappingService.GetLehrerMappings()["MÜL"].AndereSchulen = 0);
         Rows<LehrerMappingViewModel>("Lehrkräfte").Single(l => l.Name == "MÜL").AnzahlSchulen = 2;
         TestHost.FileDialog.SavePath = Path.Combine(_files.Folder, "Zuordnung.put");
         await _mapping.ExportMappingCommand.ExecuteAsync(null);
@@ -90,8 +92,6 @@ public sealed class MappingEditorTests : IAsyncLifetime
     [InlineData(false)]
     public async Task ReNewMapping_OkDropsUnusedAndKeepsAssignments_CancelChangesNothing(bool ok)
     {
-        _undo.Add(() => _mappingService.GetLehrerMappings().Remove("ALT"));
-        _undo.Add(() => _mappingService.GetKlassenMappings()["5a"].KlassenStufe = KlassenStufe.JG5);
         _mappingService.GetLehrerMappings().Add(new LehrerMapping { Name = "ALT" });
         Rows<KlasseMappingViewModel>("Klassen")[0].KlassenStufe = KlassenStufe.JG6;
         RenewMappingOptions? options = null;
