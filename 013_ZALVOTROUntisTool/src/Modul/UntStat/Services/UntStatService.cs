@@ -34,11 +34,13 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
         private const int s_bogen_C_BesondereForm = 2;
         private const int s_bogen_C_Prüfung = 3;
         private const int s_bogen_C_Sonstiges = 10;
-        private readonly AbsenzgrundMappingCollection _absenzgründeMappings;
-        private readonly FachMappingCollection _fächerMappings;
-        private readonly KlassenMappingCollection _klassenMappings;
-        private readonly LehrerMappingCollection _lehrerMappings;
-        private readonly RaumMappingCollection _raumMappings;
+        private readonly MappingService _mappingService;
+        // Die Sammlungen werden bei jedem Zugriff geholt: der Import einer Zuordnungsdatei ersetzt sie.
+        private AbsenzgrundMappingCollection _absenzgründeMappings => _mappingService.GetAbsenzgründeMappings();
+        private FachMappingCollection _fächerMappings => _mappingService.GetFächerMappings();
+        private KlassenMappingCollection _klassenMappings => _mappingService.GetKlassenMappings();
+        private LehrerMappingCollection _lehrerMappings => _mappingService.GetLehrerMappings();
+        private RaumMappingCollection _raumMappings => _mappingService.GetRaumMappings();
         private readonly IDictionary<string, int> _untStat_C_Mapping;
         #endregion Fields
 
@@ -52,11 +54,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
             this.lookupService = lookupService;
             this.logger = logger;
 
-            this._absenzgründeMappings = mappingService.GetAbsenzgründeMappings();
-            this._fächerMappings = mappingService.GetFächerMappings();
-            this._klassenMappings = mappingService.GetKlassenMappings();
-            this._lehrerMappings = mappingService.GetLehrerMappings();
-            this._raumMappings = mappingService.GetRaumMappings();
+            this._mappingService = mappingService;
 
             this._untStat_C_Mapping = this.lookupService.UntStat_C_Mappings;
         }
