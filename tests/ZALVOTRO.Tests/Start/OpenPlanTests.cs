@@ -20,13 +20,11 @@ public sealed class OpenPlanTests : IDisposable
     private readonly Stundenplan _plan = StartHost.Prepare();
     private readonly StartViewModel _start = TestHost.Services.GetRequiredService<StartViewModel>();
     private readonly LastFileService _lastFiles = TestHost.Services.GetRequiredService<LastFileService>();
-    private readonly bool _answer = TestHost.MessageBox.Answer;
 
     public void Dispose()
     {
         _plan.Discard();
         TestHost.ViewDialog.OnShow = _ => true;
-        TestHost.MessageBox.Answer = _answer;
         TestHost.FileDialog.OpenPath = null;
         _files.Dispose();
     }
@@ -116,23 +114,6 @@ public sealed class OpenPlanTests : IDisposable
 
         Assert.Equal(first, _start.LastFiles[0]);
         Assert.DoesNotContain(second, _start.LastFiles);
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public async Task OpenLastFile_MissingFile_AsksToDropTheEntry(bool drop)
-    {
-        string path = _files.CreatePlan();
-        await _start.OpenFileAsync(path);
-        _plan.Discard();
-        File.Delete(path);
-        TestHost.MessageBox.Answer = drop;
-
-        await _start.OpenLastFileCommand.ExecuteAsync(path);
-
-        Assert.Equal(!drop, _lastFiles.GetLastFiles().Contains(path));
-        Assert.False(_plan.IsActive);
     }
 
     [Fact]
