@@ -29,11 +29,8 @@ public sealed class OpenPlanTests : IDisposable
         _files.Dispose();
     }
 
-    private static string AddBadLine(string folder)
-    {
-        File.AppendAllText(Path.Combine(folder, "P1", "GPU004.TXT"), "\"XYZ\";\"Zu kurz\"\r\n");
-        return folder;
-    }
+    private static void AddBadLine(string folder)
+        => File.AppendAllText(Path.Combine(folder, "P1", "GPU004.TXT"), "\"XYZ\";\"Zu kurz\"\r\n");
 
     [Fact]
     public async Task Open_SamplePlan_IsActiveWithPeriodsAndTeachers_AndHeadsTheRecentFiles()
@@ -59,7 +56,7 @@ public sealed class OpenPlanTests : IDisposable
     [InlineData(true)]
     public async Task OpenFile_PlanWithBadLine_ListsTheIssue_CancelDiscards_OkActivates(bool ok)
     {
-        string path = _files.CreatePlan(edit: folder => AddBadLine(folder));
+        string path = _files.CreatePlan(edit: AddBadLine);
         ImportIssuesViewModel? shown = null;
         TestHost.ViewDialog.OnShow = viewModel =>
         {
@@ -84,7 +81,7 @@ public sealed class OpenPlanTests : IDisposable
     {
         // Ein abgebrochener Import lässt seinen Export im temporären Ordner zurück.
         TestHost.ViewDialog.OnShow = _ => false;
-        await _start.OpenFileAsync(_files.CreatePlan(edit: folder => AddBadLine(folder)));
+        await _start.OpenFileAsync(_files.CreatePlan(edit: AddBadLine));
         string missing = Path.Combine(_files.Folder, "fehlt.untis");
 
         var warning = await Assert.ThrowsAsync<WarningException>(() => _start.OpenFileAsync(missing));
