@@ -35,7 +35,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
         private const int s_bogen_C_Prüfung = 3;
         private const int s_bogen_C_Sonstiges = 10;
         private readonly MappingService _mappingService;
-        // Read on every use: loading a mapping file gives the mapping service new collections.
+        // Die Sammlungen werden bei jedem Zugriff geholt: der Import einer Zuordnungsdatei ersetzt sie.
         private AbsenzgrundMappingCollection _absenzgründeMappings => _mappingService.GetAbsenzgründeMappings();
         private FachMappingCollection _fächerMappings => _mappingService.GetFächerMappings();
         private KlassenMappingCollection _klassenMappings => _mappingService.GetKlassenMappings();
