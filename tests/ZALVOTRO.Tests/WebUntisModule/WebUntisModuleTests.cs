@@ -221,6 +221,24 @@ public sealed class WebUntisModuleTests : IClassFixture<WebUntisFixture>, IDispo
     /// <c>App.OnUnhandledException</c>, das ihn dem Benutzer zeigt.
     /// </summary>
     [Fact]
+    public void MappingFileLoaded_RulesComeFromTheFile_AndLaterEditsAreSaved()
+    {
+        var (rules, _, _) = Restart();
+        rules.SetRulesAsync([WarningRule()]);
+        var file = Path.Combine(Path.GetTempPath(), $"zalvotro-regeln-{Guid.NewGuid():N}.json");
+        _store!.Save(file);
+        rules.SetRulesAsync([]);
+
+        // Der Import einer Zuordnungsdatei lädt den Benutzerdatenspeicher aus ihr.
+        _store.Load(file);
+        Assert.Equal("Verspätung", Assert.Single(rules.Rules).Name);
+
+        rules.SetRulesAsync([ExcuseRule()]);
+        Assert.Equal("Sport", Assert.Single(Restart().Rules.Rules).Name);
+        File.Delete(file);
+    }
+
+    [Fact]
     public async Task LoadStudents_ServerRefusesTheToken_UserSeesTheErrorAndNothingIsLoaded()
     {
         using var refusing = new RefusingServer();

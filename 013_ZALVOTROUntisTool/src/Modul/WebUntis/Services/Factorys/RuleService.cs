@@ -16,7 +16,7 @@ public class RuleService
 
     private readonly ZALVOTRO.Extensions.Storage.StorageService _storageService;
 
-    public ObservableList<ConfigurableRule> Rules { get; }
+    public ObservableList<ConfigurableRule> Rules { get; private set; }
 
     public event Action? RulesChanged;
 
@@ -24,9 +24,14 @@ public class RuleService
     {
         _storageService = storageService;
 
-        // The same list instance is kept for the service's lifetime, so edits replace its contents
-        // instead of the reference.
+        // Edits replace the list's contents instead of the reference. Loading another user data file
+        // (the mapping import) replaces the stored list, so it is fetched again then.
         Rules = _storageService.GetOrCreate<ObservableList<ConfigurableRule>>(RulesKey);
+        _storageService.Loaded += (_, _) =>
+        {
+            Rules = _storageService.GetOrCreate<ObservableList<ConfigurableRule>>(RulesKey);
+            RulesChanged?.Invoke();
+        };
     }
 
     /// <summary>
