@@ -152,7 +152,7 @@ public class AbsenceEvaluationOrchestrator
         // An exam with explicit students counts only for those students. An exam with no student
         // list falls back to membership in any of its groups.
         var studentExams = context.Exams.Where(e =>
-            e.Students.Any(s => s.Id == student.Id) ||
+            e.Students.Any(s => s?.Id == student.Id) ||
             (!e.Students.Any() && e.Groups.Any(g => g.Students.Contains(student)))
         ).ToList();
         // Only subjects known to the context are passed to the rules. Subjects of the student that
