@@ -31,19 +31,7 @@ public sealed class PlanFixture : IDisposable
     public PlanFixture()
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        UseShellOpenStandIn();
-
-        // As on the program's start; without a UI thread the bridge forwards plan events at once.
-        var context = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(null);
-        try
-        {
-            Services.GetRequiredService<StundenplanMessageBridge>();
-        }
-        finally
-        {
-            SynchronizationContext.SetSynchronizationContext(context);
-        }
+        TestFiles.UseNoOpProgram(Directory, "xdg-open");
 
         Plan = Services.GetRequiredService<Stundenplan>();
         ImportPlan();
@@ -55,14 +43,7 @@ public sealed class PlanFixture : IDisposable
     /// </summary>
     public void ImportPlan(Action<string>? change = null)
     {
-        var source = Path.Combine(AppContext.BaseDirectory, "data", "untis");
-        var planDirectory = System.IO.Directory.CreateTempSubdirectory("untis").FullName;
-        foreach (var file in System.IO.Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            var target = Path.Combine(planDirectory, Path.GetRelativePath(source, file));
-            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            File.Copy(file, target);
-        }
+        var planDirectory = TestFiles.CopySample(System.IO.Directory.CreateTempSubdirectory("untis").FullName);
         File.AppendAllLines(Path.Combine(planDirectory, "GPU020.TXT"),
         [
             "4;;;\"MÜL\";\"KL\";0.50000;20240801;20250731;;;;\"U\"",
@@ -76,18 +57,6 @@ public sealed class PlanFixture : IDisposable
         if (Plan.IsImportPending)
             Plan.Activate();
         System.IO.Directory.Delete(planDirectory, recursive: true);
-    }
-
-    /// <summary>
-    /// Opening a file in the shell (xdg-open on Linux) is answered by a script that does nothing.
-    /// </summary>
-    private void UseShellOpenStandIn()
-    {
-        var bin = System.IO.Directory.CreateDirectory(Path.Combine(Directory, "bin")).FullName;
-        var script = Path.Combine(bin, "xdg-open");
-        File.WriteAllText(script, "#!/bin/sh\nexit 0\n");
-        File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-        Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
 
     public void Dispose()

@@ -48,14 +48,6 @@ public class LookupAndDiagnosticTests
     }
 
     [Fact]
-    public void Min_PicksTheSmallerValue()
-    {
-        int anzahl = 8;
-        Assert.Equal(6, anzahl.Min(6));
-        Assert.Equal(3, IComparableExtensions.Min(3, 6));
-    }
-
-    [Fact]
     public void LogListener_WritesEventsThroughTheTemplate()
     {
         var path = Path.GetTempFileName();

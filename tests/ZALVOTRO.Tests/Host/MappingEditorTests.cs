@@ -15,7 +15,7 @@ public sealed class MappingEditorTests
     private static Stundenplan ImportSamplePlan()
     {
         var plan = TestHost.Services.GetRequiredService<Stundenplan>();
-        plan.Import(Path.Combine(AppContext.BaseDirectory, "data", "untis"), "master.txt");
+        plan.Import(TestFiles.SampleDir, "master.txt");
         if (plan.IsImportPending)
             plan.Activate();
         return plan;

@@ -59,29 +59,17 @@ public sealed class LBVFixture : IDisposable
     public LBVFixture()
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        UseShellOpenStandIn();
+        TestFiles.UseNoOpProgram(Directory, "xdg-open");
 
         // The one host of the test process (settings store and Ioc.Default are process-wide).
         App = TestHost.App;
-
-        // As on the program's start; without a UI thread the bridge forwards plan events at once.
-        var context = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(null);
-        try
-        {
-            Services.GetRequiredService<StundenplanMessageBridge>();
-        }
-        finally
-        {
-            SynchronizationContext.SetSynchronizationContext(context);
-        }
 
         Settings = Services.GetRequiredService<ISetting<LBVSettings>>().Value!;
         Settings.ExportDirectory = Path.Combine(Directory, "Export");
         Settings.WochenStundenSoll = 25.5;
 
         Plan = Services.GetRequiredService<Stundenplan>();
-        Plan.Import(Path.Combine(AppContext.BaseDirectory, "data", "untis"), "master.txt");
+        Plan.Import(TestFiles.SampleDir, "master.txt");
         if (Plan.IsImportPending)
             Plan.Activate();
 
@@ -169,19 +157,6 @@ public sealed class LBVFixture : IDisposable
         var datei = Path.Combine(Directory, "GPU014.TXT");
         File.WriteAllLines(datei, zeilen, Encoding.UTF8);
         Plan.UpdateGPU014(datei, Encoding.UTF8);
-    }
-
-    /// <summary>
-    /// Opening a file or folder in the shell (xdg-open on Linux) is answered by a script that does
-    /// nothing.
-    /// </summary>
-    private void UseShellOpenStandIn()
-    {
-        var bin = System.IO.Directory.CreateDirectory(Path.Combine(Directory, "bin")).FullName;
-        var script = Path.Combine(bin, "xdg-open");
-        File.WriteAllText(script, "#!/bin/sh\nexit 0\n");
-        File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-        Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
 
     /// <summary>

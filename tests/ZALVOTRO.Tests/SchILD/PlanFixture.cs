@@ -38,7 +38,7 @@ public sealed class PlanFixture : IDisposable
     public PlanFixture()
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        UseExplorerStandIn();
+        TestFiles.UseNoOpProgram(Directory, "explorer.exe");
         // Windows sets TEMP; the support archive writes its info file there.
         Environment.SetEnvironmentVariable("TEMP", System.IO.Directory.CreateDirectory(Path.Combine(Directory, "temp")).FullName);
 
@@ -48,18 +48,6 @@ public sealed class PlanFixture : IDisposable
         untis.Program = Path.Combine(Directory, "Untis", "Untis.exe");
         System.IO.Directory.CreateDirectory(Path.GetDirectoryName(untis.Program)!);
         File.WriteAllText(untis.Program, "");
-
-        // As on the program's start; without a UI thread the bridge forwards plan events at once.
-        var context = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(null);
-        try
-        {
-            Services.GetRequiredService<StundenplanMessageBridge>();
-        }
-        finally
-        {
-            SynchronizationContext.SetSynchronizationContext(context);
-        }
 
         Plan = Services.GetRequiredService<Stundenplan>();
         Plan.Import(CopySample(), UntisProgram.MasterFileName);
@@ -82,14 +70,7 @@ public sealed class PlanFixture : IDisposable
     /// </summary>
     private string CopySample()
     {
-        string sample = Path.Combine(AppContext.BaseDirectory, "data", "untis");
-        string target = Path.Combine(Directory, "export");
-        foreach (var file in System.IO.Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(target, Path.GetRelativePath(sample, file));
-            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-            File.Copy(file, copy);
-        }
+        string target = TestFiles.CopySample(Path.Combine(Directory, "export"));
         string planFile = Path.Combine(Directory, "Gymnasium.untis");
         File.WriteAllText(planFile, "Plan");
         string master = Path.Combine(target, UntisProgram.MasterFileName);
@@ -99,25 +80,13 @@ public sealed class PlanFixture : IDisposable
     }
 
     /// <summary>
-    /// Opening a folder with explorer.exe (Windows) is answered by a script that does nothing.
-    /// </summary>
-    private void UseExplorerStandIn()
-    {
-        var bin = System.IO.Directory.CreateDirectory(Path.Combine(Directory, "bin")).FullName;
-        var script = Path.Combine(bin, "explorer.exe");
-        File.WriteAllText(script, "#!/bin/sh\nexit 0\n");
-        File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-        Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-    }
-
-    /// <summary>
     /// Leaves the shared host as the other tests expect it: the sample plan as it is, and no
     /// mappings of the classes, teachers and subjects the jobs added to the plan.
     /// </summary>
     public void Dispose()
     {
         Services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = _untisProgramm;
-        Plan.Import(Path.Combine(AppContext.BaseDirectory, "data", "untis"), UntisProgram.MasterFileName);
+        Plan.Import(TestFiles.SampleDir, UntisProgram.MasterFileName);
         if (Plan.IsImportPending)
             Plan.Activate();
         var mappings = Services.GetRequiredService<MappingService>();

@@ -4,6 +4,7 @@ using ZALVOTRO.Core;
 using ZALVOTRO.School;
 using ZALVOTRO.School.Untis;
 using ZALVOTRO.School.Untis.Importing;
+using ZALVOTRO.Tests.Host;
 using ZALVOTRO.Text.CSV;
 
 namespace ZALVOTRO.Tests.School;
@@ -14,8 +15,6 @@ namespace ZALVOTRO.Tests.School;
 /// </summary>
 public sealed class ImportTests : IDisposable
 {
-    private static readonly string SampleDir = Path.Combine(AppContext.BaseDirectory, "data", "untis");
-
     private readonly CultureInfo _culture = CultureInfo.CurrentCulture;
     private readonly CultureInfo _uiCulture = CultureInfo.CurrentUICulture;
     private readonly List<string> _tempDirs = [];
@@ -36,7 +35,7 @@ public sealed class ImportTests : IDisposable
     private static Stundenplan Load(string? directory = null, UntisImportOptions? options = null)
     {
         var plan = new Stundenplan();
-        plan.Import(directory ?? SampleDir, UntisProgram.MasterFileName, options ?? new UntisImportOptions { ErrorMode = UntisImportErrorMode.Collect });
+        plan.Import(directory ?? TestFiles.SampleDir, UntisProgram.MasterFileName, options ?? new UntisImportOptions { ErrorMode = UntisImportErrorMode.Collect });
         return plan;
     }
 
@@ -47,13 +46,7 @@ public sealed class ImportTests : IDisposable
     {
         string target = Path.Combine(Path.GetTempPath(), "untis-" + Guid.NewGuid().ToString("N"));
         _tempDirs.Add(target);
-        foreach (var file in Directory.GetFiles(SampleDir, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(target, Path.GetRelativePath(SampleDir, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-            File.Copy(file, copy);
-        }
-        return target;
+        return TestFiles.CopySample(target);
     }
 
     private static CSVFileSettings GpuSettings() => new()
@@ -211,7 +204,7 @@ public sealed class ImportTests : IDisposable
         plan.Loaded += (_, e) => seen.Add($"Loaded {e.Plan.Vertretungen.Count} {e.Plan.GehalteneStunden.Count > 0} {e.Plan.VerplanteStunden.Count > 0} {e.Plan.IsActive}");
         plan.IsActiveChanged += (_, e) => seen.Add($"IsActive {e.IsActive}");
 
-        plan.Import(SampleDir, UntisProgram.MasterFileName, new UntisImportOptions { ErrorMode = UntisImportErrorMode.Collect });
+        plan.Import(TestFiles.SampleDir, UntisProgram.MasterFileName, new UntisImportOptions { ErrorMode = UntisImportErrorMode.Collect });
 
         Assert.Equal(new[] { "Loaded 4 True True False", "IsActive True" }, seen);
     }

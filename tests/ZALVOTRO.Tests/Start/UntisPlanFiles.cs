@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using ZALVOTRO.Tests.Host;
 
 namespace ZALVOTRO.Tests.Start;
 
@@ -8,8 +9,6 @@ namespace ZALVOTRO.Tests.Start;
 /// </summary>
 internal sealed class UntisPlanFiles : IDisposable
 {
-    public static readonly string SampleDir = Path.Combine(AppContext.BaseDirectory, "data", "untis");
-
     /// <summary>
     /// Der Untis-Ersatz; das Testprojekt verweist auf stubs/Untis und kopiert ihn in seine Ausgabe.
     /// </summary>
@@ -22,16 +21,10 @@ internal sealed class UntisPlanFiles : IDisposable
     /// </summary>
     public string CreatePlan(string fileName = "Gymnasium Musterstadt 2024-25.zip", Action<string>? edit = null)
     {
-        string source = SampleDir;
+        string source = TestFiles.SampleDir;
         if (edit is not null)
         {
-            source = Path.Combine(Folder, Guid.NewGuid().ToString("N"));
-            foreach (string file in Directory.GetFiles(SampleDir, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(source, Path.GetRelativePath(SampleDir, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
-                File.Copy(file, copy);
-            }
+            source = TestFiles.CopySample(Path.Combine(Folder, Guid.NewGuid().ToString("N")));
             edit(source);
         }
 

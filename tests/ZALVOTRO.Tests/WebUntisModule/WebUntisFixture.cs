@@ -27,7 +27,7 @@ public sealed class WebUntisFixture : IDisposable
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         var plan = Services.GetRequiredService<Stundenplan>();
-        plan.Import(Path.Combine(AppContext.BaseDirectory, "data", "untis"), UntisProgram.MasterFileName);
+        plan.Import(TestFiles.SampleDir, UntisProgram.MasterFileName);
         if (plan.IsImportPending)
             plan.Activate();
 
