@@ -1,13 +1,16 @@
 using Microsoft.Extensions.DependencyInjection;
+using ZALVOTRO.School.NRW;
 using ZALVOTRO.School.Untis;
+using ZALVOTRO.UntisTool.Models;
 using ZALVOTRO.UntisTool.Services;
 using ZALVOTRO.UntisTool.ViewModels;
 
 namespace ZALVOTRO.Tests.Host;
 
 /// <summary>
-/// The mapping editor on the sample plan: the areas are built from the plan, renewing assigns the
-/// ASD grade levels from the lookup file, and the mapping file brings back what was exported.
+/// The mapping editor on the sample plan: the areas are built from the plan, renewing (after OK in
+/// its dialog) drops unused entries, keeps set values and assigns the ASD grade levels from the
+/// lookup file, and the mapping file brings back what was exported.
 /// </summary>
 [Collection(HostCollection.Name)]
 public sealed class MappingEditorTests
@@ -34,10 +37,25 @@ public sealed class MappingEditorTests
         Assert.Equal(plan.Lehrer.Count, counts["Lehrkräfte"]);
         Assert.Equal(plan.Fächer.Count, counts["Fächer"]);
 
+        // A teacher entry without element in the plan, and a level set by hand.
+        var lehrer = TestHost.Services.GetRequiredService<MappingService>().GetLehrerMappings();
+        lehrer.Add(new LehrerMapping { Name = "ALT" });
+        var klasse5a = klassen.Single(k => k.Name == "5a");
+        var stufe5a = klasse5a.KlassenStufe;
+        klasse5a.KlassenStufe = KlassenStufe.JG6;
+
         RenewMappingOptions? options = null;
-        TestHost.ViewDialog.OnShow = dialog => { options = (RenewMappingOptions)dialog; return true; };
+        bool ok = false;
+        TestHost.ViewDialog.OnShow = dialog => { options = (RenewMappingOptions)dialog; return ok; };
         try
         {
+            // Cancel changes nothing; OK drops the unused entry and keeps what was set.
+            await mapping.ReNewMappingCommand.ExecuteAsync(null);
+            Assert.NotNull(options);
+            Assert.True(lehrer.Contains("ALT"));
+            Assert.Equal(KlassenStufe.JG6, klasse5a.KlassenStufe);
+
+            ok = true;
             await mapping.ReNewMappingCommand.ExecuteAsync(null);
         }
         finally
@@ -46,6 +64,8 @@ public sealed class MappingEditorTests
         }
         Assert.True(options!.ClearUnused);
         Assert.False(options.OverrideExisting);
+        Assert.False(lehrer.Contains("ALT"));
+        Assert.Equal(KlassenStufe.JG6, klasse5a.KlassenStufe);
         // Grade levels of the sample (GY): "5" is "05", "EF" stays, both keys of the lookup file.
         Assert.Equal("05", klassen.Single(k => k.Name == "5a").JahrgangASD);
         Assert.Equal("EF", klassen.Single(k => k.Name == "EF").JahrgangASD);
@@ -61,5 +81,6 @@ public sealed class MappingEditorTests
         Assert.Equal("05", geladen.Single(k => k.Name == "5a").JahrgangASD);
         Assert.Equal(plan.Klassen.Count, mapping.Selection.ItemCounts.Single(count => count.Key.Name == "Klassen").Value);
         mapping.OnNavigatedFrom();
+        geladen.Single(k => k.Name == "5a").KlassenStufe = stufe5a;
     }
 }
