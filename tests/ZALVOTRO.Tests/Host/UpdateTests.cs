@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
@@ -14,22 +13,15 @@ namespace ZALVOTRO.Tests.Host;
 /// </summary>
 public sealed class UpdateServer : IDisposable
 {
-    private readonly HttpListener _listener = new();
+    private readonly LocalHttpServer _http;
     private readonly Dictionary<string, byte[]> _files = [];
 
     public UpdateServer()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        BaseUrl = $"http://127.0.0.1:{port}/";
-        _listener.Prefixes.Add(BaseUrl);
-        _listener.Start();
-        _ = ServeAsync();
+        _http = new LocalHttpServer(AnswerAsync);
     }
 
-    public string BaseUrl { get; }
+    public string BaseUrl => _http.Url;
 
     public string DownloadDirectory { get; } = Directory.CreateTempSubdirectory("update").FullName;
 
@@ -55,36 +47,22 @@ public sealed class UpdateServer : IDisposable
         return new UpdateClient(options, UpdateClient.CreateHttpClient());
     }
 
-    private async Task ServeAsync()
+    private async Task AnswerAsync(HttpListenerContext context)
     {
-        while (_listener.IsListening)
+        if (_files.TryGetValue(context.Request.Url!.AbsolutePath, out var content))
         {
-            HttpListenerContext context;
-            try
-            {
-                context = await _listener.GetContextAsync();
-            }
-            catch (Exception ex) when (ex is HttpListenerException or ObjectDisposedException)
-            {
-                return;
-            }
-
-            if (_files.TryGetValue(context.Request.Url!.AbsolutePath, out var content))
-            {
-                context.Response.ContentLength64 = content.Length;
-                await context.Response.OutputStream.WriteAsync(content);
-            }
-            else
-            {
-                context.Response.StatusCode = 404;
-            }
-            context.Response.Close();
+            context.Response.ContentLength64 = content.Length;
+            await context.Response.OutputStream.WriteAsync(content);
+        }
+        else
+        {
+            context.Response.StatusCode = 404;
         }
     }
 
     public void Dispose()
     {
-        _listener.Close();
+        _http.Dispose();
         Directory.Delete(DownloadDirectory, recursive: true);
     }
 }

@@ -241,7 +241,12 @@ public sealed class WebUntisModuleTests : IClassFixture<WebUntisFixture>, IDispo
     [Fact]
     public async Task LoadStudents_ServerRefusesTheToken_UserSeesTheErrorAndNothingIsLoaded()
     {
-        using var refusing = new RefusingServer();
+        // Every request, the token request too, is refused with 401.
+        using var refusing = new LocalHttpServer(context =>
+        {
+            context.Response.StatusCode = 401;
+            return context.Response.OutputStream.WriteAsync("""{"error":"invalid_client"}"""u8.ToArray()).AsTask();
+        });
         _host.Settings.URL = refusing.Url;
         var page = _host.Page;
         Assert.True(_host.Services.GetRequiredService<WebUntisViewModel>().LoadStudentsCommand.CanExecute(null));
