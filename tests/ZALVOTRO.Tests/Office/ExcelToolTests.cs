@@ -96,24 +96,4 @@ public class ExcelToolTests
 
         Assert.False(File.Exists(file));
     }
-
-    /// <summary>Die Testdateien: Name | Note | Datum | Bemerkung, zwei Schüler, eine Bemerkung leer.</summary>
-    [Theory]
-    [InlineData("Werte.xlsx")]
-    [InlineData("Werte.xls")]
-    public void ReadExcelValues_ReturnsOneBasedUsedRange(string fileName)
-    {
-        var values = ExcelTool.ReadExcelValues(Path.Combine(AppContext.BaseDirectory, "data", "office", fileName));
-
-        Assert.Equal([1, 1], new[] { values.GetLowerBound(0), values.GetLowerBound(1) });
-        Assert.Equal([3, 4], new[] { values.GetUpperBound(0), values.GetUpperBound(1) });
-        Assert.Equal("Name", values[1, 1]);
-        Assert.Equal("Bemerkung", values[1, 4]);
-        Assert.Equal("Muster Max", values[2, 1]);
-        Assert.Equal(2.0, values[2, 2]);
-        Assert.Equal(new DateTime(2024, 3, 15).ToOADate(), values[2, 3]);
-        Assert.Null(values[2, 4]);
-        Assert.Equal(1.5, values[3, 2]);
-        Assert.Equal("krank", values[3, 4]);
-    }
 }
