@@ -11,27 +11,20 @@ public class LicenceTests
     [InlineData("Musterschule", "ABCD-EFGH-IJKL-MNOP-QRST-UVWX", null)]
     [InlineData("Musterschule", "ABCD-EFGH-IJKL-MNOP-QRST-UVWX", "2020-07-31")]
     [InlineData("", "0000-0000-0000-0000-0000-0000", "2099-07-31")]
-    public void InvalidOrExpiredKey_IsRefused(string customer, string key, string? expiry)
+    [InlineData("Musterschule", null, null)]
+    public void InvalidOrExpiredKey_IsRefused(string customer, string? key, string? expiry)
     {
         // The key check formats the expiry date with the current culture; the host runs de-DE.
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         var licence = new Licence
         {
             Customer = customer,
-            Key = key,
+            Key = key!,
             ExpiryDate = expiry is null ? null : DateOnly.Parse(expiry, CultureInfo.InvariantCulture),
         };
 
         Assert.False(licence.IsValid("ZALVOTRO Untis Tool", "365"));
         Assert.False(licence.IsValid("ZALVOTRO Untis Tool", "365", new DateOnly(2021, 1, 1)));
         Assert.Null(licence.Modules);
-    }
-
-    [Fact]
-    public void NullKey_IsRefused()
-    {
-        var licence = new Licence { Customer = "Musterschule", Key = null! };
-
-        Assert.False(licence.IsValid("ZALVOTRO Untis Tool", "365"));
     }
 }
