@@ -53,9 +53,7 @@ public sealed class PlanFixture : IDisposable
 
         if (Plan.IsActive)
             Plan.Discard();
-        Plan.Import(planDirectory, "master.txt");
-        if (Plan.IsImportPending)
-            Plan.Activate();
+        TestFiles.Import(Plan, planDirectory);
         System.IO.Directory.Delete(planDirectory, recursive: true);
     }
 

@@ -18,9 +18,7 @@ public sealed class MappingEditorTests
     private static Stundenplan ImportSamplePlan()
     {
         var plan = TestHost.Services.GetRequiredService<Stundenplan>();
-        plan.Import(TestFiles.SampleDir, "master.txt");
-        if (plan.IsImportPending)
-            plan.Activate();
+        TestFiles.Import(plan);
         return plan;
     }
 

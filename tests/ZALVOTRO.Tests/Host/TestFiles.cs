@@ -1,6 +1,8 @@
+using ZALVOTRO.School.Untis;
+
 namespace ZALVOTRO.Tests.Host;
 
-/// <summary>Files the tests on the host share: the sample plan and do-nothing programs.</summary>
+/// <summary>What the tests on the host share: the sample plan, its import and do-nothing programs.</summary>
 public static class TestFiles
 {
     /// <summary>The sample export folder of Untis (tests/data/untis).</summary>
@@ -16,6 +18,17 @@ public static class TestFiles
             File.Copy(file, copy);
         }
         return target;
+    }
+
+    /// <summary>
+    /// Imports the export folder (the sample unless another is given) into the plan and activates
+    /// it, as the program does when a plan file is opened.
+    /// </summary>
+    public static void Import(Stundenplan plan, string? folder = null)
+    {
+        plan.Import(folder ?? SampleDir, UntisProgram.MasterFileName);
+        if (plan.IsImportPending)
+            plan.Activate();
     }
 
     /// <summary>

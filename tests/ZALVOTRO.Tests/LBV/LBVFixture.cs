@@ -69,9 +69,7 @@ public sealed class LBVFixture : IDisposable
         Settings.WochenStundenSoll = 25.5;
 
         Plan = Services.GetRequiredService<Stundenplan>();
-        Plan.Import(TestFiles.SampleDir, "master.txt");
-        if (Plan.IsImportPending)
-            Plan.Activate();
+        TestFiles.Import(Plan);
 
         var lehrer = Plan.Lehrer.Where(l => l.Name != "?").OrderBy(l => l.Name, StringComparer.Ordinal).Take(4).ToList();
         (Vollzeit, Entfälle, OhneDaten, Vertretener) = (lehrer[0], lehrer[1], lehrer[2], lehrer[3]);

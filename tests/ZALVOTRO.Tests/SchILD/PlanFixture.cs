@@ -50,9 +50,7 @@ public sealed class PlanFixture : IDisposable
         File.WriteAllText(untis.Program, "");
 
         Plan = Services.GetRequiredService<Stundenplan>();
-        Plan.Import(CopySample(), UntisProgram.MasterFileName);
-        if (Plan.IsImportPending)
-            Plan.Activate();
+        TestFiles.Import(Plan, CopySample());
 
         var mappings = Services.GetRequiredService<MappingService>();
         _klassen = [.. mappings.GetKlassenMappings().Select(m => m.Key)];
@@ -86,9 +84,7 @@ public sealed class PlanFixture : IDisposable
     public void Dispose()
     {
         Services.GetRequiredService<ISetting<UntisSettings>>().Value!.Program = _untisProgramm;
-        Plan.Import(TestFiles.SampleDir, UntisProgram.MasterFileName);
-        if (Plan.IsImportPending)
-            Plan.Activate();
+        TestFiles.Import(Plan);
         var mappings = Services.GetRequiredService<MappingService>();
         mappings.GetKlassenMappings().RemoveAll(m => !_klassen.Contains(m.Key));
         mappings.GetLehrerMappings().RemoveAll(m => !_lehrer.Contains(m.Key));

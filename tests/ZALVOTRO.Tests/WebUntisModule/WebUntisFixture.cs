@@ -27,9 +27,7 @@ public sealed class WebUntisFixture : IDisposable
     {
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         var plan = Services.GetRequiredService<Stundenplan>();
-        plan.Import(TestFiles.SampleDir, UntisProgram.MasterFileName);
-        if (plan.IsImportPending)
-            plan.Activate();
+        TestFiles.Import(plan);
 
         _settings = (Settings.URL, Settings.TenantID, Settings.Schoolname, Settings.OIDC_Secret);
         (Settings.TenantID, Settings.Schoolname, Settings.OIDC_Secret) = ("4711", "Demo-Schule", "oidc-secret");
