@@ -66,26 +66,21 @@ public class MailKitMailServiceTests
         });
     }
 
-    [Fact]
-    public void Send_DeliversTheMail()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task Send_DeliversTheMail(bool async)
     {
         using var server = StartServer();
         using var mail = CreateMail("Einzelmail", "mueller@schule.de");
+        var service = CreateService(server.Configuration.Port);
 
-        CreateService(server.Configuration.Port).Send(mail);
+        if (async)
+            await service.SendAsync(mail);
+        else
+            service.Send(mail);
 
         Assert.Equal("Einzelmail", Parse(Assert.Single(server.ReceivedEmail).Data).Subject);
-    }
-
-    [Fact]
-    public async Task SendAsync_DeliversTheMail()
-    {
-        using var server = StartServer();
-        using var mail = CreateMail("Einzelmail async", "mueller@schule.de");
-
-        await CreateService(server.Configuration.Port).SendAsync(mail);
-
-        Assert.Equal("Einzelmail async", Parse(Assert.Single(server.ReceivedEmail).Data).Subject);
     }
 
     /// <summary>4xx wird bis MaxRetries wiederholt, 5xx nie; ein Fehler hält die übrigen Mails nicht auf.</summary>
