@@ -1,6 +1,7 @@
 using System.Drawing;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Storage;
+using ZALVOTRO.School.Untis;
 using ZALVOTRO.Stubs.WebUntisPlatform;
 using ZALVOTRO.Tests.Host;
 using ZALVOTRO.UntisTool.Modul.WebUntis.Models;
@@ -150,6 +151,25 @@ public sealed class WebUntisModuleTests : IClassFixture<WebUntisFixture>, IDispo
         var conflict = Assert.Single(Student(page, "Fischer").ExamConflicts);
         Assert.Equal((new DateOnly(2024, 11, 20), "MÜL", "D", "Unentschuldigt"), (conflict.Date, conflict.Teacher, conflict.Subjects, conflict.Status));
         Assert.Empty(Student(page, "Müller").ExamConflicts);
+    }
+
+    [Fact]
+    public async Task LoadStudents_ExamListsAStudentWebUntisDoesNotKnow_EveryStudentIsStillEvaluated()
+    {
+        var plan = _host.Services.GetRequiredService<Stundenplan>();
+        var klausur = plan.Klausuren.Single();
+        var lena = plan.Studenten.Single(s => s.Key == "MeyerLen");
+        klausur.Studenten.Add(lena);
+        try
+        {
+            await _host.Page.LoadStudentsCommand.ExecuteAsync(null);
+
+            Assert.Equal(8, _host.Page.AllStudents.Count);
+        }
+        finally
+        {
+            klausur.Studenten.Remove(lena);
+        }
     }
 
     [Fact]
