@@ -623,10 +623,13 @@ public class Stundenplan
             foreach (var time in lesson.times ?? [])
             {
                 int dauer = ToMinutes(time.assigned_endtime) - ToMinutes(time.assigned_starttime);
-                zeile.GeplanteStunden.Add(new GeplanteStunde(this, zeile, dauer)
+                var stunde = new GeplanteStunde(this, zeile, dauer)
                 {
                     Position = new DayAndHour((DayOfWeek)(time.assigned_day % 7), time.assigned_period),
-                });
+                };
+                if (time.assigned_room?.id is { } rid)
+                    stunde.Räume.Add(Räume.FindOrCreate(StripId(rid)));
+                zeile.GeplanteStunden.Add(stunde);
             }
         }
 

@@ -104,7 +104,7 @@ namespace ZALVOTRO.School.Untis
 		{
 			var csv
 				= new CSVLine(exportSettings)
-					.Append(Unterricht.Number).Append(Unterricht.Wochenstunden).Append(WochenstundenKlasse).Append(ersteKlasseImUnterricht ? WochenstundenLehrer : 0).Append(klasse?.Name)
+					.Append(Unterricht.Number).Append(Unterricht.Wochenstunden, null, NumberFormatInfo.InvariantInfo).Append(WochenstundenKlasse, null, NumberFormatInfo.InvariantInfo).Append(ersteKlasseImUnterricht ? WochenstundenLehrer : 0, null, NumberFormatInfo.InvariantInfo).Append(klasse?.Name)
 					.Append(Lehrer?.Name).Append(Fach?.Name).Append(String.Join("~", Fachräume))
 					.Append(Statistikkennzeichen?.ElementAtOrNull(0)?.ToString()).Append(StudentsCount).Append(Wochenwert, "F5", NumberFormatInfo.InvariantInfo).Append(Unterricht.UnterrichtsGruppe?.Name).Append(_zeilentext[0])
 					.Append(Zeilenwert?.Export).Append(Unterricht.DateRange.Start?.ToUntisString()).Append(Unterricht.DateRange.End?.ToUntisString()).Append(Jahreswert, "F5", NumberFormatInfo.InvariantInfo).Append(Unterricht.Text).Append()

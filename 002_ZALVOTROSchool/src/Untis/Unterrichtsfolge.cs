@@ -83,7 +83,7 @@ public class Unterrichtsfolge : NamedPeriocUntisElement
                 yield return new CSVLine(exportSettings)
                     .Append(this.Name)
                     .Append(((int)this.Art).ToString(CultureInfo.InvariantCulture))
-                    .Append(this.Wochenstunden)
+                    .Append(this.Wochenstunden, null, NumberFormatInfo.InvariantInfo)
                     .Append(u.Number)
                     .Append(fach?.Alias)
                     .Append(fach?.Name)

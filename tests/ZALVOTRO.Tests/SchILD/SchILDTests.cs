@@ -284,7 +284,7 @@ public sealed class SchILDTests(PlanFixture host)
         var directory = Path.GetDirectoryName(NewPath("kurs42"))!;
         var dateien = new Dictionary<string, string[]>
         {
-            ["GPU002.TXT"] = ["1;4;4;4;\"EF\";\"--\";\"M-LK1\";\"R101\";;;4.00000;;;;;;;;;;;;;;;;;;;;;;;0;0;;;;;;;;;;;"],
+            ["GPU002.TXT"] = ["1;2.5;2.5;2.5;\"EF\";\"--\";\"M-LK1\";\"R101\";;;2.50000;;;;;;;;;;;;;;;;;;;;;;;0;0;;;;;;;;;;;"],
             ["GPU010.TXT"] = ["\"1001\";\"Muster\";;;;;;\"Max\";;\"EF\";1;;20080102;;"],
             ["GPU015.txt"] = ["\"1001\";1;\"M-LK1\";;\"EF\";;;;;;;;"],
             ["GPU019.TXT"] = ["\"F1\";1;4;1;\"M-LK1\";\"M-LK1\";\"EF\""],
@@ -314,7 +314,10 @@ public sealed class SchILDTests(PlanFixture host)
         periode.Unterrichte.ImportGPU(Path.Combine(ziel, "GPU002.TXT"), settings);
         plan.Studenten.ImportGPU(Path.Combine(ziel, "GPU010.TXT"), settings);
 
+        // A 2.5-hour course is written "2.5" under de-DE too, so no column shifts.
+        Assert.Equal(45, File.ReadAllLines(Path.Combine(ziel, "GPU002.TXT"))[0].Split(',').Length);
         var unterricht = Assert.Single(periode.Unterrichte);
+        Assert.Equal(2.5, unterricht.Wochenstunden);
         Assert.Equal(["M  L1"], unterricht.Fächer.Select(f => f.Name));
         Assert.Equal(["?"], unterricht.Lehrer.Select(l => l.Name));
         var student = Assert.Single(plan.Studenten);

@@ -104,6 +104,8 @@ public sealed class ImportTests : IDisposable
         Assert.Equal(new[] { "5a" }, zeile.Klassen.Select(k => k.Name));
         Assert.Equal(4, deutsch.Wochenstunden);
         Assert.Equal(4, zeile.GeplanteStunden.Count);
+        // The room of each planned hour comes from master.xml (assigned_room).
+        Assert.All(zeile.GeplanteStunden, stunde => Assert.Same(plan.Räume["R101"], Assert.Single(stunde.Räume)));
 
         // Zwei Zeilen der GPU002 (5a und 5b) sind ein Unterricht mit einer Zeile.
         var sport = Assert.Single(p1.Unterrichte[4].Rows);
