@@ -341,18 +341,25 @@ public sealed class LBVTests(LBVFixture fixture)
     }
 
     /// <summary>
-    /// Part-time: from TeilzeitquoteAb on, hours up to the full week are part-time hours (section C
-    /// of the form); before it they are billed as full-time extra work.
+    /// Part-time: entries dated from TeilzeitquoteAb on count up to the full week as part-time
+    /// hours (section C of the form); entries before it, also in the same month, are billed as
+    /// full-time extra work. The teacher has one entry on each of the month's first three school days.
     /// </summary>
     [Theory]
-    [InlineData(true, 3, 0)]
-    [InlineData(false, 0, 3)]
-    public async Task Abrechnung_Teilzeit_TeiltNachTeilzeitquote(bool quoteGilt, int teilzeit, int vollzeit)
+    [InlineData(0, 3, 0)]
+    [InlineData(2, 1, 2)]
+    [InlineData(3, 0, 3)]
+    public async Task Abrechnung_Teilzeit_TeiltNachTeilzeitquote(int einträgeVorher, int teilzeit, int vollzeit)
     {
         var lehrer = f.Vertretener;
         var monat = f.Monat + 2;
         var vorher = f.Settings.TeilzeitquoteAb;
-        f.Settings.TeilzeitquoteAb = quoteGilt ? (DateOnly)monat : ((DateOnly)monat).AddMonths(1);
+        f.Settings.TeilzeitquoteAb = einträgeVorher switch
+        {
+            0 => (DateOnly)monat,
+            3 => ((DateOnly)monat).AddMonths(1),
+            _ => f.Schultage(monat)[einträgeVorher],
+        };
         foreach (var periode in f.Plan.Perioden)
         {
             lehrer.Statistikkennzeichen[periode] = (ZALVOTRO.School.Untis.Statistikkennzeichen)"LT";

@@ -331,9 +331,11 @@ public sealed class LBVService(
             }
         }
 
-        // The part-time quota (share of the full weekly hours) applies to months from
-        // TeilzeitquoteAb on; before that part-time work is billed as full-time work.
-        var faktor = isTeilzeit && settings.WochenStundenSoll > 0 && (DateOnly)monat >= settings.TeilzeitquoteAb
+        // The part-time quota (share of the full weekly hours) applies to entries dated on or after
+        // TeilzeitquoteAb; entries before it, also in the same month or week, are billed as
+        // full-time work.
+        var quoteAb = settings.TeilzeitquoteAb > (DateOnly)monat ? settings.TeilzeitquoteAb : (DateOnly)monat;
+        var faktor = isTeilzeit && settings.WochenStundenSoll > 0 && monat.LastDate >= quoteAb
             ? Math.Min(1, wochensoll / settings.WochenStundenSoll)
             : 1;
         // Hours up to the full-time target are part-time hours (section C of the form), those
@@ -351,11 +353,12 @@ public sealed class LBVService(
         else
         {
             // Weekly: each calendar week is offset on its own and a week below zero counts as
-            // zero; otherwise the whole month is offset at once. The month holds DaysInMonth / 7
-            // weeks of gap.
+            // zero; otherwise the whole month is offset at once. The entries before and from
+            // quoteAb are offset apart; only the latter have a gap, a week's or, in the month, one
+            // of (days from quoteAb to the month's end) / 7 weeks.
             IEnumerable<(List<Mehrarbeit> Items, double Lücke)> gruppen = settings.TeilzeitWochenweise
-                ? mehrarbeiten.GroupBy(m => m.CalendarWeek).Select(g => (Items: g.ToList(), Lücke: lückeJeWoche))
-                : [(Items: mehrarbeiten, Lücke: lückeJeWoche * monat.DaysInMonth / 7d)];
+                ? mehrarbeiten.GroupBy(m => (m.CalendarWeek, Quote: m.Datum >= quoteAb)).Select(g => (Items: g.ToList(), Lücke: g.Key.Quote ? lückeJeWoche : 0))
+                : mehrarbeiten.GroupBy(m => m.Datum >= quoteAb).Select(g => (Items: g.ToList(), Lücke: g.Key ? lückeJeWoche * (monat.LastDate.DayNumber - quoteAb.DayNumber + 1) / 7d : 0));
             foreach (var (items, lücke) in gruppen)
             {
                 var summe = items.Sum(m => m.Wert);
