@@ -61,7 +61,7 @@ public sealed partial class UntisService
         }
         catch (UntisExportException ex)
         {
-            throw new WarningException(ex.Message, ex);
+            throw new WarningException(ex.Message);
         }
         catch (Win32Exception ex)
         {

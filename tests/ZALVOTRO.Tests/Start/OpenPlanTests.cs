@@ -89,7 +89,8 @@ public sealed class OpenPlanTests : IDisposable
         // So reicht WPF die Ausnahme des Befehls an den Host weiter.
         Assert.True(TestHost.App.OnUnhandledException(warning));
 
-        Assert.Contains("master.txt", TestHost.MessageBox.Warnings[before], StringComparison.Ordinal);
+        // The sentence of the failed export stands in the box once.
+        Assert.Equal(2, TestHost.MessageBox.Warnings[before].Split("\"master.txt\" nicht erzeugt").Length);
         Assert.False(_plan.IsActive);
         Assert.DoesNotContain(missing, _lastFiles.GetLastFiles());
     }
