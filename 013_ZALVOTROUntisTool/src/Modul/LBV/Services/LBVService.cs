@@ -356,9 +356,12 @@ public sealed class LBVService(
             // zero; otherwise the whole month is offset at once. The entries before and from
             // quoteAb are offset apart; only the latter have a gap, a week's or, in the month, one
             // of (days from quoteAb to the month's end) / 7 weeks.
-            IEnumerable<(List<Mehrarbeit> Items, double Lücke)> gruppen = settings.TeilzeitWochenweise
-                ? mehrarbeiten.GroupBy(m => (m.CalendarWeek, Quote: m.Datum >= quoteAb)).Select(g => (Items: g.ToList(), Lücke: g.Key.Quote ? lückeJeWoche : 0))
-                : mehrarbeiten.GroupBy(m => m.Datum >= quoteAb).Select(g => (Items: g.ToList(), Lücke: g.Key ? lückeJeWoche * (monat.LastDate.DayNumber - quoteAb.DayNumber + 1) / 7d : 0));
+            var lückeAbQuote = settings.TeilzeitWochenweise
+                ? lückeJeWoche
+                : lückeJeWoche * (monat.LastDate.DayNumber - quoteAb.DayNumber + 1) / 7d;
+            var gruppen = mehrarbeiten
+                .GroupBy(m => (Woche: settings.TeilzeitWochenweise ? m.CalendarWeek : 0, Quote: m.Datum >= quoteAb))
+                .Select(g => (Items: g.ToList(), Lücke: g.Key.Quote ? lückeAbQuote : 0));
             foreach (var (items, lücke) in gruppen)
             {
                 var summe = items.Sum(m => m.Wert);
