@@ -8,7 +8,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 ///     Repräsentiert eine Lehrbefähigungen aus der GPU008 Datei.
 /// </summary>
-[Table("GPU008.TXT")]
+[Table(FileName)]
 public class Lehrbefähigung(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 {
 	/// <summary>Der Name der Datei.</summary>
