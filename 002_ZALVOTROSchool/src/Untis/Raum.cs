@@ -148,11 +148,11 @@ public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 			.Append(value: this.Name)
 			.Append(value: this.Langname[periode])
 			.Append(value: this.Ausweichraum[periode]?.Name)
-			.Append()
+			.Append(value: this.Kennzeichen[periode])
 			.Append()
 			.Append()
 			.Append(value: this.Raumgewicht[periode])
-			.Append()
+			.Append(value: this.Kapazität[periode])
 			.Append()
 
 

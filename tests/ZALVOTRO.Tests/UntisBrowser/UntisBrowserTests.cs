@@ -144,7 +144,7 @@ public sealed class UntisBrowserTests(PlanFixture host)
         (IEnumerable erwartet, IEnumerable gelesen) = gpu switch
         {
             "GPU002" => Read(() => periode.Unterrichte.ImportGPU(path, settings), Periode.Unterrichte.Select(u => u.Number), () => periode.Unterrichte.Select(u => u.Number)),
-            "GPU005" => Read(() => plan.Räume.ImportGPU(path, settings), host.Plan.Räume.Select(r => (r.Name, r.Langname[Periode])), () => plan.Räume.Select(r => (r.Name, r.Langname[periode]))),
+            "GPU005" => Read(() => plan.Räume.ImportGPU(path, settings), host.Plan.Räume.Select(r => (r.Name, r.Langname[Periode], r.Kennzeichen[Periode], r.Kapazität[Periode])), () => plan.Räume.Select(r => (r.Name, r.Langname[periode], r.Kennzeichen[periode], r.Kapazität[periode]))),
             "GPU010" => Read(() => plan.Studenten.ImportGPU(path, settings), host.Plan.Studenten.Where(s => s.Name is not null).Select(s => s.Name), () => plan.Studenten.Select(s => s.Name)),
             "GPU012" => Read(() => plan.Absenzgründe.ImportGPU(path, settings), host.Plan.Absenzgründe.Select(a => a.Name), () => plan.Absenzgründe.Select(a => a.Name)),
             "GPU015" => Read(() => plan.ImportGPU015(path, settings),
