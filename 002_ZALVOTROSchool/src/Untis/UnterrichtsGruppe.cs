@@ -61,8 +61,8 @@ public class UnterrichtsGruppe(Stundenplan plan, string name) : NamedGlobalUntis
 
         if (dateOnlyDayNumber < 0 || dateOnlyDayNumber >= this._bitStream.Length) { return false; }
         var result = this._bitStream[dateOnlyDayNumber];
-        // Only '1' and 'F' mark an active day; any other character means inactive.
-        return result == '1' || result == 'F';
+        // Only '1' and 'X' mark an active day; any other character means inactive.
+        return result == '1' || result == 'X';
     }
 
     /// <summary>
