@@ -43,10 +43,10 @@ public readonly struct UntisWert : IEquatable<UntisWert>
         return _operation switch
         {
             Operation.None => "",
-            Operation.Value => $"{_value:0:1000}",
-            Operation.IstGleich => $"= {_value:0:1000}",
-            Operation.Addition => $"+ {_value:0:1000}",
-            Operation.Multiplikation => $"*{_value:0:1000}",
+            Operation.Value => $"{_value:0.###}",
+            Operation.IstGleich => $"= {_value:0.###}",
+            Operation.Addition => $"+ {_value:0.###}",
+            Operation.Multiplikation => $"*{_value:0.###}",
             _ => "Unbekannte Wertberechnung!",
         };
     }
