@@ -127,8 +127,8 @@ namespace ZALVOTRO.School.Untis
         public Boolean IsVertretung => (VertretungsArt & ~s_ignoredFlagsForVertretungCheck) == VertretungsFlags.Vertretung;
 
         public Boolean IsStattvertretung           => Art == VertretungsTyp.StattVertretung;
-        public Boolean IsNeu                       { get => VertretungsArt.HasFlag(VertretungsFlags.Neu);          set => VertretungsArt.SetFlag(VertretungsFlags.Neu, value); }
-        public Boolean IsNichtDrucken              { get => VertretungsArt.HasFlag(VertretungsFlags.NichtDrucken); set => VertretungsArt.SetFlag(VertretungsFlags.NichtDrucken, value); }
+        public Boolean IsNeu                       { get => VertretungsArt.HasFlag(VertretungsFlags.Neu);          set => VertretungsArt = VertretungsArt.SetFlag(VertretungsFlags.Neu, value); }
+        public Boolean IsNichtDrucken              { get => VertretungsArt.HasFlag(VertretungsFlags.NichtDrucken); set => VertretungsArt = VertretungsArt.SetFlag(VertretungsFlags.NichtDrucken, value); }
 
         /// <summary>
         /// Open means no substitute teacher is assigned and the record is neither cancelled,
@@ -253,11 +253,13 @@ namespace ZALVOTRO.School.Untis
 
             // Lookups that need the whole plan (lessons' groups, planned hours, absences) run
             // after loading finishes.
+            Plan.Loaded -= PlanLoaded;
             Plan.Loaded += PlanLoaded;
         }
 
         private void PlanLoaded(object sender, PlanEventArgs e)
         {
+            Plan.Loaded -= PlanLoaded;
             if (this.Unterricht != null)
             {
                 // Half-hour lessons halve the lesson value; for example 1 becomes 0.5.
