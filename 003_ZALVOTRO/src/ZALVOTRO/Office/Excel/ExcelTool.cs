@@ -111,6 +111,12 @@ public static class ExcelTool
 
                         try
                         {
+                            if (targetType == typeof(DateTime) && value is double oaDate)
+                            {
+                                map.PropertyInfo.SetValue(item, DateTime.FromOADate(oaDate));
+                                continue;
+                            }
+
                             if (targetType == typeof(DateOnly))
                             {
                                 // Excel stores dates as OLE Automation doubles, e.g. 45000 becomes
