@@ -195,7 +195,7 @@ public sealed class FilteredCollectionView<T> : IList<T>, IReadOnlyList<T>, ILis
             // Only single-item adds whose item is a T are applied incrementally; batch adds,
             // moves, replaces and resets fall through to a full Refresh.
             case NotifyCollectionChangedAction.Add when e.NewItems is { Count: 1 } && e.NewItems[0] is T item:
-                InsertItem(item);
+                InsertItem(item, e.NewStartingIndex);
                 break;
 
             case NotifyCollectionChangedAction.Remove when e.OldItems is { Count: 1 } && e.OldItems[0] is T item:
@@ -210,16 +210,17 @@ public sealed class FilteredCollectionView<T> : IList<T>, IReadOnlyList<T>, ILis
         }
     }
 
-    void InsertItem(T item)
+    void InsertItem(T item, int sourceIndex)
     {
         // A filtered-out item is ignored silently, with no event, since the view never held it.
         if (_filter != default && !_filter(item))
             return;
 
-        // Ohne Sortierung kommt das neue Element hinten hinzu, sonst wird es anhand des
+        // Ohne Sortierung kommt das neue Element an die seiner Stelle in der Quelle entsprechende
+        // Position (bei unbekannter Stelle hinten hinzu), sonst wird es anhand des
         // Sortierungsvergleichs platziert; ein gleichwertiges Element hinter bereits vorhandenen
         // gleichwertigen Elementen, wie es das Neufestlegen herstellen würde.
-        int index = _sortComparer == default ? _items.Count : GetInsertIndex(item, _sortComparer);
+        int index = _sortComparer == default ? GetSourceOrderIndex(sourceIndex) : GetInsertIndex(item, _sortComparer);
 
         _items.Insert(index, item);
 
@@ -243,6 +244,17 @@ public sealed class FilteredCollectionView<T> : IList<T>, IReadOnlyList<T>, ILis
         OnPropertyChanged(nameof(Count));
         OnPropertyChanged(IndexerName);
         CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
+    }
+
+    int GetSourceOrderIndex(int sourceIndex)
+    {
+        if (sourceIndex < 0)
+            return _items.Count;
+
+        Predicate<T>? filter = _filter;
+        IEnumerable<T> preceding = _source.Take(sourceIndex);
+
+        return filter != default ? preceding.Count(x => filter(x)) : preceding.Count();
     }
 
     int GetInsertIndex(T item, IComparer<T> comparer)
