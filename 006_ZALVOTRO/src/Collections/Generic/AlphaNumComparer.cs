@@ -1,6 +1,7 @@
 #nullable enable
 using System.Collections;
 using System.Globalization;
+using System.Numerics;
 
 namespace ZALVOTRO.Collections.Generic;
 
@@ -105,17 +106,17 @@ public class AlphaNumComparer : IComparer, IComparer<string>
             }
             while (char.IsDigit(charY) == char.IsDigit(sequenceY[0]));
 
-            var sequenceStringX = new string(sequenceX);
-            var sequenceStringY = new string(sequenceY);
+            var sequenceStringX = new string(sequenceX.Slice(0, sequenceIndexX));
+            var sequenceStringY = new string(sequenceY.Slice(0, sequenceIndexY));
 
             int result;
             // Runs are compared as numbers only when both are digits, for example "file9" <
-            // "file10" because 9 < 10. A digit run longer than int allows makes int.Parse throw.
+            // "file10" because 9 < 10.
             if (char.IsDigit(sequenceX[0]) && char.IsDigit(sequenceY[0]))
             {
                 // Number comparison
-                int numericValueX = int.Parse(sequenceStringX, CultureInfo.CurrentCulture);
-                int numericValueY = int.Parse(sequenceStringY, CultureInfo.CurrentCulture);
+                BigInteger numericValueX = BigInteger.Parse(sequenceStringX, CultureInfo.CurrentCulture);
+                BigInteger numericValueY = BigInteger.Parse(sequenceStringY, CultureInfo.CurrentCulture);
                 result = numericValueX.CompareTo(numericValueY);
             }
             else
