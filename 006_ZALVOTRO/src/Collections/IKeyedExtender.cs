@@ -185,26 +185,42 @@ public static class IKeyedExtender
             }
         }
 
-        // The set path compares distinct keys only and requires no duplicates in first, so inputs
-        // with repeated keys return false there even when they match as multisets.
-        var firstKeys = new HashSet<TKey>(EqualityComparer<TKey>.Default);
+        // The counting path compares keys as multisets, so repeated keys must occur equally often
+        // on both sides; null keys are counted separately.
+        var firstKeys = new Dictionary<TKey, int>(EqualityComparer<TKey>.Default);
+        int firstNulls = 0;
         int fc = 0;
         foreach (IKeyed<TKey> item in first)
         {
-            firstKeys.Add(item!.Key);
+            TKey key = item!.Key;
+            if (key is null) firstNulls++;
+            else
+            {
+                firstKeys.TryGetValue(key, out int n);
+                firstKeys[key] = n + 1;
+            }
             fc++;
         }
 
         int sc = 0;
         foreach (IKeyed<TKey> item in second)
         {
-            // Every key of second must occur in first; combined with equal counts and distinct
-            // first keys, this means the key sets are equal.
-            if (!firstKeys.Contains(item!.Key)) return false;
+            // Every key of second must consume one remaining occurrence in first; combined with
+            // equal counts, this means the key multisets are equal.
+            TKey key = item!.Key;
+            if (key is null)
+            {
+                if (firstNulls-- == 0) return false;
+            }
+            else
+            {
+                if (!firstKeys.TryGetValue(key, out int n) || n == 0) return false;
+                firstKeys[key] = n - 1;
+            }
             sc++;
         }
 
-        // 集合サイズも一致すれば、完全一致とみなす（重複はHashSetで除外される）。
-        return fc == sc && fc == firstKeys.Count;
+        // 要素数も一致すれば、完全一致とみなす。
+        return fc == sc;
     }
 }
