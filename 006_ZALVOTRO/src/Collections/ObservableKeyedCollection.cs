@@ -19,8 +19,9 @@ public abstract class ObservableKeyedCollection<TKey, TItem> : KeyedCollection<T
     /// <param name="item">Das neue Element.</param>
     protected override void SetItem(int index, TItem item)
     {
+        TItem oldItem = this[index];
         base.SetItem(index, item);
-        this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, index));
+        this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, oldItem, index));
     }
 
     /// <summary>
