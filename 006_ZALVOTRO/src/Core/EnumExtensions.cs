@@ -11,15 +11,20 @@ public static class EnumExtensions
     /// </summary>
     public static T AddFlag<T>(this T type, T enumFlag) where T : struct, Enum =>
         (T)Enum.ToObject(
-            typeof(T), Convert.ToUInt64(type) | Convert.ToUInt64(enumFlag)
+            typeof(T), ToBits(type) | ToBits(enumFlag)
         );
+
+    private static ulong ToBits<T>(T value) where T : struct, Enum =>
+        Type.GetTypeCode(typeof(T)) == TypeCode.UInt64
+            ? Convert.ToUInt64(value)
+            : unchecked((ulong)Convert.ToInt64(value));
 
     /// <summary>
     /// Clears only the bits set in enumFlag and leaves every other bit as it was.
     /// </summary>
     public static T RemoveFlag<T>(this T value, T enumFlag) where T : struct, Enum =>
         (T)Enum.ToObject(
-            typeof(T), Convert.ToUInt64(value) & ~Convert.ToUInt64(enumFlag)
+            typeof(T), ToBits(value) & ~ToBits(enumFlag)
         );
 
     public static T SetFlag<T>(this T type, T enumFlag, bool value = true) where T : struct, Enum =>
@@ -40,7 +45,7 @@ public static class EnumExtensions
     /// identical.
     /// </summary>
     public static bool IsIdenticalFlag<T>(this T type, T enumFlag) where T : struct, Enum =>
-        Convert.ToUInt64(type) == Convert.ToUInt64(enumFlag);
+        ToBits(type) == ToBits(enumFlag);
 
     /// <summary>
     /// Member names joined with ", ", e.g. "A, B, C".
