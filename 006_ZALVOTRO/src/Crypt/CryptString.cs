@@ -18,7 +18,7 @@ public partial class CryptString : ObservableObject
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return Decrypted?.GetHashCode() ?? 0;
     }
     
     [System.Runtime.Versioning.SupportedOSPlatform("windows")]
