@@ -178,10 +178,10 @@ public static class CSVFile
                 var converter = GetConverter(propertyInfo);
 
                 // Guid-Konverter explizit setzen, falls nötig
-                if (converter is null && targetType == typeof(Guid))
+                if (converter is null && (targetType == typeof(Guid) || targetType.IsEnum || targetType == typeof(TimeSpan) || targetType == typeof(DateTimeOffset)))
                 {
-                    // Guid does not implement IConvertible, so Convert.ChangeType cannot produce
-                    // it. TypeDescriptor supplies a converter that can.
+                    // Convert.ChangeType cannot parse strings into these types. TypeDescriptor
+                    // supplies a converter that can.
                     converter = TypeDescriptor.GetConverter(targetType);
                 }
 
