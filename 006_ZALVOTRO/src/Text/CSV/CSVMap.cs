@@ -41,10 +41,11 @@ public class CsvMemberMap<T>
             }
         }
 
-        // Guid gets a type converter because Convert.ChangeType cannot parse strings into Guid.
+        // Guid, enums, TimeSpan and DateTimeOffset get a type converter because Convert.ChangeType
+        // cannot parse strings into them.
         if (DefaultTypeConverter == null)
         {
-            if (TargetType == typeof(Guid))
+            if (TargetType == typeof(Guid) || TargetType.IsEnum || TargetType == typeof(TimeSpan) || TargetType == typeof(DateTimeOffset))
             {
                 DefaultTypeConverter = TypeDescriptor.GetConverter(TargetType);
             }
