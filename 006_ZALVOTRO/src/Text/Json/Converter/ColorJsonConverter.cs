@@ -38,7 +38,7 @@ public sealed class ColorJsonConverter : JsonConverter<Color>
                 return convertedColor;
             }
         }
-        catch (FormatException)
+        catch (Exception ex) when (ex is FormatException or ArgumentException)
         {
             // Handle cases where the string format is completely invalid.
         }
