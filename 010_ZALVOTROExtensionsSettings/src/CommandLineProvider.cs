@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace ZALVOTRO.Extensions.Settings;
@@ -91,7 +92,7 @@ internal class CommandLineProvider(string[] args, string prefix = "Setting:") : 
         if (int.TryParse(value, out var intValue))
             return JsonValue.Create(intValue)!;
 
-        if (double.TryParse(value, out var doubleValue))
+        if (double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out var doubleValue))
             return JsonValue.Create(doubleValue)!;
 
         // Fallback to string
