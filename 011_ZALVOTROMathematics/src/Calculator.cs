@@ -136,8 +136,8 @@ public static class Calculator
                 double l when right is double r => l - r,
                 _ => InvokeOperation(operation, left, right)
             },
-            Operation.Equality => left.Equals(right),
-            Operation.Inequality => !left.Equals(right),
+            Operation.Equality => AreEqual(left, right),
+            Operation.Inequality => !AreEqual(left, right),
             Operation.LessThan or Operation.GreaterThan or Operation.LessThanOrEqual or Operation.GreaterThanOrEqual => Compare(operation, left, right),
             Operation.BitwiseAnd => left switch
             {
@@ -174,6 +174,14 @@ public static class Calculator
             _ => throw new InvalidOperationException($"Unbekannte binäre Operation: {operation}")
         };
     }
+
+    // Mixed int and double are compared numerically, like the comparison operators.
+    private static bool AreEqual(object left, object right) => (left, right) switch
+    {
+        (int l, double r) => l == r,
+        (double l, int r) => l == r,
+        _ => left.Equals(right)
+    };
 
     // Helper für die Vergleichsoperatoren
     private static bool Compare(Operation op, object left, object right)
