@@ -21,6 +21,8 @@ internal abstract class EvalMemberInfo
     {
         if (parameter.Length != Types.Length) return false;
 
+        var converted = (object?[])parameter.Clone();
+
         for (var i = 0; i < Types.Length; i++)
         {
             var expectedType = Types[i];
@@ -42,7 +44,7 @@ internal abstract class EvalMemberInfo
             {
                 try
                 {
-                    parameter[i] = Convert.ChangeType(rawValue, actualType);
+                    converted[i] = Convert.ChangeType(rawValue, actualType);
                     continue;
                 }
                 catch (Exception)
@@ -51,6 +53,7 @@ internal abstract class EvalMemberInfo
                 }
             }
         }
+        converted.CopyTo(parameter, 0);
         return true;
     }
 }
