@@ -62,6 +62,7 @@ public class EvalNode : EvalSequence
 
         // Wir optimieren nur, wenn alle Argumente konstant sind
         foreach (var child in Objects) if (!child.IsConstant) return optimizedNode;
+        if (!Subject.IsConstant) return optimizedNode;
 
         // Folded against the global Environment, so the subject must not depend on the scope
         // passed in.
