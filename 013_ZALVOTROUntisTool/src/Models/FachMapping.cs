@@ -62,7 +62,7 @@ public partial class FachMapping : UntisMapping<Fach, string>
     public string? Alias => UntisElement?.Alias ?? null;
 
     [ObservableProperty]
-    [JsonPropertyName("UntStat_Fachgruppe")]
+    [property: JsonPropertyName("UntStat_Fachgruppe")]
     private int? untStatFachgruppe;
 
     [ObservableProperty]

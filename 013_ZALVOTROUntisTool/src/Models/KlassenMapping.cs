@@ -54,11 +54,11 @@ public partial class KlassenMapping : UntisMapping<Klasse, string>
     public ZALVOTRO.Core.AlphaNumString? Langname => (ZALVOTRO.Core.AlphaNumString?)PeriodicValue(UntisElement?.Langname);
 
     [ObservableProperty]
-    [JsonPropertyName("KlassenStufe")]
+    [property: JsonPropertyName("KlassenStufe")]
     private KlassenStufe? klassenStufe;
 
     [ObservableProperty]
-    [JsonPropertyName("ASD_Jahrgang")]
+    [property: JsonPropertyName("ASD_Jahrgang")]
     private string? jahrgangASD;
 
     /// <inheritdoc/>
