@@ -543,7 +543,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
 
                 if (lehrerZeilen.Any(iv => iv.IsSondereinsatz))
                 {
-                    var iv = lehrerZeilen.First();
+                    var iv = lehrerZeilen.First(iv => iv.IsSondereinsatz);
                     if (iv.IsKlausur)
                     {
                         cRow = data.C[3];
