@@ -133,6 +133,7 @@ public sealed partial class UntStatViewModel : ModulViewModel, IRecipient<PlanSt
 			_logger.LogMethod(new { e.PropertyName });
 			UntStatService.Faktor = _userSettings.Value.AnzahlMinuten / 45d;
 			OnPropertyChanged(nameof(Stundenraster));
+			UpdateDataAsync();
 		}
 	}
 
