@@ -612,7 +612,7 @@ namespace ZALVOTRO.UntisTool.Modul.Untis.ViewModels
         [RelayCommand(CanExecute = nameof(IsPlanActive))]
         private void Unterrichtsfolgen()
         {
-            this.ShowCustom("Unterrichtsfolgen", () => Stundenplan.Periode.Unterrichtsfolgen.Select(m => new UnterrichtsfolgeViewModel(m)), planGebunden: true);
+            this.ShowCustom("Unterrichtsfolgen", () => Stundenplan.Periode?.Unterrichtsfolgen.Select(m => new UnterrichtsfolgeViewModel(m)) ?? Enumerable.Empty<UnterrichtsfolgeViewModel>(), planGebunden: true);
         }
 
         [RelayCommand(CanExecute = nameof(IsPlanActive))]
