@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
 using ZALVOTRO.Extensions.Storage;
 using ZALVOTRO.School.Untis;
@@ -151,6 +152,33 @@ public sealed class WebUntisModuleTests : IClassFixture<WebUntisFixture>, IDispo
         var conflict = Assert.Single(Student(page, "Fischer").ExamConflicts);
         Assert.Equal((new DateOnly(2024, 11, 20), "MÜL", "D", "Unentschuldigt"), (conflict.Date, conflict.Teacher, conflict.Subjects, conflict.Status));
         Assert.Empty(Student(page, "Müller").ExamConflicts);
+    }
+
+    [Fact]
+    public async Task LoadStudents_AbsenceInAnExamThatListsTheStudentAlone_IsAConflict()
+    {
+        // Jonas is in EF here, so only the exam's own student list names him.
+        var data = JsonNode.Parse(File.ReadAllText(WebUntisFixture.SampleData))!;
+        data["students"]!.AsArray().Single(s => (string?)s!["lastName"] == "Fischer")!["classAssignments"]![0]!["className"] = "EF";
+        var file = Path.Combine(Path.GetTempPath(), $"zalvotro-webuntis-{Guid.NewGuid():N}.json");
+        File.WriteAllText(file, data.ToJsonString());
+        using var server = new PlatformServer();
+        _host.Settings.URL = server.Start(file, 0);
+        var plan = _host.Services.GetRequiredService<Stundenplan>();
+        var klausur = plan.Klausuren.Single();
+        var jonas = new ZALVOTRO.School.Untis.Student(plan, "FischerJonas");
+        klausur.Studenten.Add(jonas);
+        try
+        {
+            await _host.Page.LoadStudentsCommand.ExecuteAsync(null);
+
+            Assert.Equal(new DateOnly(2024, 11, 20), Assert.Single(Student(_host.Page, "Fischer").ExamConflicts).Date);
+        }
+        finally
+        {
+            klausur.Studenten.Remove(jonas);
+            File.Delete(file);
+        }
     }
 
     [Fact]

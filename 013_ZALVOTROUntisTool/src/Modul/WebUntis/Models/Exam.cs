@@ -17,10 +17,6 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Models
 
         public ICollection<Subject> Subjects { get; } = new List<Subject>();
         public ICollection<Student> Students { get; } = new List<Student>();
-        /// <summary>
-        /// Conflict detection looks only at students in these groups, not at the Students
-        /// collection.
-        /// </summary>
         public ICollection<StudentGroup> Groups { get; } = new List<StudentGroup>();
         public ICollection<Teacher> Teacher { get; } = new List<Teacher>();
 

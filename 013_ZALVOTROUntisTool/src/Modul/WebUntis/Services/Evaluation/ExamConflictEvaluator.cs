@@ -30,7 +30,8 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.Services.Evaluation
                     // conflict.
                     bool timeOverlap = absenceStart < exam.Range.End
                                        && absenceEnd > exam.Range.Start;
-                    bool studentAffected = exam.Groups.Any(g => g.Students.Contains(absence.Student));
+                    bool studentAffected = exam.Students.Any(s => s?.Id == absence.Student.Id)
+                                           || exam.Groups.Any(g => g.Students.Contains(absence.Student));
 
                     if (sameDate && timeOverlap && studentAffected)
                     {
