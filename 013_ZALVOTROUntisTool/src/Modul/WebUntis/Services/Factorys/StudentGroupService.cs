@@ -72,9 +72,8 @@ public class StudentGroupService
             var group = new StudentGroup(Guid.NewGuid(), $"Klasse {klasse.Name}", GroupType.Class);
             group.Alias = klasse.Alias;
 
-            // Matches assignments against klasse.Key, whereas the year-level groups match against
-            // klasse.Name.
-            foreach (var student in students.Where(s => s.ClassAssignments.Any(ca => ca.ClassName == klasse.Key)))
+            // Matches assignments against klasse.Name, as the year-level groups do.
+            foreach (var student in students.Where(s => s.ClassAssignments.Any(ca => ca.ClassName == klasse.Name)))
                 group.AddStudent(student);
 
             yield return group;
