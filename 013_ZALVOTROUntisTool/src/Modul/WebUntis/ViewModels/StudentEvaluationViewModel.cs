@@ -196,7 +196,8 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels
         {
             // The null check matters because the generated setter can run before the constructor
             // has created the view.
-            FilteredAbsences?.Refresh();
+            if (FilteredAbsences != null)
+                RefreshChildFilters();
         }
 
         private bool AbsenceFilter(object obj)
@@ -278,6 +279,8 @@ namespace ZALVOTRO.UntisTool.Modul.WebUntis.ViewModels
             OnPropertyChanged(nameof(TotalAbsenceRelevantLessons));
             OnPropertyChanged(nameof(TotalAbsenceExcusedLessons));
             OnPropertyChanged(nameof(TotalAbsenceUnExcusedLessons));
+            OnPropertyChanged(nameof(TotalAbsenceOpenLessons));
+            OnPropertyChanged(nameof(TotalDelays));
             OnPropertyChanged(nameof(TotalExamConflicts));
             OnPropertyChanged(nameof(TotalWarnings));
 
