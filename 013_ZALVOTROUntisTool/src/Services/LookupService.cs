@@ -332,13 +332,14 @@ public sealed class LookupService : IRecipient<PlanStatusChangedMessage>
         Bilingualitäten.Clear();
         if (_stundenplan.IsActive)
         {
-            // No deduplication here, so two entries with the same Fach make AddRange fail or
-            // overwrite, depending on that extension.
+            // Entries sharing a subject are merged into one key, and their descriptions are joined
+            // with " / ".
             Bilingualitäten.AddRange(_bilingualItems
                 .Where(item => item.SF == _stundenplan.Schultyp)
                 .Where(item => item.Fach is not null)
-                .OrderBy(item => item.Fach)
-                .Select(item => new KeyValuePair<string, string>(item.Fach, $"{item.Fach} - {item.Beschreibung}")));
+                .GroupBy(item => item.Fach)
+                .OrderBy(group => group.Key)
+                .Select(group => new KeyValuePair<string, string>(group.Key, $"{group.Key} - " + string.Join(" / ", group.Select(item => item.Beschreibung)))));
         }
 
         #endregion Bilingualitäten
