@@ -662,8 +662,11 @@ public class DataGrid : System.Windows.Controls.DataGrid
     /// </summary>
     protected override void OnCellEditEnding(DataGridCellEditEndingEventArgs e)
     {
-        // Guard against reentrant calls
-        if (AutoCommit && !_isManualEditCommit)
+        // Pass to base first, so handlers can cancel the edit before it is committed
+        base.OnCellEditEnding(e);
+
+        // Guard against reentrant calls; cancelled edits are not committed
+        if (AutoCommit && !_isManualEditCommit && !e.Cancel && e.EditAction == DataGridEditAction.Commit)
         {
             _isManualEditCommit = true;
             try
@@ -677,9 +680,6 @@ public class DataGrid : System.Windows.Controls.DataGrid
                 _isManualEditCommit = false;
             }
         }
-
-        // Pass to base
-        base.OnCellEditEnding(e);
     }
     private bool _isManualEditCommit;
 }
