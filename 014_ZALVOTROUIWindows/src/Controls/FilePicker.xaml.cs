@@ -27,7 +27,7 @@ public partial class FilePicker : UserControl
     /// <see cref="DependencyProperty"/> backing the Filter property.
     /// </summary>
     public static readonly DependencyProperty FilterProperty =
-        DependencyProperty.Register("Filter", typeof(string), typeof(FilePicker), new PropertyMetadata("Alle Dateien (*.*|*.*)"));
+        DependencyProperty.Register("Filter", typeof(string), typeof(FilePicker), new PropertyMetadata("Alle Dateien (*.*)|*.*"));
     /// <summary>
     /// <see cref="DependencyProperty"/> backing the InitialDirectory property.
     /// </summary>
