@@ -11,6 +11,8 @@ namespace ZALVOTRO.UI.Windows.Controls;
 /// </summary>
 public class RichTextBoxHelper : DependencyObject
 {
+    private static RichTextBox? _writingBack;
+
     /// <summary>
     /// Gets the Document dependency property on the RichTextBox control.
     /// </summary>
@@ -28,6 +30,10 @@ public class RichTextBoxHelper : DependencyObject
                // The cast throws when the property is attached to anything other than a
                // RichTextBox.
                var richTextBox = (RichTextBox)obj;
+               if (richTextBox == _writingBack)
+               {
+                   return;
+               }
 
                // Parse the RTF to a document
                var xaml = GetDocumentRtf(richTextBox);
@@ -37,7 +43,10 @@ public class RichTextBoxHelper : DependencyObject
                var range = new TextRange(doc.ContentStart, doc.ContentEnd);
                // The RTF string is read as UTF-8 bytes; RTF loading throws if the text is not
                // valid RTF.
-               range.Load(new MemoryStream(Encoding.UTF8.GetBytes(xaml)), DataFormats.Rtf);
+               if (xaml != null)
+               {
+                   range.Load(new MemoryStream(Encoding.UTF8.GetBytes(xaml)), DataFormats.Rtf);
+               }
 
                // Set the document
                richTextBox.Document = doc;
@@ -52,9 +61,16 @@ public class RichTextBoxHelper : DependencyObject
                    {
                        MemoryStream buffer = new();
                        range.Save(buffer, DataFormats.Rtf);
-                       // Writing back runs the property callback again, which rebuilds the
-                       // document from the saved RTF.
-                       SetDocumentRtf(richTextBox, Encoding.UTF8.GetString(buffer.ToArray()));
+                       // Writing back does not rebuild the document shown in this box.
+                       _writingBack = richTextBox;
+                       try
+                       {
+                           SetDocumentRtf(richTextBox, Encoding.UTF8.GetString(buffer.ToArray()));
+                       }
+                       finally
+                       {
+                           _writingBack = null;
+                       }
                    }
                };
            }
