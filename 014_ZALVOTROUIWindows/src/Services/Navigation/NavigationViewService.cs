@@ -143,11 +143,14 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
 
             if (viewModelType == null)
             {
-                // Assembly.GetType needs the full name, so a short name configured here never
-                // resolves, even though IsTargetOf accepts one.
+                // Assembly.GetType needs the full name, so a short name (as accepted by
+                // IsTargetOf) is matched against the type names of the loaded assemblies.
                 var type = System.AppDomain.CurrentDomain.GetAssemblies()
                     .Select(assembly => assembly.GetType(viewModelTypeName))
-                    .FirstOrDefault(type => type != null);
+                    .FirstOrDefault(type => type != null)
+                    ?? System.AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(GetLoadableTypes)
+                    .FirstOrDefault(t => t.Name == viewModelTypeName);
 
                 if (type != null)
                 {
@@ -159,6 +162,23 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
             }
 
             _navigationService.NavigateTo(viewModelType);
+        }
+
+        /// <summary>
+        /// Liefert die ladbaren Typen einer Assembly.
+        /// </summary>
+        /// <param name="assembly">The assembly<see cref="System.Reflection.Assembly"/></param>
+        /// <returns>The loadable types</returns>
+        private static IEnumerable<System.Type> GetLoadableTypes(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException ex)
+            {
+                return ex.Types.OfType<System.Type>();
+            }
         }
 
         /// <summary>
