@@ -13,7 +13,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 ///     Repräsentiert einen Lehrer aus der GPU004 Datei.
 /// </summary>
-[Table("GPU004.TXT")]
+[Table(FileName)]
 public sealed class Lehrer : NamedPeriocUntisElement, ISupportsAbsenzen, ITeacher, IContact
 {
 	#region Lehrbefähigungen

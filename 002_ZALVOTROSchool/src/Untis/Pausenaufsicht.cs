@@ -8,7 +8,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 ///     Repräsentiert eine Pausenaufsicht aus der GPU009 Datei.
 /// </summary>
-[Table("GPU009.TXT")]
+[Table(FileName)]
 public class Pausenaufsicht(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 {
 	/// <summary>Der Name der Datei.</summary>

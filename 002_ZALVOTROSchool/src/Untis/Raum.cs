@@ -12,7 +12,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 ///     Repräsentiert einen Raum aus der GPU005 Datei.
 /// </summary>
-[Table("GPU005.TXT")]
+[Table(FileName)]
 public class Raum : NamedPeriocUntisElement, ISupportsAbsenzen, IRoom
 {
 	/// <summary>Der Name der Datei.</summary>

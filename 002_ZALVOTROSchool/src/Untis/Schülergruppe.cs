@@ -9,7 +9,7 @@ namespace ZALVOTRO.School.Untis;
 /// <summary>
 ///     Repräsentiert eine Schülergruppe aus der GPU023 Datei.
 /// </summary>
-[Table("GPU023.TXT")]
+[Table(FileName)]
 [DebuggerDisplay(value:"{Name} ({Fach?.Name})")]
 public class Schülergruppe(Stundenplan plan, string name) : NamedGlobalUntisElement(plan: plan, name: name), IStudentGroup
 {
