@@ -73,7 +73,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
             if (descriptor.IsReadOnly)
                 throw new InvalidOperationException($"Eigenschaft '{descriptor.Name}' ist schreibgeschützt.");
 
-            descriptor.ValidateValue(value); // Guard M3
+            descriptor.ValidateValue(value);
 
             // Equals compares boxed values by value, so assigning 5 to a property holding 5 raises
             // no events.
@@ -116,7 +116,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
         }
 
         // ICustomTypeDescriptor
-        private static readonly TypeConverter s_converter = new(); // M20: singleton default
+        private static readonly TypeConverter s_converter = new(); // singleton default
 
         System.ComponentModel.AttributeCollection ICustomTypeDescriptor.GetAttributes() => AttributeCollection.Empty;
         string ICustomTypeDescriptor.GetClassName() => MetaClass.Name;
@@ -135,7 +135,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
 
         [RequiresUnreferencedCode(TrimMessage)]
         PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties()
-            => MetaClass.Properties; // E9: übergeordnete Klasse liefert Metadaten
+            => MetaClass.Properties; // übergeordnete Klasse liefert Metadaten
 
         [RequiresUnreferencedCode(TrimMessage)]
         PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[]? attributes)
@@ -154,6 +154,6 @@ namespace ZALVOTRO.ComponentModel.MetaBase
         /// Values live on this object itself, so binding code always receives this instance as the
         /// owner.
         /// </summary>
-        object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor? pd) => this; // Guard M4
+        object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor? pd) => this;
     }
 }

@@ -27,7 +27,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
             _allowsNull = !type.IsValueType || Nullable.GetUnderlyingType(type) is not null;
             _isReadOnly = Attributes[typeof(ReadOnlyAttribute)] is ReadOnlyAttribute ro && ro.IsReadOnly;
 
-            // Guard M16 (vollständig) + M11: coerced Default, konkreter Instanz-Fallback
+            // Coerced Default, konkreter Instanz-Fallback
             if (Attributes[typeof(DefaultValueAttribute)] is DefaultValueAttribute dv)
                 EffectiveDefaultValue = CoerceDefault(dv.Value);
             else
@@ -40,7 +40,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
         public override bool IsReadOnly => _isReadOnly;
         public override Type PropertyType { get; }
 
-        // E4: DisplayAttribute als erste Quelle
+        // DisplayAttribute als erste Quelle
         public override string DisplayName =>
             Attributes[typeof(DisplayAttribute)] is DisplayAttribute d && d.GetName() is { Length: > 0 } n
                 ? n : base.DisplayName;
@@ -51,7 +51,6 @@ namespace ZALVOTRO.ComponentModel.MetaBase
             Attributes[typeof(DisplayAttribute)] is DisplayAttribute d && d.GetGroupName() is { Length: > 0 } c
                 ? c : base.Category;
 
-        // Guard M4
         private static MetaObject Cast(object component)
             => component as MetaObject
                ?? throw new ArgumentException("Die Komponente muss vom Typ MetaObject sein.", nameof(component));
@@ -68,7 +67,7 @@ namespace ZALVOTRO.ComponentModel.MetaBase
         public override bool CanResetValue(object? component) => Cast(component!).HasValue(this);
         public override bool ShouldSerializeValue(object? component) => Cast(component!).HasValue(this);
 
-        // Guard M3 als interne Hilfsmethode
+        // Prüfung als interne Hilfsmethode
         internal void ValidateValue(object? value)
         {
             if (value is null)
@@ -87,7 +86,6 @@ namespace ZALVOTRO.ComponentModel.MetaBase
                     nameof(value));
         }
 
-        // Guard M16
         private object? CoerceDefault(object? value)
         {
             if (value is null)

@@ -12,7 +12,7 @@ using ZALVOTRO.UntisTool.Models;
 
 namespace ZALVOTRO.UntisTool.Services;
 
-/// <summary>Liefert den Pfad der Benutzerdaten (PF-072); 
+/// <summary>Liefert den Pfad der Benutzerdaten; 
 /// <c>%ENV%</c> wird aufgelöst.</summary>
 public class AppStoragePathProvider : IStoragePathProvider
 {
@@ -29,7 +29,7 @@ public class AppStoragePathProvider : IStoragePathProvider
     => Environment.ExpandEnvironmentVariables(_settings.Value.UserDataFile);
 }
 
-/// <summary>Protokolliert unerwartete Abstürze (PF-157).</summary>
+/// <summary>Protokolliert unerwartete Abstürze.</summary>
 public static class CrashLog
 {
   /// <summary>Pfad der Protokolldatei im Benutzerprofil.</summary>

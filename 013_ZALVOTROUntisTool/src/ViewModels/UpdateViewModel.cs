@@ -7,7 +7,7 @@ using ZALVOTRO.UntisTool.Services.Update;
 
 namespace ZALVOTRO.UntisTool.ViewModels;
 
-/// <summary>Dialog mit Versionshinweis und Installation (PF-092).</summary>
+/// <summary>Dialog mit Versionshinweis und Installation.</summary>
 public sealed partial class UpdateViewModel
     : ObservableObject, IDisposable
 {
@@ -58,10 +58,10 @@ public sealed partial class UpdateViewModel
     => InstallMode is UpdateInstallMode.Direct
        or UpdateInstallMode.AdminCredentialsRequired;
 
-  /// <summary>Kennzeichnet den Fall, in dem die Schul-IT zustaendig ist (PF-094).</summary>
+  /// <summary>Kennzeichnet den Fall, in dem die Schul-IT zustaendig ist.</summary>
   public bool IsSchulItHinweis => !CanInstall;
 
-  /// <summary>Hinweis zum Ablauf bei der ausgewaehlten Installation (PF-093).</summary>
+  /// <summary>Hinweis zum Ablauf bei der ausgewaehlten Installation.</summary>
   public string Hinweis
     => InstallMode switch
     {
@@ -145,7 +145,7 @@ public sealed partial class UpdateViewModel
     }
     catch (System.OperationCanceledException) when (_downloadCancellation.IsCancellationRequested)
     {
-      // Vom Nutzer abgebrochen (PF-104): kein Fehler.
+      // Vom Nutzer abgebrochen: kein Fehler.
     }
     catch (Exception ex) when (ex is HttpRequestException or IOException or InvalidDataException
                 or UnauthorizedAccessException or TaskCanceledException)
@@ -179,7 +179,7 @@ public sealed partial class UpdateViewModel
   [RelayCommand]
   private void OpenDownload() => _environment.OpenUrl(_info.DownloadUrl);
 
-  /// <summary>Bricht einen laufenden Download ab (PF-104).</summary>
+  /// <summary>Bricht einen laufenden Download ab.</summary>
   public void CancelDownload() => _downloadCancellation?.Cancel();
 
   /// <inheritdoc />
