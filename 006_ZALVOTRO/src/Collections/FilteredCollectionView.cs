@@ -121,7 +121,7 @@ public sealed class FilteredCollectionView<T> : IList<T>, IReadOnlyList<T>, ILis
         // The cast to object lets the pattern test any source type; a source that raises
         // CollectionChanged is subscribed here and unsubscribed only in Dispose, so an undisposed
         // view stays reachable from its source.
-        if ((object)_source is INotifyCollectionChanged observableSource)
+        if (_source is INotifyCollectionChanged observableSource)
             observableSource.CollectionChanged += Source_CollectionChanged;
 
         // The initial Refresh raises Reset before any handler can be attached, so callers see the
@@ -306,7 +306,7 @@ public sealed class FilteredCollectionView<T> : IList<T>, IReadOnlyList<T>, ILis
 
         _disposed = true;
 
-        if ((object)_source is INotifyCollectionChanged observableSource)
+        if (_source is INotifyCollectionChanged observableSource)
             observableSource.CollectionChanged -= Source_CollectionChanged;
     }
 

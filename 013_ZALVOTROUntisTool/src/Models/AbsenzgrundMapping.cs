@@ -24,7 +24,7 @@ public partial class AbsenzgrundMapping : UntisMapping<ZALVOTRO.School.Untis.Abs
 	}
 
 	[JsonIgnore]
-	public string? Langname => ((Absenzgrund?)base.UntisElement)?.Langname;
+	public string? Langname => base.UntisElement?.Langname;
 
 	[JsonPropertyName("UntStat_Name")]
 	public string? UntStatName

@@ -21,7 +21,7 @@ public partial class AnrechnungsgrundMapping : UntisMapping<Anrechnungsgrund, st
     }
 
     [JsonIgnore]
-    public string? Langname => ((Anrechnungsgrund?)base.UntisElement)?.Langname;
+    public string? Langname => base.UntisElement?.Langname;
 
     [ObservableProperty]
     public partial string? Grund { get; set; }

@@ -52,5 +52,5 @@ public class AnrechnungsgrundMappingViewModel : CustomMappingViewModel<Anrechnun
     /// Recomputed on each read from the model's validation, using the default service provider for
     /// the validation context.
     /// </summary>
-    public HinweisListe Hinweise => ((IValidatableObject)this).ValidationResults((Ioc.Default as IServiceProvider)!).ToHinweisListe();
+    public HinweisListe Hinweise => this.ValidationResults(Ioc.Default).ToHinweisListe();
 }

@@ -93,5 +93,5 @@ public class FachMappingViewModel : CustomMappingViewModel<FachMapping>, IValida
     /// <summary>
     /// Unlike Anrechnungsgrund, no service provider is passed into validation here.
     /// </summary>
-    public HinweisListe Hinweise => ((IValidatableObject)this).ValidationResults().ToHinweisListe();
+    public HinweisListe Hinweise => this.ValidationResults().ToHinweisListe();
 }

@@ -30,7 +30,7 @@ namespace ZALVOTRO.UI.Windows.Data
         /// <param name="parameter">The parameter<see cref="object"/></param>
         /// <param name="culture">The culture<see cref="CultureInfo"/></param>
         /// <returns>The <see cref="object?"/></returns>
-        public object? ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => !true.Equals(value) ? DependencyProperty.UnsetValue : (object)parameter;
+        public object? ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => !true.Equals(value) ? DependencyProperty.UnsetValue : parameter;
         #endregion
     }
 }

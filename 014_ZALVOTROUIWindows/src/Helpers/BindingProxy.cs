@@ -38,7 +38,7 @@ namespace ZALVOTRO.UI.Windows.Helpers
         /// </summary>
         public object Data
         {
-            get => (object)GetValue(DataProperty);
+            get => GetValue(DataProperty);
             set => SetValue(DataProperty, value);
         }
 

@@ -106,7 +106,7 @@ namespace ZALVOTRO.UntisTool.Modul.SchILD.ViewModels
         /// <summary>
         /// Built fresh on every access from the current validation results, so it is never cached.
         /// </summary>
-        public HinweisListe Hinweise => HinweisListeExtensions.ToHinweisListe(((IValidatableObject)this).ValidationResults());
+        public HinweisListe Hinweise => HinweisListeExtensions.ToHinweisListe(this.ValidationResults());
 
         [Display(AutoGenerateField = false)]
         public int AnzahlNoten

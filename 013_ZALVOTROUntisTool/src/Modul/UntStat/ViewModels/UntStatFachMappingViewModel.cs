@@ -42,7 +42,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.ViewModels
 		/// Notices are rebuilt from a fresh validation run on every read, so they reflect the model
 		/// at that moment.
 		/// </summary>
-		public HinweisListe Hinweise => ((IValidatableObject)this).ValidationResults().ToHinweisListe();
+		public HinweisListe Hinweise => this.ValidationResults().ToHinweisListe();
 		/// <summary>
 		/// No checks of its own are added; notices come only from the attribute rules on the
 		/// properties.

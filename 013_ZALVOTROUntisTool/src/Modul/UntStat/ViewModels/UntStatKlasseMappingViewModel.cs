@@ -45,7 +45,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.ViewModels
 		/// <summary>
 		/// Each read validates again, so the list is never cached between property changes.
 		/// </summary>
-		public HinweisListe Hinweise => ((IValidatableObject)this).ValidationResults().ToHinweisListe();
+		public HinweisListe Hinweise => this.ValidationResults().ToHinweisListe();
 		/// <summary>
 		/// This adds no checks of its own; the only notices are those from the attribute rules on
 		/// the properties.

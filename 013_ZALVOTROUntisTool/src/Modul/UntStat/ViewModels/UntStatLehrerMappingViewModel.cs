@@ -47,6 +47,6 @@ public sealed class UntStatLehrerMappingViewModel(LehrerMapping model) : CustomM
 	/// Rebuilt from Validate on every access, so it follows IsIgnoredUntStat: setting it to true
 	/// empties the list.
 	/// </summary>
-	public HinweisListe Hinweise => ((IValidatableObject)this).ValidationResults()
+	public HinweisListe Hinweise => this.ValidationResults()
 		.ToHinweisListe();
 }

@@ -18,15 +18,11 @@ public sealed class VerplanteStundeViewModel(VerplanteStunde verplanteStunde) : 
     /// </summary>
     public DateAndHour Position => Model.Position;
 
-    /// <summary>
-    /// The cast reaches members declared on CustomStunde; it throws InvalidCastException if the
-    /// model is not one.
-    /// </summary>
-    public Lehrer Lehrer => ((CustomStunde)Model).Lehrer;
+    public Lehrer Lehrer => Model.Lehrer;
 
-    public Fach Fach => ((CustomStunde)Model).Fach;
+    public Fach Fach => Model.Fach;
 
-    public KlassenCollection Klassen => ((CustomStunde)Model).Klassen;
+    public KlassenCollection Klassen => Model.Klassen;
 
-    public double Wert => ((CustomStunde)Model).Wert;
+    public double Wert => Model.Wert;
 }

@@ -18,7 +18,7 @@ public sealed class VertretungViewModel(Vertretung vertretung) : ViewModel<Vertr
     /// Ruft eine ordinale Zahl ab.
     /// </summary>
     [Display(ShortName = "Vtr.-Nr")]
-    public int Vertretungsnummer => ((NumberedGlobalUntisElement)Model).Number;
+    public int Vertretungsnummer => Model.Number;
 
     #endregion
 
@@ -94,8 +94,7 @@ public sealed class VertretungViewModel(Vertretung vertretung) : ViewModel<Vertr
     public Schülergruppe Schülergruppe => Model.Schülergruppe;
 
     /// <summary>
-    /// Null when the substitution has no lesson; otherwise the cast throws if the lesson is not a
-    /// NumberedGlobalUntisElement.
+    /// Null when the substitution has no lesson.
     /// </summary>
-    public int? Unterrichtsnummer => ((NumberedGlobalUntisElement?)Model.Unterricht)?.Number;
+    public int? Unterrichtsnummer => Model.Unterricht?.Number;
 }
