@@ -71,7 +71,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <param name="frame">The frame<see cref="object"/></param>
         public void RegisterFrame(object frame)
         {
-            this.RegisterFrame("RootRegion", frame);
+            this.RegisterFrame(INavigationService.RootFrameKey, frame);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// </summary>
         public void UnregisterFrame()
         {
-            this.UnregisterFrame("RootRegion");
+            this.UnregisterFrame(INavigationService.RootFrameKey);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <returns>The <see cref="bool"/></returns>
         public bool CanGoBack()
         {
-            return this.CanGoBack("RootRegion");
+            return this.CanGoBack(INavigationService.RootFrameKey);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <returns>The <see cref="bool"/></returns>
         public bool GoBack()
         {
-            return this.GoBack("RootRegion");
+            return this.GoBack(INavigationService.RootFrameKey);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <returns>The <see cref="bool"/></returns>
         public bool NavigateTo(Type viewModelType, object? parameter = null, bool clearNavigation = false)
         {
-            return this.NavigateTo("RootRegion", viewModelType, parameter, clearNavigation);
+            return this.NavigateTo(INavigationService.RootFrameKey, viewModelType, parameter, clearNavigation);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <returns>The <see cref="bool"/></returns>
         public bool NavigateTo<TViewModel>(object? parameter = null, bool clearNavigation = false) where TViewModel : class
         {
-            return this.NavigateTo("RootRegion", typeof(TViewModel), parameter, clearNavigation);
+            return this.NavigateTo(INavigationService.RootFrameKey, typeof(TViewModel), parameter, clearNavigation);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// </summary>
         public void CleanNavigation()
         {
-            this.CleanNavigation("RootRegion");
+            this.CleanNavigation(INavigationService.RootFrameKey);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace ZALVOTRO.UI.Windows.Services.Navigation
         /// <returns>The <see cref="object?"/></returns>
         public object? GetFrame()
         {
-            return this.GetFrame("RootRegion");
+            return this.GetFrame(INavigationService.RootFrameKey);
         }
 
         /// <summary>

@@ -546,7 +546,7 @@ namespace ZALVOTRO.UntisTool.Modul.UntStat.Services
                     var iv = lehrerZeilen.First(iv => iv.IsSondereinsatz);
                     if (iv.IsKlausur)
                     {
-                        cRow = data.C[3];
+                        cRow = data.C[s_bogen_C_Prüfung];
                     }
                     else
                     {
