@@ -67,9 +67,9 @@ public class GehalteneStunde : CustomStunde
 			{
 				// More than half of the planned classes must be present. Example: with 3 planned
 				// and 2 shared, 4 > 3 matches; with 4 planned and 2 shared, 4 > 4 does not.
-				int num1 = Klassen.Intersect(geplanteStunde.Klassen).Count();
+				int gemeinsameKlassen = Klassen.Intersect(geplanteStunde.Klassen).Count();
 				int count = geplanteStunde.Klassen.Count;
-				flag = num1 * 2 > count;
+				flag = gemeinsameKlassen * 2 > count;
 			}
 		}
 		return flag;
@@ -114,8 +114,8 @@ public class GehalteneStunde : CustomStunde
 		{
 			// The time cell is HHMM, so 1345 splits into 13 hours and 45 minutes; 0 or unreadable
 			// text leaves the time unchanged.
-			var kompaktPunktAus = Math.DivRem(uhrzeitInteger, 100, out var minuten);
-			Zeit = new TimeOnly(kompaktPunktAus, minuten);
+			var stunden = Math.DivRem(uhrzeitInteger, 100, out var minuten);
+			Zeit = new TimeOnly(stunden, minuten);
 		}
 		// 12 Dauer in Min
 		_dauer = int.Parse(cells[12], NumberStyles.Integer, NumberFormatInfo.InvariantInfo);

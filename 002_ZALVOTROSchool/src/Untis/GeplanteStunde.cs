@@ -11,12 +11,12 @@ namespace ZALVOTRO.School.Untis;
 /// </summary>
 public class GeplanteStunde : CustomStunde
 {
-	private int dc;
+	private int _dauer;
 	private readonly UnterrichtsZeile _zeile;
 
 	public GeplanteStunde(Stundenplan plan, UnterrichtsZeile zeile, int dauer) : base(plan)
 	{
-		dc = dauer;
+		_dauer = dauer;
 		// The lesson row is required, because most properties read from it.
 		_zeile = zeile ?? throw new ArgumentNullException(nameof(zeile));
 	}
@@ -28,7 +28,7 @@ public class GeplanteStunde : CustomStunde
 		throw new NotImplementedException();
 	}
 
-	public override int Dauer => dc;
+	public override int Dauer => _dauer;
 
 	public override Fach Fach => _zeile.Fach;
 

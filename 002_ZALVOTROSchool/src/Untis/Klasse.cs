@@ -97,13 +97,13 @@ public class Klasse : NamedPeriocUntisElement, ISupportsAbsenzen, ISchoolClass, 
 		Stufe = cells[13];
 		if (!string.IsNullOrEmpty(cells[14]))
 			Abteilung[CurrentPeriod] = Plan.Abteilungen.FindOrCreate(cells[14]);
-		if (!int.TryParse(cells[16], out int helper2))
-			helper2 = 0;
-		if (!int.TryParse(cells[17], out int helper1))
-			helper1 = 0;
+		if (!int.TryParse(cells[16], out int weiblich))
+			weiblich = 0;
+		if (!int.TryParse(cells[17], out int männlich))
+			männlich = 0;
 		// Cell 17 goes into the first slot and cell 16 into the second; unreadable counts become
 		// 0.
-		AnzahlSchüler[CurrentPeriod] = [helper1, helper2, 0];
+		AnzahlSchüler[CurrentPeriod] = [männlich, weiblich, 0];
 		Date = new(
 					UntisExtenstions.ParseUntisDateOrNull(cells[19]),
 					UntisExtenstions.ParseUntisDateOrNull(cells[20])
@@ -112,15 +112,15 @@ public class Klasse : NamedPeriocUntisElement, ISupportsAbsenzen, ISchoolClass, 
 		StatistikKennzeichen += cells[25];
 		Faktor[CurrentPeriod] = UntisExtenstions.ParseUntisWert(cells[27]);
 		Alias = cells[28];
-		ISet<Lehrer> helper = Klassenleitungen[CurrentPeriod];
+		ISet<Lehrer> klassenleitungen = Klassenleitungen[CurrentPeriod];
 		// The class teachers of the period are replaced, not added to, so importing a line again
 		// gives no duplicates.
-		helper.Clear();
+		klassenleitungen.Clear();
 		if (cells.Length > 29 && !string.IsNullOrEmpty(cells[29]))
 		{
 			// Class teachers are comma-separated short names; unknown ones are created.
 			foreach (string rawteacher in cells[29].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-				helper.Add(Plan.Lehrer.FindOrCreate(rawteacher));
+				klassenleitungen.Add(Plan.Lehrer.FindOrCreate(rawteacher));
 		}
 	}
 

@@ -27,16 +27,16 @@ public class StundeFrei : CustomPlanElement
 		Datum = cells[1].ParseUntisDate();
 		// Cleared so that re-importing does not merge periods from an earlier line.
 		Stunden.Clear();
-		var sex= cells[2].Split(',', StringSplitOptions.RemoveEmptyEntries);
+		var einträge= cells[2].Split(',', StringSplitOptions.RemoveEmptyEntries);
 		// With a zeroth period the file counts from one higher, e.g. file period 3 is stored as 2;
 		// a null setting counts as enabled.
-		int nte= Plan.NullteStunde != false ? 1 : 0;
-		foreach (var item in sex)
+		int versatz= Plan.NullteStunde != false ? 1 : 0;
+		foreach (var item in einträge)
 		{
 			// Quoted or non-numeric entries are trimmed or skipped, never rejected.
-			if (int.TryParse(item.Trim('"'), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int tmp))
+			if (int.TryParse(item.Trim('"'), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int stunde))
 			{ 
-				Stunden.Add(tmp- nte);
+				Stunden.Add(stunde- versatz);
 			}
 		}
 		Absenzgrund = cells.Length > 3 && !string.IsNullOrEmpty(cells[3])

@@ -9,7 +9,7 @@ public abstract class CustomPlanElement
 {
     #region privateDaten
 
-    private Stundenplan fp;
+    private Stundenplan _plan;
     #endregion
 
     #region Konstruktoren
@@ -19,9 +19,9 @@ public abstract class CustomPlanElement
     /// </summary>
     protected CustomPlanElement(Stundenplan plan)
     {
-        fp = plan;
+        _plan = plan;
 
-        Plan = fp ?? throw new ArgumentNullException(nameof(plan));
+        Plan = _plan ?? throw new ArgumentNullException(nameof(plan));
     }
 
     #endregion
@@ -56,7 +56,7 @@ public abstract class CustomPlanElement
     /// <summary>
     /// Use only while importing into a plan with an active period, otherwise it throws.
     /// </summary>
-    protected Periode CurrentPeriod => fp.Periode
+    protected Periode CurrentPeriod => _plan.Periode
         ?? throw new InvalidOperationException("Der Stundenplan hat keine aktive Periode gesetzt!");
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -22,7 +22,7 @@ public static class AbsenzgründeExtender
         ArgumentNullException.ThrowIfNull(absenzgründe);
         ArgumentNullException.ThrowIfNull(dataTable);
 
-        var fp = absenzgründe.Plan;
+        var plan = absenzgründe.Plan;
         var ciName = dataTable.Columns["name"]
             ?? throw new InvalidOperationException("Keine Spalte \"name\"!");
         var ciLangname = dataTable.Columns["Langname"]
@@ -35,7 +35,7 @@ public static class AbsenzgründeExtender
             var name = dataRow.Field<string>(ciName);
             if (!string.IsNullOrEmpty(name))
             {
-                Absenzgrund absenzgrund = new(fp, name)
+                Absenzgrund absenzgrund = new(plan, name)
                 {
                     Langname = dataRow.Field<string>(ciLangname) ?? ""
                 };

@@ -17,7 +17,7 @@ public static class AnrechnungsgründeCollectionExtensions
         ArgumentNullException.ThrowIfNull(anrechnungsgründe);
         ArgumentNullException.ThrowIfNull(dataTable);
 
-        var fp = anrechnungsgründe.Plan;
+        var plan = anrechnungsgründe.Plan;
 
         foreach (var row in dataTable.AsEnumerable())
         {
@@ -27,10 +27,10 @@ public static class AnrechnungsgründeCollectionExtensions
                 var beschreibung = row.Field<string>("Beschreibung");
                 if (beschreibung is not null)
                 {
-                    Anrechnungsgrund anrechnungsgrund = new(fp, name)
+                    Anrechnungsgrund anrechnungsgrund = new(plan, name)
                     {
                         Langname = row.Field<string>("Langname") ?? "",
-                        Beschreibung = new(fp, beschreibung)
+                        Beschreibung = new(plan, beschreibung)
                     };
                     anrechnungsgründe.Add(anrechnungsgrund);
                 }

@@ -127,20 +127,20 @@ public sealed class ASDService
 				// Rows of one lesson form a group when they share the subject and have matching
 				// rooms and classes. Rows already handled are left out, so each row lands in
 				// exactly one group.
-				List<UnterrichtsZeile> list2 = rows.FindAll((UnterrichtsZeile r) => !processedRows.Contains(r) && r.Fach == row.Fach && r.Fachräume.Match(row.Fachräume) && r.Klassen.Match(row.Klassen));
-				bool flag3 = true;
-				foreach (UnterrichtsZeile item2 in list2)
+				List<UnterrichtsZeile> gruppe = rows.FindAll((UnterrichtsZeile r) => !processedRows.Contains(r) && r.Fach == row.Fach && r.Fachräume.Match(row.Fachräume) && r.Klassen.Match(row.Klassen));
+				bool ersteZeile = true;
+				foreach (UnterrichtsZeile zeile in gruppe)
 				{
-					FachMapping fachMapping = fächerMappings.FindOrDefault(item2.Fach);
+					FachMapping fachMapping = fächerMappings.FindOrDefault(zeile.Fach);
                     if (string.IsNullOrEmpty(fachMapping.Fach))
                     {
-						resultCollection.AddError("Keine Zuordnung zum amtlichen Fach für das Fach \"" + item2.Fach + "\"!");
+						resultCollection.AddError("Keine Zuordnung zum amtlichen Fach für das Fach \"" + zeile.Fach + "\"!");
                     }
-					else if (item2.Lehrer is null)
+					else if (zeile.Lehrer is null)
                     {
 						resultCollection.AddError($"Unterricht \"{item.Number}\" ohne Lehrer!");
 					}
-					else if (item2.Klassen.Count == 0)
+					else if (zeile.Klassen.Count == 0)
 					{
 						resultCollection.AddError($"Unterricht \"{item.Number}\" ohne Klassen!");
                     }
@@ -149,9 +149,9 @@ public sealed class ASDService
 						// Only the first row of a group produces one record per class, carrying
 						// class, subject, year group and hours. Each further row adds a record
 						// with just teacher and hours for the same lesson number.
-						if (flag3)
+						if (ersteZeile)
 						{
-							foreach (Klasse klasse in item2.Klassen)
+							foreach (Klasse klasse in zeile.Klassen)
 							{
 								if (string.IsNullOrWhiteSpace(klasse.Name))
                                 {
@@ -178,15 +178,15 @@ public sealed class ASDService
                                     }
                                         if (isBerufskolleg) {
                                         // At a BK a class shared within the lesson is marked "A".
-                                        if (item.Count(klasse) > 1 || item2.Klassen.Count > 1) {
+                                        if (item.Count(klasse) > 1 || zeile.Klassen.Count > 1) {
                                         uVDItem.TKM = "A";
                                     }
                                     }
-                                        if (flag3 || item2.UnterrichtsGruppe is not null) {
-                                        uVDItem.Lehrer = item2.Lehrer.AliasOrName(periode);
+                                        if (ersteZeile || zeile.UnterrichtsGruppe is not null) {
+                                        uVDItem.Lehrer = zeile.Lehrer.AliasOrName(periode);
                                         }
 										uVDItem.Klasse = klasse.AliasOrName;
-                            if (flag3) {
+                            if (ersteZeile) {
                                         uVDItem.Fach = string.IsNullOrWhiteSpace(fachMapping.Fach) ? fachMapping.Name.Left(2) :
                                             fachMapping.Fach
                                         .ToUpper(CultureInfo.CurrentCulture);
@@ -201,7 +201,7 @@ public sealed class ASDService
                                         continue;
                                     }
                                     uVDItem.Jahrg = KlasseMapping.JahrgangASD;
-                                        uVDItem.WoStd = CalculateWochenWert( item2,settings.Value.IsMinutenModell);
+                                        uVDItem.WoStd = CalculateWochenWert( zeile,settings.Value.IsMinutenModell);
                                         }
                                         if (!string.IsNullOrEmpty(fachMapping.Kursart)) {
                                         uVDItem.Kursart = fachMapping.Kursart;
@@ -218,16 +218,16 @@ public sealed class ASDService
                                         // it appears more than once in the lesson, the row has
                                         // several classes, or the school type is GE or GY and a
                                         // course type is set.
-                                        if (item.Count(klasse) > 1 || item2.Klassen.Count > 1 || (isGesamtschule || isBK9) && uVDItem.Kursart != null) {
-                                            if (flag3 || item.IsKurs) {
-                                                Klassenteil klassenteil = item2.KlassenTeile[klasse];
+                                        if (item.Count(klasse) > 1 || zeile.Klassen.Count > 1 || (isGesamtschule || isBK9) && uVDItem.Kursart != null) {
+                                            if (ersteZeile || item.IsKurs) {
+                                                Klassenteil klassenteil = zeile.KlassenTeile[klasse];
                                                 int num = klassenteil.SchülerMännlich + klassenteil.SchülerWeiblich;
                                                 if (num > 0) {
                                                 uVDItem.SchGes = num;
                                                 if (klassenteil.SchülerWeiblich > 0) {
                                                     uVDItem.SchWeibl = klassenteil.SchülerWeiblich;
                                                 }
-                                            } else if (!item2.IsTeamteaching) {
+                                            } else if (!zeile.IsTeamteaching) {
                                                 resultCollection.AddWarning($"Keine Schüler im Kurs. Unterricht {item.Number}!");
                                             }
                                     }
@@ -236,7 +236,7 @@ public sealed class ASDService
                                 // After the first record has been added, further classes of the
                                 // same first row fall into the branch that gives a teacher only if
                                 // the row belongs to a lesson group.
-                                flag3 = false;
+                                ersteZeile = false;
                             } 
 						}
 						else
@@ -247,15 +247,15 @@ public sealed class ASDService
                                     AlternationIndex = GetAltIndex(item.Number),
                                     // Co-teachers carry the same key as the first teacher and Lehrer.txt: the
                                     // abbreviation (alias) where one is set.
-                                    Lehrer = item2.Lehrer.AliasOrName(periode),
-                                    WoStd = CalculateWochenWert( item2,settings.Value.IsMinutenModell)};
+                                    Lehrer = zeile.Lehrer.AliasOrName(periode),
+                                    WoStd = CalculateWochenWert( zeile,settings.Value.IsMinutenModell)};
                             if (isBK9) {
                                 uVDItem2.Bildungsgang = "GY9";
                             }
                             list.Add(uVDItem2);
                         } 
-						processedRows.Add(item2);
-						flag3 = false;
+						processedRows.Add(zeile);
+						ersteZeile = false;
 					}
 				}
 				processedRows.Add(row);
@@ -309,8 +309,7 @@ public sealed class ASDService
                 continue;
             }
             // If the home school isn't a number, the plan's own school number is used.
-            bool num = int.TryParse(lehrer.Stammschule, out var schulnummer);
-            if (!num)
+            if (!int.TryParse(lehrer.Stammschule, out var schulnummer))
             {
                 schulnummer = plan.Schulnummer.Value;
             }
@@ -368,25 +367,25 @@ public sealed class ASDService
                     continue;
                 }
                 string satzArt = value.Beschreibung.Key;
-                double num2;
-                double num3 = anrechnung.Wochenwert;
+                double stunden;
+                double wochenwert = anrechnung.Wochenwert;
                 switch (satzArt)
                 {
                     case "65":
                     case "67":
-                        if (num3 < 0.0)
+                        if (wochenwert < 0.0)
                         {
                             resultCollection.AddError($"Lehrkraft \"{name}\": Anrechnung ({value.Name}) darf nicht negativ sein!");
                             continue;
                         }
-                        num2 = num3;
+                        stunden = wochenwert;
                         break;
                     // Type 66 takes only zero or negative values and stores them as positive, so
                     // -2 becomes 2. Zero never gets here because it was rejected above.
                     case "66":
-                        if (!(num3 > 0.0))
+                        if (!(wochenwert > 0.0))
                         {
-                            num2 = -num3;
+                            stunden = -wochenwert;
                             break;
                         }
                         resultCollection.AddError($"Lehrkraft \"{name}\": Entlastung ({value.Name}) darf nicht positiv sein!");
@@ -415,7 +414,7 @@ public sealed class ASDService
                         };
                     list.Add(lehrerItem);
                 }
-                lehrerItem.Stunden += num2;
+                lehrerItem.Stunden += stunden;
             }
         }
         return list;

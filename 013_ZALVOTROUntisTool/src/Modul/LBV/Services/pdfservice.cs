@@ -23,8 +23,8 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
     {
         readonly string _lBV_Vorlage_FileName;
         readonly string _lBV_Vorlage_Ref_FileName;
-        private ISetting<LBVSettings> als;
-        private ISetting<ZALVOTRO.UntisTool.Models.UserSettings> alt;
+        private ISetting<LBVSettings> _lbvSettings;
+        private ISetting<ZALVOTRO.UntisTool.Models.UserSettings> _userSettings;
         /// <summary>
         /// Both templates have six billing rows per section. Months beyond the sixth billable one
         /// raise an exception instead of being dropped.
@@ -41,8 +41,8 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
             // The templates ship beside the program.
             _lBV_Vorlage_FileName = applicationService.GetApplicationFile("LBV-Vorlage.pdf");
             _lBV_Vorlage_Ref_FileName = applicationService.GetApplicationFile("LBV-Vorlage_Ref.pdf");
-            als = lbvSettings;
-            alt = userSettings;
+            _lbvSettings = lbvSettings;
+            _userSettings = userSettings;
         }
 
         static void RemoveBorders(AcroFields fields, IEnumerable<string> fieldNames)
@@ -115,7 +115,7 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
             SetRequiredField(fields, "LBV_Schulnummer", options.Schulnummer.ToString("D6", NumberFormatInfo.CurrentInfo));
             // Lesson lengths from 46 to 120 minutes are encoded as minutes times 100 in five
             // digits, so 60 becomes "06000". Lengths outside that range leave the field blank.
-            SetRequiredField(fields, "LBV_Stundentaktung", alt.Value.AnzahlMinuten is > 45 and <= 120 ? Convert.ToInt32(alt.Value.AnzahlMinuten * 100).ToString("D5", NumberFormatInfo.CurrentInfo) : Leerwert);
+            SetRequiredField(fields, "LBV_Stundentaktung", _userSettings.Value.AnzahlMinuten is > 45 and <= 120 ? Convert.ToInt32(_userSettings.Value.AnzahlMinuten * 100).ToString("D5", NumberFormatInfo.CurrentInfo) : Leerwert);
             SetRequiredField(fields, "LBV_Vorname", lehrkraft.Vorname);
             // The yes and no boxes always carry opposite states, and the school count is filled
             // only when the yes box is checked.
@@ -138,12 +138,12 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
             toRemove.Add("LBV_Füller_FeldC_1.1");
             RemoveBorders(fields, toRemove);
             SetTextSize(fields, ["LBV_Aktenzeichen", "LBV_Bearbeiter", "LBV_Dienststelle", "LBV_Ort", "LBV_Telefon"], 10);
-            SetRequiredField(fields, "LBV_Aktenzeichen", als.Value.Aktenzeichen);
-            SetRequiredField(fields, "LBV_Dienststelle", als.Value.Dienststelle);
+            SetRequiredField(fields, "LBV_Aktenzeichen", _lbvSettings.Value.Aktenzeichen);
+            SetRequiredField(fields, "LBV_Dienststelle", _lbvSettings.Value.Dienststelle);
             // Place and today's date share one field, for example "12345 Ort, 01.02.2025".
-            SetRequiredField(fields, "LBV_Ort", $"{als.Value.PLZOrt}, {DateTime.Now.ToDateOnly():d}");
-            SetRequiredField(fields, "LBV_Bearbeiter", als.Value.Bearbeiter);
-            SetRequiredField(fields, "LBV_Telefon", als.Value.Telefon);
+            SetRequiredField(fields, "LBV_Ort", $"{_lbvSettings.Value.PLZOrt}, {DateTime.Now.ToDateOnly():d}");
+            SetRequiredField(fields, "LBV_Bearbeiter", _lbvSettings.Value.Bearbeiter);
+            SetRequiredField(fields, "LBV_Telefon", _lbvSettings.Value.Telefon);
         }
 
         void SetLehrerFields(AcroFields fields)
@@ -165,12 +165,12 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
             RemoveBorders(fields, toRemove);
             SetTextSize(fields, ["Datum", "LBV_Bemerkungen", "Aktenzeichen", "Bearbeiter", "Dienststelle", "E-Mail-Adresse", "Telefon"], 10);
             SetRequiredField(fields, "Datum", DateTime.Now.ToDateOnly().ToString("d", DateTimeFormatInfo.CurrentInfo));
-            SetRequiredField(fields, "LBV_Bemerkungen", als.Value.ZusatzBemerkung ? "In Vertretung des Schulleiters/der Schulleiterin" : string.Empty);
-            SetRequiredField(fields, "Aktenzeichen", als.Value.Aktenzeichen);
-            SetRequiredField(fields, "Bearbeiter", als.Value.Bearbeiter);
-            SetRequiredField(fields, "Dienststelle", als.Value.Dienststelle);
-            SetRequiredField(fields, "E-Mail-Adresse", als.Value.EMail);
-            SetRequiredField(fields, "Telefon", als.Value.Telefon);
+            SetRequiredField(fields, "LBV_Bemerkungen", _lbvSettings.Value.ZusatzBemerkung ? "In Vertretung des Schulleiters/der Schulleiterin" : string.Empty);
+            SetRequiredField(fields, "Aktenzeichen", _lbvSettings.Value.Aktenzeichen);
+            SetRequiredField(fields, "Bearbeiter", _lbvSettings.Value.Bearbeiter);
+            SetRequiredField(fields, "Dienststelle", _lbvSettings.Value.Dienststelle);
+            SetRequiredField(fields, "E-Mail-Adresse", _lbvSettings.Value.EMail);
+            SetRequiredField(fields, "Telefon", _lbvSettings.Value.Telefon);
         }
 
         void DoStampReferendar(LBVLehrer referendar, AcroFields fields, PDFOptions options)
@@ -321,7 +321,7 @@ namespace ZALVOTRO.UntisTool.Modul.LBV.Services
             }
 
             progress?.Report(new ProgressData(0d, lehrkräfte.Count, null, "Berechne PDF-Dokumente", false));
-            string outputdir = als.Value.ExportDirectory;
+            string outputdir = _lbvSettings.Value.ExportDirectory;
             // With no export directory configured, output goes to a "ZALVOTRO" folder in the
             // user's Documents.
             if (string.IsNullOrEmpty(outputdir))
