@@ -12,8 +12,7 @@ public static class ServiceCollectionExtensions
         this IServiceCollection services,
         string? name = null)
     {
-        var _name = name ?? typeof(TSetting).Name;
-        var setting = new Setting<TSetting>(_name);
+        var setting = new Setting<TSetting>(name ?? typeof(TSetting).Name);
         services.AddSingleton<ISetting<TSetting>>(setting);
         Settings.Default.SettingList.Add(setting);
         return services;

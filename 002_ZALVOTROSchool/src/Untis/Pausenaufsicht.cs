@@ -68,9 +68,7 @@ public class Pausenaufsicht(Stundenplan plan) : CustomPeriodicUntisElement(plan)
 
 		// Modulo 7 maps day 7 to 0 (Sunday) and keeps 1 to 6 as Monday to Saturday, for example 8
 		// becomes 1, Monday.
-		int dayAsBit = day % 7;
-
-		DayOfWeek dayOfWeek = (DayOfWeek)dayAsBit;
+		DayOfWeek dayOfWeek = (DayOfWeek)(day % 7);
 
 		this.Position[period] = new(Day: dayOfWeek, Hour: hourIndex);
 

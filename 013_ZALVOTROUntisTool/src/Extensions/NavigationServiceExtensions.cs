@@ -15,7 +15,6 @@ internal static class NavigationServiceExtensions
             string frameKey,
             IEnumerable<T> query)
         {
-            ObservableCollection<T> oc = new(query);
-            return navigationService.NavigateTo<DataGridViewModel>(oc);
+            return navigationService.NavigateTo<DataGridViewModel>(new ObservableCollection<T>(query));
         }
 }

@@ -69,8 +69,7 @@ public sealed record LastFileItem(string Path)
                 }
                 // Shows the last write date in the short date format of the current culture. File
                 // size is not shown.
-                var fileInfo = File.GetLastWriteTime(Path);
-                return fileInfo.ToString("d", CultureInfo.CurrentCulture);
+                return File.GetLastWriteTime(Path).ToString("d", CultureInfo.CurrentCulture);
             }
             return string.Empty;
         }

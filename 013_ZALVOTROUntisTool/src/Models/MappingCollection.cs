@@ -77,8 +77,7 @@ public class MappingCollection<TUntisElement, TMapping, TKey> : ObservableKeyedC
             }
             else
             {
-                TMapping mapping = new() { UntisElement = item };
-                existing = mapping;
+                existing = new() { UntisElement = item };
 
                 // New mappings inherit the current period so they match the ones already present.
                 if (Periode is not null)

@@ -28,14 +28,12 @@ public sealed class StundenplanMessageBridge : IDisposable
     private void Stundenplan_IsActiveChanged(object? sender, PlanIsActiveChangedEventArgs e)
     {
         // The status is read when the handler runs, not taken from the event arguments.
-        var message = new PlanStatusChangedMessage(_stundenplan, _stundenplan.IsActive);
-        this.SendThreadSafe(message);
+        this.SendThreadSafe(new PlanStatusChangedMessage(_stundenplan, _stundenplan.IsActive));
     }
 
     private void Stundenplan_PeriodeChanged(object? sender, PlanPeriodeChangedEventArgs e)
     {
-        var message = new PlanPeriodeChangedMessage(e.Plan, e.OldPeriode, e.NewPeriode);
-        this.SendThreadSafe(message);
+        this.SendThreadSafe(new PlanPeriodeChangedMessage(e.Plan, e.OldPeriode, e.NewPeriode));
     }
 
     private void SendThreadSafe<T>(T message) where T : class

@@ -43,8 +43,7 @@ public partial class CustomMappingViewModel<T> : ObservableObject, IDisposable w
     protected virtual void OnModelPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
         ArgumentNullException.ThrowIfNull(e);
-        string? msc = MapPropertyName(e.PropertyName);
-        OnPropertyChanged(msc);
+        OnPropertyChanged(MapPropertyName(e.PropertyName));
     }
 
     /// <summary>
