@@ -165,7 +165,7 @@ namespace ZALVOTRO.School.WebUntis.Platform
         private static readonly JsonSerializerOptions s_jsonOptions = new()
         {
             PropertyNameCaseInsensitive = true
-            // UntisJsonConverters werden über DTO-Attribute angewendet
+            // Die JsonConverter werden über DTO-Attribute angewendet
         };
 
         //https://developer.webuntis.com/api/integration-api-documentation/#/extern/v3/BASE%7Eextern%7EextStudents/getStudent

@@ -8,7 +8,7 @@ namespace ZALVOTRO.UI.Windows.Services;
 public class DispatcherService : UI.Contracts.IDispatcherService
 {
 	/// <summary>
-	///     tested den Zugriff und führt eine Func so aus, daß Func im Kontext des DispatchObject ausgeführt wird
+	///     tested den Zugriff und führt eine Func so aus, daß Func im Kontext des DispatcherObject ausgeführt wird
 	/// </summary>
 	/// <typeparam name="TResult">Rückgabetup der func</typeparam>
 	/// <param name="source">Aufrufer, dessen Dispatcher verwendet wird!</param>
@@ -24,7 +24,7 @@ public class DispatcherService : UI.Contracts.IDispatcherService
 		return Dispatch(dispatcherObject, func);
 	}
 	/// <summary>
-	///     tested den Zugriff und führt eine Func so aus, daß Func im Kontext des DispatchObject ausgeführt wird
+	///     tested den Zugriff und führt eine Func so aus, daß Func im Kontext des DispatcherObject ausgeführt wird
 	/// </summary>
 	/// <typeparam name="TResult">Rückgabetup der func</typeparam>
 	/// <param name="source">Aufrufer</param>

@@ -1,4 +1,4 @@
-using ZALVOTRO.UI.Contracts.Activision;
+using ZALVOTRO.UI.Contracts.Activation;
 
 namespace ZALVOTRO.UI.Services.Activation;
 /// <summary>

@@ -69,7 +69,7 @@ public class OutlookMailService : IMailService
         {
             objMail.Importance = Microsoft.Office.Interop.Outlook.OlImportance.olImportanceHigh;
         }
-        //Ansonsten ist bei OutlookMailips der DefaultWert Normal 
+        //Ansonsten ist bei MailItem der DefaultWert Normal 
         else if (eMail.Priority == MailPriority.Low)
         {
             objMail.Importance = Microsoft.Office.Interop.Outlook.OlImportance.olImportanceLow;

@@ -1,4 +1,4 @@
-namespace ZALVOTRO.UI.Contracts.Activision;
+namespace ZALVOTRO.UI.Contracts.Activation;
 /// <summary>
 /// Provides a mechanism for handling specific activation scenarios for an application.
 /// </summary>

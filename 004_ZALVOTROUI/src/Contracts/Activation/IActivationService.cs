@@ -1,4 +1,4 @@
-namespace ZALVOTRO.UI.Contracts.Activision;
+namespace ZALVOTRO.UI.Contracts.Activation;
 /// <summary>
 /// Entry point that handles the arguments given at application activation.
 /// </summary>
