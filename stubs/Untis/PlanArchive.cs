@@ -1,5 +1,5 @@
 // Stand-in for the Untis program: reads a plan archive (zip of an export folder as described in
-// 002_ZALVOTROSchool/IMPORT.md, files at the archive root) and writes its export files.
+// ZALVOTRO.School/IMPORT.md, files at the archive root) and writes its export files.
 using System.IO.Compression;
 using System.Text;
 

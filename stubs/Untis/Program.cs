@@ -1,6 +1,6 @@
 // Stand-in for the Untis program (Untis.exe): takes the plan file, here an archive (zip) of an
 // export folder, and writes what it holds to the paths of /zalvotro= and /xml=, as Untis exports.
-// Aufruf (wie 002 UntisProgram): Untis "<Plandatei>" [/Key="Value" ...] /zalvotro="<Ordner>/master.txt"
+// Aufruf (wie ZALVOTRO.School UntisProgram): Untis "<Plandatei>" [/Key="Value" ...] /zalvotro="<Ordner>/master.txt"
 //                                Untis "<Plandatei>" [/Key="Value" ...] /xml="<Ordner>/master.xml"
 namespace ZALVOTRO.Stubs.Untis;
 

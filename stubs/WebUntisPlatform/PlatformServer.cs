@@ -1,5 +1,5 @@
 // Stand-in for the WebUntis platform API (integration REST API): a small HTTP server on 127.0.0.1
-// that serves, from a JSON data file, exactly the endpoints the client (008 PlatformContext) calls.
+// that serves, from a JSON data file, exactly the endpoints the client (ZALVOTRO.School.WebUntis.Platform PlatformContext) calls.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net;

@@ -5,7 +5,7 @@ namespace ZALVOTRO.Tests.Core;
 
 public class ConditionalValidationTests
 {
-    /// <summary>Like 013's teacher rows: the conditions are private properties, one of them in a base class.</summary>
+    /// <summary>Like ZALVOTRO.UntisTool's teacher rows: the conditions are private properties, one of them in a base class.</summary>
     private class RowBase
     {
         public bool IsIgnored { get; set; }

@@ -8,7 +8,7 @@ public class ObservableActiveRecipientTests
 {
     public sealed record PlanMessage(string Name);
 
-    /// <summary>Like 013's session contexts: OnActivated uses a field set in the own constructor.</summary>
+    /// <summary>Like ZALVOTRO.UntisTool's session contexts: OnActivated uses a field set in the own constructor.</summary>
     public sealed class Context : ObservableActiveRecipient, IRecipient<PlanMessage>
     {
         private readonly List<string> _log;

@@ -13,7 +13,7 @@ public class FileLoggerTests
             .AddInMemoryCollection(new Dictionary<string, string?> { ["LogFilePath"] = logFilePath })
             .Build();
 
-        // Wie 013 App: die Konfiguration liegt im Container, der Dateilogger ist der einzige Ausgang.
+        // Wie ZALVOTRO.UntisTool App: die Konfiguration liegt im Container, der Dateilogger ist der einzige Ausgang.
         return new ServiceCollection()
             .AddSingleton<IConfiguration>(configuration)
             .AddLogging(builder => builder.ClearProviders().SetMinimumLevel(LogLevel.Trace).AddFileLogger())

@@ -24,7 +24,7 @@ public class SettingsTests
 
     /// <summary>
     /// Settings.Default is process-wide and a SettingBuilder builds once, so the whole
-    /// load/merge/save path is one host, built the way 013 App builds it, on a store of its own:
+    /// load/merge/save path is one host, built the way ZALVOTRO.UntisTool App builds it, on a store of its own:
     /// the shared test host's store is set aside meanwhile (the tests run one at a time).
     /// </summary>
     [Fact]

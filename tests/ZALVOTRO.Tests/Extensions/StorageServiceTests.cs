@@ -23,7 +23,7 @@ public class StorageServiceTests
     }
 
     private static StorageService Create(string path) =>
-        // As 013 App: a path provider, and a resolver set before the first Load.
+        // As ZALVOTRO.UntisTool App: a path provider, and a resolver set before the first Load.
         new(new PathProvider(path), NullLogger<StorageService>.Instance) { DefaultJsonTypeInfoResolver = new DefaultJsonTypeInfoResolver() };
 
     [Fact]

@@ -14,7 +14,7 @@ using ZALVOTRO.UntisTool.Contracts.Services;
 namespace ZALVOTRO.Tests.Host;
 
 /// <summary>
-/// The program's host (013 <see cref="App"/>) as the WPF program builds it, from the shipped
+/// The program's host (ZALVOTRO.UntisTool <see cref="App"/>) as the WPF program builds it, from the shipped
 /// default files, with the UI doubles handed in. A process holds one host (the settings store and
 /// Ioc.Default are process-wide), so every test that needs it shares this one.
 /// </summary>

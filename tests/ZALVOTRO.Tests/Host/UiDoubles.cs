@@ -10,7 +10,7 @@ using ZALVOTRO.UntisTool.Contracts.Services;
 
 namespace ZALVOTRO.Tests.Host;
 
-// Test doubles for the UI services the WPF host (012) hands in: they answer as a user would.
+// Test doubles for the UI services the WPF host (ZALVOTRO.UntisTool.WPF) hands in: they answer as a user would.
 
 /// <summary>Notes every box; questions are answered with <see cref="Answer"/>.</summary>
 public sealed class MessageBoxDouble : IMessageBoxService

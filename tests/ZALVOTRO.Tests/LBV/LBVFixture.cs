@@ -25,7 +25,7 @@ public sealed class LBVCollection : ICollectionFixture<LBVFixture>
 }
 
 /// <summary>
-/// The program's host (013 <see cref="App"/>) with the UI doubles, the sample plan imported and,
+/// The program's host (ZALVOTRO.UntisTool <see cref="App"/>) with the UI doubles, the sample plan imported and,
 /// for four of its teachers, master data and substitutions (GPU014) added.
 /// </summary>
 public sealed class LBVFixture : IDisposable

@@ -11,7 +11,7 @@ public class EvaluatorTests
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
     }
 
-    // So wertet 002 UntisWert eine Wert-Zelle aus, die keine reine Zahl ist.
+    // So wertet ZALVOTRO.School UntisWert eine Wert-Zelle aus, die keine reine Zahl ist.
     private static object? Evaluate(string expression) => Scanner.Compile(expression).Evaluate(Evaluator.Environment);
 
     [Theory]

@@ -121,7 +121,7 @@ public sealed class ImportTests : IDisposable
     {
         var plan = Load();
 
-        // GPU002 Zelle 35 "=0.75*2": kein Zahlwert, also über den Formelauswerter (011).
+        // GPU002 Zelle 35 "=0.75*2": kein Zahlwert, also über den Formelauswerter (ZALVOTRO.Mathematics).
         var unterricht = plan.Perioden[0].Unterrichte[6];
         Assert.Equal(1.5, unterricht.Wert!.Value.Calculate(3), 6);
         Assert.Equal(1.5, Assert.Single(unterricht.Rows).Werteinheiten, 6);

@@ -9,7 +9,7 @@ public class ApplicationServiceTests
     public void GetApplicationFile_PointsBesideTheProgram()
     {
         // LookupService finds ZALVOTRO_Untis_Tool.json this way; the file is copied to the output folder.
-        // The double answers like 014's ApplicationService (base directory with trailing separator).
+        // The double answers like ZALVOTRO.UI.Windows's ApplicationService (base directory with trailing separator).
         IApplicationService service = new ApplicationDouble();
 
         Assert.Equal(Path.Combine(AppContext.BaseDirectory, "ZALVOTRO_Untis_Tool.json"), service.GetApplicationFile("ZALVOTRO_Untis_Tool.json"));

@@ -18,7 +18,7 @@ public class PageServiceTests
 
     private sealed class GridPage;
 
-    /// <summary>Configured like 012's PageService.</summary>
+    /// <summary>Configured like ZALVOTRO.UntisTool.WPF's PageService.</summary>
     private sealed class TestPageService : PageService<object>
     {
         public TestPageService(IServiceProvider serviceProvider) : base(serviceProvider)

@@ -28,7 +28,7 @@ public class ViewDialogServiceTests
 
     private static (ViewDialogService Service, RecordingOKCancelDialogService Dialog) Create(bool answer, bool registerView)
     {
-        // Registered the way 012/013 register their dialog views and the service.
+        // Registered the way ZALVOTRO.UntisTool.WPF/ZALVOTRO.UntisTool register their dialog views and the service.
         var services = new ServiceCollection();
         if (registerView)
             services.AddTransient<IView<OptionsViewModel>, OptionsView>();

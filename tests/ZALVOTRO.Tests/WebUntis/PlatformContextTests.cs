@@ -9,7 +9,7 @@ namespace ZALVOTRO.Tests.WebUntis;
 
 /// <summary>
 /// PlatformService → PlatformConnection → PlatformContext gegen den WebUntis-Stand-in auf einem freien Port,
-/// verbunden so, wie 013 WebUntisService es tut (die WebUntis-URL aus den Einstellungen).
+/// verbunden so, wie ZALVOTRO.UntisTool WebUntisService es tut (die WebUntis-URL aus den Einstellungen).
 /// </summary>
 public sealed class PlatformContextTests : IDisposable
 {
@@ -78,7 +78,7 @@ public sealed class PlatformContextTests : IDisposable
     {
         using var context = await CreateContextAsync(_server.Start(SampleData, 0));
 
-        // Zeitraum wie 013 AbsenceService: Schuljahr 2024/25 von 0 Uhr des ersten bis zum Ende des letzten Tages.
+        // Zeitraum wie ZALVOTRO.UntisTool AbsenceService: Schuljahr 2024/25 von 0 Uhr des ersten bis zum Ende des letzten Tages.
         var response = await context.GetStudentAbsenceTimesAsync(
             new DateOnly(2024, 8, 1).ToDateTime(TimeOnly.MinValue),
             new DateOnly(2025, 7, 31).ToDateTime(TimeOnly.MaxValue),

@@ -9,7 +9,7 @@ using ZALVOTRO.UntisTool.ViewModels;
 namespace ZALVOTRO.Tests.Wpf;
 
 /// <summary>
-/// Reads 012's XAML (the WPF program cannot be built into this net10.0 test) and follows each
+/// Reads ZALVOTRO.UntisTool.WPF's XAML (the WPF program cannot be built into this net10.0 test) and follows each
 /// binding to the view model its view is mapped to, as PageService, IView&lt;&gt; and the window
 /// registrations in App.xaml.cs map them.
 /// </summary>
@@ -91,7 +91,7 @@ public sealed partial class XamlBindingTests
     public void EveryWindowAskedForIsRegistered()
     {
         HashSet<string> registered = [.. Registrations().Select(r => r.ViewModel.Name), "UntisCustomViewModel"];
-        string module = Path.Combine(s_src, "..", "..", "013_ZALVOTROUntisTool", "src");
+        string module = Path.Combine(s_src, "..", "..", "ZALVOTRO.UntisTool", "src");
 
         string[] asked = [.. Directory.EnumerateFiles(module, "*.cs", SearchOption.AllDirectories)
             .SelectMany(file => ShowWindow().Matches(File.ReadAllText(file)).Select(m => m.Groups[1].Value))
@@ -160,7 +160,7 @@ public sealed partial class XamlBindingTests
     private static bool HasProperty(Type type, string name)
         => type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy) is not null;
 
-    /// <summary>Finds a type by its short name in 013 and the ZALVOTRO assemblies it references.</summary>
+    /// <summary>Finds a type by its short name in ZALVOTRO.UntisTool and the ZALVOTRO assemblies it references.</summary>
     private static Type? FindType(string name)
     {
         name = name.TrimEnd('?');
@@ -176,11 +176,11 @@ public sealed partial class XamlBindingTests
     {
         for (DirectoryInfo? dir = new(AppContext.BaseDirectory); dir is not null; dir = dir.Parent)
         {
-            string candidate = Path.Combine(dir.FullName, "012_ZALVOTROUntisToolWPF", "src");
+            string candidate = Path.Combine(dir.FullName, "ZALVOTRO.UntisTool.WPF", "src");
             if (Directory.Exists(candidate))
                 return candidate;
         }
-        throw new DirectoryNotFoundException("012_ZALVOTROUntisToolWPF/src nicht gefunden");
+        throw new DirectoryNotFoundException("ZALVOTRO.UntisTool.WPF/src nicht gefunden");
     }
 
     [GeneratedRegex(@"\{Binding\s*(.*)\}\s*$", RegexOptions.Singleline)]

@@ -149,7 +149,7 @@ internal sealed partial class App : Application
             services.AddSingleton(new WindowMapping(typeof(UntisCustomViewModel<>).MakeGenericType(element), typeof(UntisCustomWindow)));
         }
 
-        // Einstellungen und der Dialog des Update-Dienstes (MsiUpdateService, registriert in 013)
+        // Einstellungen und der Dialog des Update-Dienstes (MsiUpdateService, registriert in ZALVOTRO.UntisTool)
         services
             .AddSingleton<ISettingsService, Services.SettingsService>()
             .AddTransient<IView<UpdateViewModel>, UpdateView>();

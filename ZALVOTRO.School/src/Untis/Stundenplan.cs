@@ -20,7 +20,7 @@ namespace ZALVOTRO.School.Untis;
 /// <remarks>
 /// Gefüllt wird er durch <see cref="Import"/> aus einem Exportordner, den
 /// <see cref="UntisProgram"/> schreibt (master.txt, master.xml und die GPU-Dateien; Aufbau in
-/// 002_ZALVOTROSchool/IMPORT.md).
+/// ZALVOTRO.School/IMPORT.md).
 /// </remarks>
 public class Stundenplan
 {
