@@ -7,11 +7,6 @@ namespace ZALVOTRO.School.Untis.Abstraction;
 
 public abstract class CustomPlanElement
 {
-    #region privateDaten
-
-    private Stundenplan _plan;
-    #endregion
-
     #region Konstruktoren
 
     /// <summary>
@@ -19,9 +14,7 @@ public abstract class CustomPlanElement
     /// </summary>
     protected CustomPlanElement(Stundenplan plan)
     {
-        _plan = plan;
-
-        Plan = _plan ?? throw new ArgumentNullException(nameof(plan));
+        Plan = plan ?? throw new ArgumentNullException(nameof(plan));
     }
 
     #endregion
@@ -56,7 +49,7 @@ public abstract class CustomPlanElement
     /// <summary>
     /// Use only while importing into a plan with an active period, otherwise it throws.
     /// </summary>
-    protected Periode CurrentPeriod => _plan.Periode
+    protected Periode CurrentPeriod => Plan.Periode
         ?? throw new InvalidOperationException("Der Stundenplan hat keine aktive Periode gesetzt!");
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

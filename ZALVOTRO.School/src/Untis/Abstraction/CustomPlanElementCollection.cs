@@ -20,8 +20,6 @@ public abstract class CustomPlanElementCollection<TKey, TItem>
     : KeyedCollection<TKey, TItem>
     where TItem : CustomPlanElement, IKeyed<TKey>
 {
-    private Stundenplan _plan;
-
     /// <summary>
     /// Returns false to skip a line; when it returns true, key identifies the item to create or
     /// update.
@@ -30,9 +28,7 @@ public abstract class CustomPlanElementCollection<TKey, TItem>
 
     protected CustomPlanElementCollection(Stundenplan plan) : base()
     {
-        _plan = plan;
-
-        Plan = _plan ?? throw new ArgumentNullException(nameof(plan));
+        Plan = plan ?? throw new ArgumentNullException(nameof(plan));
     }
 
     public override string ToString() => string.Join(", ", this);
@@ -81,7 +77,7 @@ public abstract class CustomPlanElementCollection<TKey, TItem>
         if (key is string str && string.IsNullOrEmpty(str))
             throw new ArgumentException("Leerer Schlüssel nicht erlaubt!", nameof(key));
 
-        return this.GetOrAdd(key, s_factory(_plan, key));
+        return this.GetOrAdd(key, s_factory(Plan, key));
     }
 
     public IEnumerable<TItem> FindOrCreate(IEnumerable<TKey> keys)
