@@ -111,27 +111,17 @@ public static class ExcelTool
 
                         try
                         {
-                            if (targetType == typeof(DateTime) && value is double oaDate)
+                            // Excel stores dates as OLE Automation doubles, e.g. 45000 becomes
+                            // 2023-03-15.
+                            if (value is double oaDate && (targetType == typeof(DateTime) || targetType == typeof(DateOnly)))
                             {
-                                map.PropertyInfo.SetValue(item, DateTime.FromOADate(oaDate));
-                                continue;
+                                value = DateTime.FromOADate(oaDate);
                             }
 
-                            if (targetType == typeof(DateOnly))
+                            if (targetType == typeof(DateOnly) && value is DateTime dateTime)
                             {
-                                // Excel stores dates as OLE Automation doubles, e.g. 45000 becomes
-                                // 2023-03-15.
-                                if (value is double dateDouble)
-                                {
-                                    map.PropertyInfo.SetValue(item, DateOnly.FromDateTime(DateTime.FromOADate(dateDouble)));
-                                    continue;
-                                }
-
-                                if (value is DateTime dateTime)
-                                {
-                                    map.PropertyInfo.SetValue(item, DateOnly.FromDateTime(dateTime));
-                                    continue;
-                                }
+                                map.PropertyInfo.SetValue(item, DateOnly.FromDateTime(dateTime));
+                                continue;
                             }
 
                             // Failed conversions are swallowed, so the property keeps its default
