@@ -144,9 +144,11 @@ namespace ZALVOTRO.ComponentModel.MetaBase
             if (attributes is not { Length: > 0 })
                 return MetaClass.Properties;
 
+            // Contains also counts an attribute's default, so a property without a Browsable
+            // attribute passes a BrowsableAttribute.Yes filter.
             List<PropertyDescriptor> kept = [];
             foreach (PropertyDescriptor pd in MetaClass.Properties)
-                if (pd.Attributes.Matches(attributes)) kept.Add(pd);
+                if (pd.Attributes.Contains(attributes)) kept.Add(pd);
             return new PropertyDescriptorCollection(kept.ToArray(), readOnly: true);
         }
 

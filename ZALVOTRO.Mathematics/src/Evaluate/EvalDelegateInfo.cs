@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 
 namespace ZALVOTRO.Mathematics.Evaluate;
@@ -6,9 +7,17 @@ namespace ZALVOTRO.Mathematics.Evaluate;
 /// <summary>
 /// Invokes a delegate; its Types come from the delegate's method signature.
 /// </summary>
-internal sealed class EvalDelegateInfo(Delegate delegateInstance) : EvalMethodBase(delegateInstance.Method)
+internal sealed class EvalDelegateInfo : EvalMethodBase
 {
-    private readonly Delegate _delegateInstance = delegateInstance;
+    private readonly Delegate _delegateInstance;
+
+    public EvalDelegateInfo(Delegate delegateInstance) : base(delegateInstance.Method)
+    {
+        _delegateInstance = delegateInstance;
+        // The delegate carries its own target, so no receiver is taken from the arguments, also
+        // for a lambda whose method is an instance method of a generated class.
+        Types = delegateInstance.Method.GetParameters().Select(p => p.ParameterType).ToArray();
+    }
 
     public override object? Invoke(object[] parameter)
     {

@@ -141,14 +141,17 @@ public class Student : NamedGlobalUntisElement , IStudent, IContact
 	{
 		//Erlaubt wohl auch mehr Properties (bisher 15, kommen aber auch schon mal 16)
 		CSVLine csvLine= new (exportSettings);
-		// Cell order must match Import: the empty cell is the tariff, which is not stored, and the
-		// statistic flag is split back into two cells.
+		// The statistic flag is split back into two cells: all but the last of several characters
+		// go into the first cell, the last one into the second, so no character is lost.
+		string statistik = Statistikkennzeichen;
+		int ersteZelle = Math.Max(1, statistik.Length - 1);
+		// Cell order must match Import: the empty cell is the tariff, which is not stored.
 		_= csvLine.Append(Name)
 					.Append(Lastname)
 					.Append(Text)
 					.Append()
-					.Append(Statistikkennzeichen.ElementAtOrNull(0))
-					.Append(Statistikkennzeichen.ElementAtOrNull(1))
+					.Append(statistik.Length > 0 ? statistik[..ersteZelle] : null)
+					.Append(Statistikkennzeichen.ElementAtOrNull(ersteZelle))
 					.Append(Kennzeichen)
 					.Append(Forename)
 					.Append(Schülernummer)

@@ -58,6 +58,14 @@ public class CsvTests
     }
 
     [Fact]
+    public void Reader_QuotedLineBreak_StaysInItsCell()
+    {
+        var rows = Read($"studentId;note;name\n1;\"Zeile 1{Environment.NewLine}Zeile 2\";Anna\n2;;Ben\n", ';');
+
+        Assert.Equal([(1, $"Zeile 1{Environment.NewLine}Zeile 2", "Anna"), (2, "unverändert", "Ben")], rows.Select(r => (r.StudentId, r.Note, r.Name)));
+    }
+
+    [Fact]
     public void Reader_ShortRowLeavesTrailingPropertiesUnset()
     {
         var rows = Read("studentId\tname\tnote\n5\tKurz\n", '\t');

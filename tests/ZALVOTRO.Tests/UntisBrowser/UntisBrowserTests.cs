@@ -120,6 +120,9 @@ public sealed class UntisBrowserTests(PlanFixture host)
         Assert.Equal(
             $"{stunde.Time.Start.ToString("HH:mm", CultureInfo.CurrentCulture)} - {stunde.Time.End.ToString("HH:mm", CultureInfo.CurrentCulture)}",
             zeile[$"S{tag.Stunden.IndexOf(stunde)}"]);
+        // A property grid asks for the browsable columns; none of them carries a Browsable attribute.
+        Assert.Equal(raster.MaximaleStundenJeTag + 1,
+            System.ComponentModel.TypeDescriptor.GetProperties(zeile, [System.ComponentModel.BrowsableAttribute.Yes]).Count);
     }
 
     [Theory]
@@ -145,7 +148,7 @@ public sealed class UntisBrowserTests(PlanFixture host)
         {
             "GPU002" => Read(() => periode.Unterrichte.ImportGPU(path, settings), Periode.Unterrichte.Select(u => u.Number), () => periode.Unterrichte.Select(u => u.Number)),
             "GPU005" => Read(() => plan.Räume.ImportGPU(path, settings), host.Plan.Räume.Select(r => (r.Name, r.Langname[Periode], r.Kennzeichen[Periode], r.Kapazität[Periode])), () => plan.Räume.Select(r => (r.Name, r.Langname[periode], r.Kennzeichen[periode], r.Kapazität[periode]))),
-            "GPU010" => Read(() => plan.Studenten.ImportGPU(path, settings), host.Plan.Studenten.Where(s => s.Name is not null).Select(s => s.Name), () => plan.Studenten.Select(s => s.Name)),
+            "GPU010" => Read(() => plan.Studenten.ImportGPU(path, settings), host.Plan.Studenten.Where(s => s.Name is not null).Select(s => (s.Name, (string)s.Statistikkennzeichen)), () => plan.Studenten.Select(s => (s.Name, (string)s.Statistikkennzeichen))),
             "GPU012" => Read(() => plan.Absenzgründe.ImportGPU(path, settings), host.Plan.Absenzgründe.Select(a => a.Name), () => plan.Absenzgründe.Select(a => a.Name)),
             "GPU015" => Read(() => plan.ImportGPU015(path, settings),
                 host.Plan.Studenten.SelectMany(s => s.Kurswahlen[Periode].Select(k => (s.Name, k.Fach?.Name))),

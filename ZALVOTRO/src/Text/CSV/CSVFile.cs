@@ -202,6 +202,12 @@ public static class CSVFile
             while (enumerator.MoveNext())
             {
                 var line = enumerator.Current;
+                // A quoted cell can hold a line break: while a quote is open, the record goes on
+                // in the next line.
+                while (line.AsSpan().Count(csvSettings.LineSettings.QuoteChar) % 2 != 0 && enumerator.MoveNext())
+                {
+                    line += Environment.NewLine + enumerator.Current;
+                }
                 if (string.IsNullOrWhiteSpace(line))
                 {
                     continue;

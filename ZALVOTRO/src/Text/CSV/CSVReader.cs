@@ -125,6 +125,12 @@ public class CSVReader<T> : IDisposable
         string? line;
         while ((line = streamReader.ReadLine()) != null)
         {
+            // A quoted cell can hold a line break: while a quote is open, the record goes on in
+            // the next line.
+            while (line.AsSpan().Count(_settings.LineSettings.QuoteChar) % 2 != 0 && streamReader.ReadLine() is { } next)
+            {
+                line += Environment.NewLine + next;
+            }
             // Blank lines are skipped instead of producing empty records.
             if (string.IsNullOrWhiteSpace(line)) continue;
 
